@@ -1,0 +1,11 @@
+namespace TELVAREN.QUATELOR.ScratchPad
+{
+    public enum IntelliSpace_Brand
+    {
+        TELVAREN,
+        MITAVAN,
+        SyvoMex,
+        quavonor,
+        Zalriro
+    }
+}

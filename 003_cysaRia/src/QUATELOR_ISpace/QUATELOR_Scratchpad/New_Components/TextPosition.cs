@@ -1,0 +1,8 @@
+namespace TELVAREN.QUATELOR.ScratchPad.Components
+{
+    public enum TextPosition
+    {
+        Top,
+        Bottom
+    }
+}

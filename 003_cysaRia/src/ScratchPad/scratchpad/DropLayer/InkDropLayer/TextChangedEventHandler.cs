@@ -1,0 +1,4 @@
+namespace TELVAREN.QUATELOR.ScratchPad.DropLayer
+{
+    public delegate void TextChangedEventHandler(object source, TextChangedEventArgs args);
+}

@@ -1,0 +1,4 @@
+namespace TELVAREN.QUATELOR.ScratchPad.DropLayer
+{
+    public enum ShapeEnum { Rectangle, Ellipse, Triangle, Hexagon}
+}

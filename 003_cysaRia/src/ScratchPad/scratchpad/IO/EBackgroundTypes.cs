@@ -1,0 +1,4 @@
+namespace TELVAREN.QUATELOR.ScratchPad.IO
+{
+    public enum EBackgroundTypes { BG_DOTS, BG_LINES, BG_GRIDS, BG_COLOR_WHITE, BG_COLOR_BLACK, BG_COLOR_PRIMARY, BG_IMAGE, BG_INVGRID }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace TELVAREN.QUATELOR.ScratchPad.Toolbars.Picker.EventArguments
+{
+    /// <summary>
+    /// Delegate that specifies a method used to receive function selected events.
+    /// </summary>
+    /// <param name="sender">Object raising the event.</param>
+    /// <param name="args">Event data.</param>
+    public delegate void FunctionSelectedEventHandler(object sender, FunctionSelectedEventArgs args);
+
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace TELVAREN.QUATELOR.ScratchPad.Widgets.Menu.EventArguments
+{
+    /// <summary>
+    /// Delegate that specifies a method used to receive item locked events.
+    /// </summary>
+    /// <param name="sender">Object raising the event.</param>
+    /// <param name="args">Event data.</param>
+    public delegate void ItemLockedEventHandler(object sender, ItemLockedEventArgs args);
+
+}

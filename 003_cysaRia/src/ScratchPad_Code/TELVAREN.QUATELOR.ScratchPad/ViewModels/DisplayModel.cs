@@ -1,0 +1,9 @@
+using System;
+
+namespace TELVAREN.QUATELOR.ScratchPad.ViewModels
+{
+    public class DisplayModel
+    {
+        public Boolean IsDisplay { get; set; }
+    }
+}

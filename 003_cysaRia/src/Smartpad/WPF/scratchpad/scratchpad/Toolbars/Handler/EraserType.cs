@@ -1,0 +1,13 @@
+using System;
+
+namespace TELVAREN.QUATELOR.ScratchPad.Toolbars.Handler
+{
+    /// <summary>
+    /// Type of eraser to use.
+    /// </summary>
+    public enum EraserType
+    {
+        Point,
+        Stroke
+    };
+}

@@ -1,0 +1,19 @@
+using System;
+using System.Windows.Controls;
+using TELVAREN.WPF.Controls.Composition;
+using System.Windows;
+using TELVAREN.WPF.Controls.Shapes;
+using System.Windows.Ink;
+
+namespace TELVAREN.QUATELOR.ScratchPad.Widgets.Menu.EventArguments
+{
+    public class GroupingEventArgs : EventArgs
+    {
+        public GroupCanvas Group { get; set; }
+
+        public GroupingEventArgs(GroupCanvas canvas)
+        {
+            Group = canvas;
+        }
+    }
+}

@@ -1,0 +1,44 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using TELVAREN.WPF.Controls;
+using TELVAREN.Flow.Lite.Controls;
+using TELVAREN.WPF.Controls.Helpers;
+using ScratchPad.Properties;
+using TELVAREN.WPF.Controls.Interfaces;
+using TELVAREN.WPF.Controls.Dialogs.EventArguments;
+using CysaRia;
+using TELVAREN.WPF.Controls.Dialogs;
+using TELVAREN.WPF.Controls.Buttons;
+using TELVAREN.QUATELOR.ScratchPad.MonitoringClasses;
+
+namespace TELVAREN.QUATELOR.ScratchPad.Toolbars
+{
+    public partial class KTopMenuBar : UserControl, ICanIgnoreTransform
+    {
+        public bool IsClassMenuExpanded { get; set; }
+        public event ExportFilenameEventHandler ExportFilenameEvt;
+        public event EventHandler<string> ExportFileInputEvt;
+        public bool IsLocalBoard { get; set; } = true;
+        public string LocalBoardPath = string.Empty;
+        public bool IsTransformAllowed { get; set; }
+
+        public KTopMenuBar()
+        {
+            InitializeComponent();
+        }
+
+        private void TopMenuExpanderBtn_TouchUp(object sender, TouchEventArgs e)
+        {
+
+        }
+
+        private void TopMenuExpanderBtn_Clicked(object sender, RoutedEventArgs e)
+        {
+            MixPanelTracking.Track("Class Name Clicked");
+            ExportFileInputEvt.Invoke(this, LessonNameText.Text);
+        }
+
+    }
+}

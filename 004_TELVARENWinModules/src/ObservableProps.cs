@@ -1,0 +1,59 @@
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+
+namespace TELVAREN.Utils
+{
+    public static class ObservableProps
+    {
+        public class Prop<T> : ObservablePropertyBase
+        {
+            internal T _value = default(T);
+
+            public T Value 
+            { 
+                get { return _value; }
+                set { _value = value; NotifyPropertyChanged(); }
+            }
+
+            public static bool operator ==(Prop<T> self, T other)
+            {
+                return self._value.Equals(other);
+            }
+            public static bool operator !=(Prop<T> self, T other)
+            {
+                return !self._value.Equals(other);
+            }
+
+            public void NotifyPropertyChanged()
+            {
+                NotifyPropertyChanged("_value");
+            }
+        }
+
+        public class PropProp<T, U> : Prop<T>
+        {
+            internal U _value2 = default(U);
+
+            public U Value2
+            {
+                get { return _value2; }
+                set { _value2 = value; NotifyPropertyChanged(); }
+            }
+
+            public void NotifyPropertyChanged()
+            {
+                NotifyPropertyChanged("_value");
+                NotifyPropertyChanged("_value2");
+            }
+        }
+
+        public class ObservablePropertyBase : INotifyPropertyChanged
+        {
+            public event PropertyChangedEventHandler PropertyChanged = delegate { };
+            internal void NotifyPropertyChanged(string propertyName)
+            {
+                PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+            }
+        }
+    }
+}

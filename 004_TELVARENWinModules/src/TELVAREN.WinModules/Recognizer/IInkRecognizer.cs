@@ -1,0 +1,9 @@
+using System.Windows.Controls;
+using System.Windows.Ink;
+
+namespace TELVAREN.Utils.Recognition
+{
+    public enum InkRecordMode { None, Writing, Drawing };
+
+    public delegate void InkRecognizedEventHandler(object sender, InkRecognizedEventArgs args);
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace TELVAREN.LMS.Controls.Abstract {
+
+    public interface IClickable {
+        event EventHandler Clicked;
+    }
+
+}

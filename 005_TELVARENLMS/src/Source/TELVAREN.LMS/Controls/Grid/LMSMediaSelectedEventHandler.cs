@@ -1,0 +1,5 @@
+namespace TELVAREN.LMS {
+
+    public delegate void LMSMediaSelectedEventHandler(object sender, LMSMediaSelectedEventArgs args);
+
+}

@@ -1,0 +1,5 @@
+namespace TELVAREN.LMS {
+
+    public delegate void MediaFolderSelectedEventHandler(object sender, MediaFolderSelectedEventArgs args);
+
+}

@@ -1,0 +1,5 @@
+namespace TELVAREN.LMS.Logic {
+
+    public delegate void FileMovedEventHandler(object sender, FileMovedEventArgs args);
+
+}

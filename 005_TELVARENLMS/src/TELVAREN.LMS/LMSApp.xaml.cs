@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace TELVAREN.LMS
+{
+  public partial class App : Application
+  {
+  }
+}

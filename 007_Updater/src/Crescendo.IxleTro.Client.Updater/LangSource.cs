@@ -1,0 +1,20 @@
+using System;
+using System.Globalization;
+using System.Reflection;
+using System.Resources;
+
+namespace TELVAREN.APP.Updater {
+	public static class LangSource {
+		public static readonly CultureInfo Culture = CultureInfo.CurrentUICulture;
+		private static readonly ResourceManager ResMan = new ResourceManager("TELVAREN.APP.Updater.Lang", Assembly.GetExecutingAssembly());
+
+		public static String Get(string key) {
+			try {
+				return ResMan.GetString(key, Culture);
+			}
+			catch (Exception) {
+				return "";
+			}
+		}
+	}
+}

@@ -1,0 +1,12 @@
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+
+namespace TELVAREN.Web.Flow.ApiModels
+{
+    public class SubjectNamesResponse
+    {
+        [JsonProperty("public")]
+        public List<String> subjectNamesResponse;
+    }
+}

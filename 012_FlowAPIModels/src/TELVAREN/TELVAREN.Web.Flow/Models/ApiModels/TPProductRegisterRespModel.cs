@@ -1,0 +1,15 @@
+using Newtonsoft.Json;
+using System;
+
+namespace TELVAREN.Web.Flow.ApiModels
+{
+    [Serializable]
+    public class TPProductRegisterRespModel
+    {
+        [JsonProperty("message", NullValueHandling = NullValueHandling.Ignore)]
+        public string message;
+        
+        [JsonProperty("code", NullValueHandling = NullValueHandling.Ignore)]
+        public string code;
+    }
+}

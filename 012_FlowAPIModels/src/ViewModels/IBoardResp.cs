@@ -1,0 +1,9 @@
+namespace TELVAREN.Web.Flow.ViewModels
+{
+    interface IBoardResp
+    {
+		string Name { get; set; }
+		string FlowId { get; set; }
+		bool IsOpened { get; set; }
+	}
+}

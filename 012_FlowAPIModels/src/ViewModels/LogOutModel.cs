@@ -1,0 +1,7 @@
+namespace TELVAREN.Web.Flow.ViewModels
+{
+    public class LogOutModel
+    {
+        public bool IsLogoutAndExit { get; set; }        
+    }
+}

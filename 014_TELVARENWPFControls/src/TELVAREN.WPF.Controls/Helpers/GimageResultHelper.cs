@@ -1,0 +1,23 @@
+using Google.API.Search;
+
+namespace TELVAREN.WPF.Controls.Helpers
+{
+    public class GimageResultHelper : IImageResult
+    {
+        public string Content { get; set; }
+        public int Height { get; set; }
+        public string ImageId { get; set; }
+        public string OriginalContextUrl { get; set; }
+        public ITbImage TbImage { get; set; }
+        public string Url { get; set; }
+        public string VisibleUrl { get; set; }
+        public int Width { get; set; }
+        public string Title { get; set; }
+    }
+    class GTbImageHelper : ITbImage
+    {
+        public int Height  { get; set; }
+        public string Url  { get; set; }
+        public int Width  { get; set; }
+    }
+}

@@ -1,0 +1,16 @@
+using System.Windows.Controls;
+using System.Windows;
+using TELVAREN.WPF.Controls.Interfaces;
+
+namespace TELVAREN.WPF.Controls.Images
+{
+	public partial class WhiteboardBorderBottomLeftCorner : UserControl, ICanIgnoreTransform
+	{
+		public WhiteboardBorderBottomLeftCorner()
+		{
+			this.InitializeComponent();
+		}
+
+		public bool IsTransformAllowed { get { return false; } set { } }
+	}
+}

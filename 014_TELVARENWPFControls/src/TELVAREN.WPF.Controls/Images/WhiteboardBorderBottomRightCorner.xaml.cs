@@ -1,0 +1,14 @@
+using System.Windows.Controls;
+using System.Windows;
+using TELVAREN.WPF.Controls.Interfaces;
+
+namespace TELVAREN.WPF.Controls.Images
+{
+	public partial class WhiteboardBorderBottomRightCorner : UserControl
+	{
+		public WhiteboardBorderBottomRightCorner()
+		{
+			this.InitializeComponent();
+		}
+	}
+}
