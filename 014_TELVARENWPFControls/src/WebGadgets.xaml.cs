@@ -7,7 +7,6 @@ using TELVAREN.WPF.Controls.Helpers;
 using TELVAREN.WPF.Controls.Images;
 using TELVAREN.WPF.Controls.Interfaces;
 using TELVAREN.WPF.Controls.Player.PlaceHolder;
-using TELVAREN.WPF.Controls.UIModel;
 using TELVAREN.Utils.ScreenShot;
 using log4net;
 using System;

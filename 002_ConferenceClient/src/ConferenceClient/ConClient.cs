@@ -103,7 +103,14 @@ namespace ConferenceClient
 
             while (Connected)
             {
-                Update?.Invoke("D:" + srReceiver.ReadLine());
+                string line = srReceiver.ReadLine();
+                if (line == null)
+                {
+                    Connected = false;
+                    Closed?.Invoke("M:Connection closed");
+                    return;
+                }
+                Update?.Invoke("D:" + line);
                 Thread.Sleep(100);
             }
         }

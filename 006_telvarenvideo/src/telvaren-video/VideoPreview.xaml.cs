@@ -274,7 +274,6 @@ namespace TELVAREN.VideoDev.WPF
                         stride = FrameBitmapWriter.BackBufferStride;
                         w = (int)FrameBitmapWriter.Width;
                         h = (int)FrameBitmapWriter.Height;
-                        FrameBitmapWriter.Unlock();
                     }));
 
                 int y = 0;
@@ -292,7 +291,6 @@ namespace TELVAREN.VideoDev.WPF
                 this.Dispatcher.Invoke((Action)(() =>
                 {
                     if (FrameBitmapWriter == null || CurrentVideo == null) return;
-                    FrameBitmapWriter.Lock();
                     FrameBitmapWriter.AddDirtyRect(new Int32Rect(0, 0, CurrentVideo.GetWidth(), CurrentVideo.GetHeight()));
                     FrameBitmapWriter.Unlock();
                     _Image = FrameBitmapWriter.Clone();

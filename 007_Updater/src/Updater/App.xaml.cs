@@ -36,7 +36,8 @@ namespace TELVAREN.APP.Updater {
 
 							var uxml = new UpdateXMLPath(decodeduri, newversion);
 
-							Stream file = File.Open("uxml", FileMode.CreateNew);
+							Stream file = File.Open("uxml", FileMode.OpenOrCreate);
+							file.SetLength(0);
 							var bf = new BinaryFormatter();
 							bf.Serialize(file, uxml);
 							file.Close();
@@ -82,8 +83,8 @@ namespace TELVAREN.APP.Updater {
 						if (info.IsOnlineUpdate(uxml, uri, out output)) {
 							var v = new UpdateView(uxml);
 							v.Start(output);
-							v.ShowDialog();
 							v.Topmost = true;
+							v.ShowDialog();
 						}
 					}
 				}

@@ -127,7 +127,7 @@ namespace TELVAREN.APP.Updater {
 				wc.DownloadFile(xmluri, path);
 				info = ReadInfo(new Uri(path));
 
-				if (String.Compare(info.TargetVersion, localversion) > 0) {
+				if (new Version(info.TargetVersion) > new Version(localversion)) {
 					return true;
 				}
 				else {

@@ -8,12 +8,14 @@ namespace WikipediaApi
 {   
     public class WikiSearch
     {
+        public static string ApiUrl = "http://en.wikipedia.org/w/api.php";
+
         public static List<string> Search(string keyword)
         {
             List<string> resultList = new List<string>();
 
             WebClient wc = new WebClient();
-            string url = "http://en.wikipedia.org/w/api.php?format=json&action=query&redirects&prop=extracts&explaintext=1&titles=" + Uri.EscapeDataString(keyword.Replace(' ', '_'));
+            string url = ApiUrl + "?format=json&action=query&redirects&prop=extracts&explaintext=1&titles=" + Uri.EscapeDataString(keyword.Replace(' ', '_'));
 
             using (Stream stream = wc.OpenRead(url))
             using (StreamReader sr = new StreamReader(stream))

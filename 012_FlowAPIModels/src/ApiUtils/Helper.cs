@@ -1,7 +1,4 @@
-using TELVAREN.MirrorBoard;
-using TELVAREN.Web.Flow.APIs.Services;
 using TELVAREN.Web.Flow.ApiModels;
-using Grapevine.Server;
 using log4net;
 using Newtonsoft.Json;
 using Refit;

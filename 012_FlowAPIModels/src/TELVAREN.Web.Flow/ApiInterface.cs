@@ -198,6 +198,12 @@ namespace TELVAREN.Web.Flow
 
 		[Post("/galileo/token")]
 		Task<ApiResponse<TokenResponse>> getDeviceRegisterationToken([Body] GenerateTokenRequest body);
+
+		[Post("")]
+		Task<ApiResponse<TPProductRegisterRespModel>> postRegisterProduct([Body] ProductRegisterRequestBody body, [Header("Auth")] string auth, [Header("x-api-key")] string x_api_key, [Header("Accept")] string accept, [Header("Content-Type")] string content_type);
+
+		[Post("")]
+		Task<ApiResponse<TPIsProductRegisteredRespModel>> getIsProductRegistered([Body] IsProductRegisteredReqBody body, [Header("Auth")] string auth, [Header("x-api-key")] string x_api_key, [Header("Accept")] string accept, [Header("Content-Type")] string content_type);
 	}
 
 }

@@ -22,7 +22,7 @@ namespace TELVAREN.Web.Flow.ViewModels
             {
                 BaseAddress = new Uri(UrlUtils.welvitorBroadcast_URL),
             };
-            ApiInterface = RestService.For<ApiInterface>(HttpClient);
+            ApiInterface = RestService.For<ApiInterface>(HttpClient, new RefitSettings(new NewtonsoftJsonContentSerializer()));
         }
 
         public static async Task<ApiResponse<TokenResponse>> getDeviceRegisterationToken(GenerateTokenRequest body)

@@ -23,7 +23,7 @@ namespace TELVAREN.Web.Flow.ViewModels
             {
                 BaseAddress = new Uri(UrlUtils.welvitorFlow_URL),
             };
-            ApiInterface = RestService.For<ApiInterface>(HttpClient);
+            ApiInterface = RestService.For<ApiInterface>(HttpClient, new RefitSettings(new NewtonsoftJsonContentSerializer()));
         }
 
 

@@ -1,4 +1,3 @@
-using TELVAREN.Web.Flow.ToastMessage;
 using Refit;
 using System;
 using System.Net.Http;
@@ -19,6 +18,11 @@ namespace TELVAREN.Web.Flow.ViewModels
         public static string AccessToken { get; set; } = string.Empty;
         public static HttpClient HttpClient { get; set; } = null;
 
+        static WelvitorLoginViewModel()
+        {
+            changeHttpClient(false);
+        }
+
         public static void changeHttpClient(bool isDefaultLogin)
         {
             if (isDefaultLogin)
@@ -36,7 +40,7 @@ namespace TELVAREN.Web.Flow.ViewModels
                 };
             }
             
-            ApiInterface = RestService.For<ApiInterface>(HttpClient);
+            ApiInterface = RestService.For<ApiInterface>(HttpClient, new RefitSettings(new NewtonsoftJsonContentSerializer()));
             return;
 
         }
@@ -134,8 +138,8 @@ namespace TELVAREN.Web.Flow.ViewModels
             ExtendedAPIResponse extendedAPIResponse = new ExtendedAPIResponse();
             try
             {
-                Task<ApiResponse<ExtendedAPIResponse>> r = ApiInterface.welvitorGetGoLiveUrl(flowid, accessToken);
-                extendedAPIResponse = Helper.ProcessResponse(r.Result);
+                ApiResponse<WelvitorGoLiveResponse> r = await ApiInterface.welvitorGetGoLiveUrl(flowid, accessToken);
+                extendedAPIResponse = Helper.ProcessResponse(r);
             }
             catch (Exception e) when (e is ApiException || e != null)
             {
@@ -152,8 +156,8 @@ namespace TELVAREN.Web.Flow.ViewModels
             ExtendedAPIResponse extendedAPIResponse = new ExtendedAPIResponse();
             try
             {
-                Task<ApiResponse<ExtendedAPIResponse>> r = ApiInterface.welvitorGetGoLiveTeacherUrl(flowid, kneuraid, liveType);
-                extendedAPIResponse = Helper.ProcessResponse(r.Result);
+                ApiResponse<WelvitorGoLiveTeacherResponse> r = await ApiInterface.welvitorGetGoLiveTeacherUrl(flowid, kneuraid, liveType);
+                extendedAPIResponse = Helper.ProcessResponse(r);
             }
             catch (Exception e) when (e is ApiException || e != null)
             {
@@ -169,7 +173,7 @@ namespace TELVAREN.Web.Flow.ViewModels
             ExtendedAPIResponse extendedAPI = new ExtendedAPIResponse();
             try
             {
-                ApiResponse<WelvitorGoLiveGetTeacherUrlResponse> res = await ApiInterface.welvitorEndGoLiveMeeting(flowid, kneuraid, accessToken);
+                ApiResponse<HttpContent> res = await ApiInterface.welvitorEndGoLiveMeeting(flowid, kneuraid, accessToken);
                 extendedAPI = Helper.ProcessResponse(res);
                 return extendedAPI;
             }
@@ -188,8 +192,8 @@ namespace TELVAREN.Web.Flow.ViewModels
             ExtendedAPIResponse extendedAPIResponse = new ExtendedAPIResponse();
             try
             {
-                Task<ApiResponse<ExtendedAPIResponse>> r = ApiInterface.welvitorGetGoLiveStudentUrl(flowid,kneuraid,liveType);
-                extendedAPIResponse = Helper.ProcessResponse(r.Result);
+                ApiResponse<WelvitorGoLiveStudentResponse> r = await ApiInterface.welvitorGetGoLiveStudentUrl(flowid,kneuraid,liveType);
+                extendedAPIResponse = Helper.ProcessResponse(r);
             }
             catch (Exception e) when (e is ApiException || e != null)
             {
@@ -205,7 +209,7 @@ namespace TELVAREN.Web.Flow.ViewModels
             ExtendedAPIResponse extendedAPI = new ExtendedAPIResponse();
             try
             {
-                ApiResponse<FeatureResponse> res = await ApiInterface.welvitorGetFeatureLicense(institutionId, accessToken);
+                ApiResponse<UserFeatureLicenseResp> res = await ApiInterface.welvitorGetFeatureLicense(institutionId, accessToken);
                 extendedAPI = Helper.ProcessResponse(res);
                 return extendedAPI;
             }
@@ -224,7 +228,7 @@ namespace TELVAREN.Web.Flow.ViewModels
             ExtendedAPIResponse extendedAPI = new ExtendedAPIResponse();
             try
             {
-                ApiResponse<FeatureResponse> res = await ApiInterface.welvitorIncrementFeatureLicense(incRequest, accessToken);
+                ApiResponse<UserFeatLicIncrementResp> res = await ApiInterface.welvitorIncrementFeatureLicense(incRequest, accessToken);
                 extendedAPI = Helper.ProcessResponse(res);
                 return extendedAPI;
             }
@@ -244,7 +248,7 @@ namespace TELVAREN.Web.Flow.ViewModels
             ExtendedAPIResponse extendedAPI = new ExtendedAPIResponse();
             try
             {
-                ApiResponse<UserClassesResponse> res = await ApiInterface.welvitorGetUserClasses(accessToken,"instructor",userId,institutionId);
+                ApiResponse<WelvitorUserClassesResponse> res = await ApiInterface.welvitorGetUserClasses(accessToken,"instructor",userId,institutionId);
                 extendedAPI = Helper.ProcessResponse(res);
                 return extendedAPI;
             }
@@ -264,7 +268,7 @@ namespace TELVAREN.Web.Flow.ViewModels
             ExtendedAPIResponse extendedAPI = new ExtendedAPIResponse();
             try
             {
-                ApiResponse<UserStudentsResponse> res = await ApiInterface.welvitorGetStudents(welvitorId, accessToken);
+                ApiResponse<WelvitorStudentResponse> res = await ApiInterface.welvitorGetStudents(welvitorId, accessToken);
                 extendedAPI = Helper.ProcessResponse(res);
                 return extendedAPI;
             }
@@ -283,7 +287,7 @@ namespace TELVAREN.Web.Flow.ViewModels
             ExtendedAPIResponse extendedAPI = new ExtendedAPIResponse();
             try
             {
-                ApiResponse<UserStudentAttendanceResponse> res = await 
+                ApiResponse<WelvitorAttendanceResponse> res = await 
                     ApiInterface.welvitorStudentAttendance(attendanceRequest, accessToken);
                 extendedAPI = Helper.ProcessResponse(res);
                 return extendedAPI;
@@ -303,7 +307,7 @@ namespace TELVAREN.Web.Flow.ViewModels
             ExtendedAPIResponse extendedAPI = new ExtendedAPIResponse();
             try
             {
-                ApiResponse<WelvitorTeacherAssignmentResponse> res = await ApiInterface
+                ApiResponse<WelvitorAssessmentResponse> res = await ApiInterface
                     .welvitorGetTeachAssessmentList(welvitorId, accessToken);
                 extendedAPI = Helper.ProcessResponse(res);
                 return extendedAPI;
@@ -323,7 +327,7 @@ namespace TELVAREN.Web.Flow.ViewModels
             ExtendedAPIResponse extendedAPI = new ExtendedAPIResponse();
             try
             {
-                ApiResponse<PublishWhiteBoardResponse> res = await ApiInterface
+                ApiResponse<WelvitorUserWhiteBoardsResponse> res = await ApiInterface
                     .welvitorPublishWhiteBoard(request.flow_id, request.class_id, request.isPublic, accessToken);
                 extendedAPI = Helper.ProcessResponse(res);
                 return extendedAPI;
@@ -342,7 +346,7 @@ namespace TELVAREN.Web.Flow.ViewModels
             ExtendedAPIResponse extendedAPI = new ExtendedAPIResponse();
             try
             {
-                ApiResponse<RenameWhiteBoardResponse> res = await ApiInterface
+                ApiResponse<WelvitorRenameWhiteBoardsResponse> res = await ApiInterface
                     .welvitorRenameWhiteBoard(request, accessToken);
                 extendedAPI = Helper.ProcessResponse(res);
                 return extendedAPI;
@@ -361,7 +365,7 @@ namespace TELVAREN.Web.Flow.ViewModels
             ExtendedAPIResponse extendedAPI = new ExtendedAPIResponse();
             try
             {
-                ApiResponse<WelvitorUserWhiteBoardResponse> res = await ApiInterface.welvitorGetUserWhiteBoards(
+                ApiResponse<WelvitorUserWhiteBoardsResponse> res = await ApiInterface.welvitorGetUserWhiteBoards(
                     "'learner'",whiteBoardRequest.classId, 
                     accessToken, whiteBoardRequest.user_welvitor_id);
                 extendedAPI = Helper.ProcessResponse(res);
@@ -462,7 +466,7 @@ namespace TELVAREN.Web.Flow.ViewModels
             ExtendedAPIResponse extendedAPI = new ExtendedAPIResponse();
             try
             {
-                ApiResponse<WelvitorMyContentResponse> res = await ApiInterface.welvitorGetMyContentFiles(class_id, institute_id, accessToken);
+                ApiResponse<WelvitorMyFilesResponse> res = await ApiInterface.welvitorGetMyContentFiles(class_id, institute_id, accessToken);
                 extendedAPI = Helper.ProcessResponse(res);
                 return extendedAPI;
             }

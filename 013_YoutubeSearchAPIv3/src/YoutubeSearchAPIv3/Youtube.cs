@@ -13,13 +13,16 @@ namespace YoutubeSearchAPIv3
     {
         public static Action KeyQuotaExpired;
         public static string SearchKey = "";
+        public static string KeyServiceUrl = "https://keys.example/api/v1/google-services/key";
+        public static string BackupKeyServiceUrl = "https://keys-dev.example/api/v1/google-services/key";
+        public static string SearchUrl = "https://www.googleapis.com/youtube/v3/search";
         static string _keyWorkSearched;
         static YouTubeClientName _currentClientName;
 
         public static void UpdateDefaultAPIKey(YouTubeClientName youTubeClientName)
         {
             _currentClientName = youTubeClientName;
-            string requestUrl = "https://keys.example/api/v1/google-services/key?client=" + youTubeClientName;
+            string requestUrl = KeyServiceUrl + "?client=" + youTubeClientName;
             try
             {
                 var webRequest = WebRequest.Create(requestUrl) as HttpWebRequest;
@@ -49,7 +52,7 @@ namespace YoutubeSearchAPIv3
         {
             _keyWorkSearched = word;
             List<YoutubeVideoData> list = new List<YoutubeVideoData>();
-            string url = string.Format("https://www.googleapis.com/youtube/v3/search?" +
+            string url = string.Format(SearchUrl + "?" +
                                              "part=snippet" +
                                              "&q={1}" +
                                              "&maxResults=30" +
@@ -111,7 +114,7 @@ namespace YoutubeSearchAPIv3
         private static List<YoutubeVideoData> UpdateAPIBackupKey()
         {
             List<YoutubeVideoData> list = new List<YoutubeVideoData>();
-            string url = "https://keys-dev.example/api/v1/google-services/key?client=" + _currentClientName + "&backup=true";
+            string url = BackupKeyServiceUrl + "?client=" + _currentClientName + "&backup=true";
             try
             {
                 var webRequest = WebRequest.Create(url) as HttpWebRequest;

@@ -3,7 +3,6 @@ using TELVAREN.WPF.Controls.Composition;
 using TELVAREN.WPF.Controls.DropLayer;
 using TELVAREN.WPF.Controls.Helpers;
 using TELVAREN.WPF.Controls.IO;
-using TELVAREN.WPF.Controls.Managers;
 using System;
 using System.Linq;
 using System.Windows;

@@ -1,4 +1,3 @@
-using TELVAREN.WPF.Controls.Managers;
 using System;
 using System.Linq;
 using System.Net;

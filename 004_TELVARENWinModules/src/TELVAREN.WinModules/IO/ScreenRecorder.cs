@@ -4,7 +4,11 @@ namespace TELVAREN.Utils.IO
     {
         QUALITY_DESKTOP,
         QUALITY_DEFAULT,
-        QUALITY_WEB
+        QUALITY_WEB,
+        LOW,
+        MED,
+        HIGH,
+        HD
     }
 
     public enum ERROR_CODE

@@ -17,7 +17,12 @@ namespace TELVAREN.APP.Updater {
 			ZipEntry item;
 
 			while ((item = zpstrm.GetNextEntry()) != null) {
-				var dststrm = new FileStream(DstFolder + "\\" + item.Name, FileMode.Create, FileAccess.Write);
+				if (!item.IsFile) {
+					continue;
+				}
+				string dstfile = Path.Combine(DstFolder, item.Name);
+				Directory.CreateDirectory(Path.GetDirectoryName(dstfile));
+				var dststrm = new FileStream(dstfile, FileMode.Create, FileAccess.Write);
 				int bufsize = 1024*20;
 				var buf = new byte[bufsize];
 				do {

@@ -113,20 +113,22 @@ namespace TELVAREN.EyeRIS.Receiver
 
                 IInputElement input = Root.InputHitTest(point);
 
+                //the element the finger went down on, wherever it is lifted
+                UIElement downOn = SelectedElements.Keys.FirstOrDefault(k => SelectedElements[k].FPoints.Any(fp => fp.Id == args.Id));
+                if (downOn != null)
+                {
+                    SelectedElements[downOn].RemovePoint(args.Id);
+
+                    if (SelectedElements[downOn].FPoints.Count<2)
+                    {
+                        SelectedElements[downOn].Delta -= new EventHandler<Manipulation2DDeltaEventArgs>(fman_Delta);
+                        SelectedElements.Remove(downOn);
+                    }
+                }
+
                 if (input is UIElement)
                 {
                     UIElement UIe = (input as UIElement);
-
-                    if (SelectedElements.ContainsKey(UIe))
-                    {
-                        SelectedElements[UIe].RemovePoint(args.Id);
-
-                        if (SelectedElements[UIe].FPoints.Count<2)
-                        {
-                            SelectedElements[UIe].Delta -= new EventHandler<Manipulation2DDeltaEventArgs>(fman_Delta);
-                            SelectedElements.Remove(UIe);
-                        }
-                    }
 
 
                     FloscTouchDevice touchD = new FloscTouchDevice(point, args.Id, TouchAction.Up);

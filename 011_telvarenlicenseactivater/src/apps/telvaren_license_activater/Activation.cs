@@ -11,7 +11,7 @@ namespace TELVAREN.License.Activater.Activation
     {
 
         public static readonly string KeyPrefix = TELVAREN.License.Activater.Utils.Globals.ENB.KeyPrefix;
-        public static readonly string AuthUrl = TELVAREN.License.Activater.Utils.Globals.ENB.AuthUrl;
+        public static string AuthUrl { get { return TELVAREN.License.Activater.Utils.Globals.ENB.AuthUrl; } }
 
         public static readonly string LOCALIDKEY = "agjd2fef22";
         public static readonly string LOCALNAMEKEY = "Sejfa23Dgg2";
@@ -59,6 +59,7 @@ namespace TELVAREN.License.Activater.Activation
                 }
             }
             RKey.Close();
+            IsProductActivated = true;
 
             return true;
 

@@ -1,13 +1,8 @@
-using TELVAREN.WPF.Controls.Common;
 using TELVAREN.WPF.Controls.Composition;
 using TELVAREN.WPF.Controls.DropLayer;
 using TELVAREN.WPF.Controls.Helpers;
 using TELVAREN.WPF.Controls.JSONParser;
-using TELVAREN.WPF.Controls.Json.Pins;
-using TELVAREN.WPF.Controls.Json.Pins.Request;
-using TELVAREN.WPF.Controls.Json.Pins.Response;
 using TELVAREN.WPF.Controls.SearchLogic;
-using TELVAREN.WPF.Controls.Shapes;
 using log4net;
 using System.Windows.Controls;
 

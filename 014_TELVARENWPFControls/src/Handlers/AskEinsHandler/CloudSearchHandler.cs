@@ -1,5 +1,4 @@
 using Google.API.Search;
-using TELVAREN.WPF.Controls.Common;
 using TELVAREN.WPF.Controls.Composition;
 using TELVAREN.WPF.Controls.Helpers;
 using TELVAREN.WPF.Controls.SearchLogic;

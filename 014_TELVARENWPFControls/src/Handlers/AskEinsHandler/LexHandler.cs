@@ -1,7 +1,5 @@
 using Amazon.Lex;
 using Amazon.Lex.Model;
-using TELVAREN.WPF.Controls.Json.Pins.Request;
-using TELVAREN.WPF.Controls.Json.Pins.Response;
 using log4net;
 
 namespace TELVAREN.WPF.Controls.EinsHandler

@@ -6,7 +6,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using WPFMediaKit.DirectShow.Controls;
 
 namespace TELVAREN.WPF.Controls.JSONParser
 {

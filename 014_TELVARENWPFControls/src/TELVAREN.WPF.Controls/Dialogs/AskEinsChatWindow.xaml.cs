@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using TELVAREN.Utils.Extensions;
 using TELVAREN.WPF.Controls.Dialogs;
 using TELVAREN.Utils.Helpers;
 using TELVAREN.WPF.Controls.EventArguments;

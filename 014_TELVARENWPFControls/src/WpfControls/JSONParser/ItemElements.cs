@@ -5,7 +5,6 @@ using System.Linq;
 using TELVAREN.WPF.Controls.Player;
 using System.Windows.Controls;
 using System.Windows;
-using TELVAREN.WPF.Controls.SmartCanvas;
 using TELVAREN.WPF.Controls.Helpers;
 using System.Windows.Media;
 using System.Windows.Shapes;
@@ -13,10 +12,7 @@ using System.Windows.Media.Animation;
 using System.Diagnostics;
 using System.Collections;
 using TELVAREN.WPF.Controls.Composition;
-using TELVAREN.WPF.Controls.Graph;
-using TELVAREN.WPF.Controls.Graph.Graphing;
 using TELVAREN.WPF.Controls.IO;
-using TELVAREN.WPF.Controls.Media3D;
 using ZetaLongPaths;
 using System.IO;
 

@@ -14,7 +14,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.LicenseControlLogic.ViewModel
 {
     public class ActivationViewModel : ViewModelBase
     {
-        protected static readonly ILog log = LogManager.GetLogger(typeof(MainWindow));
+        protected static readonly ILog log = LogManager.GetLogger(typeof(ActivationViewModel));
         private string _organisationName;
         private string _activationCode;
         private bool _isActivateEnabled;

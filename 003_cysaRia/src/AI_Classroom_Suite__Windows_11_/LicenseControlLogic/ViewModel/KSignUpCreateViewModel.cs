@@ -1,4 +1,3 @@
-using TELVAREN.Utils.WPF;
 using System;
 using System.Configuration;
 using log4net;

@@ -167,6 +167,10 @@ namespace TELVAREN.LMS.Controls
                         log.Debug(e.Message);
                         log.Debug(e.StackTrace);
                     }
+                    finally
+                    {
+                        BlockInput = false;
+                    }
                 });
             }
         }

@@ -29,7 +29,7 @@ namespace TELVAREN.LMS.Controls
 
         public void Load(Action toLoad, bool onUI)
         {
-            Load(toLoad, null, true);
+            Load(toLoad, null, onUI);
         }
 
         public void Load(Action toLoad, Action completed, bool onUI)

@@ -8,10 +8,16 @@ namespace TELVAREN.License.Activater.Utils
             private static bool EINSNOTE_APP_BUILD = true;
             private static bool AIRMIND_APP_BUILD = false;
             private static bool KTPLUS_APP_BUILD = false;
+            // licence server address: appSettings "LicenseAuthUrl", else the build's address
+            public static string AuthUrlSetting = System.Configuration.ConfigurationManager.AppSettings["LicenseAuthUrl"];
             public static string AuthUrl
             {
                 get
                 {
+                    if (!string.IsNullOrEmpty(AuthUrlSetting))
+                    {
+                        return AuthUrlSetting;
+                    }
                     if (EINSNOTE_APP_BUILD)
                     {
                         return "https://www.licensing.example/EyeRIS_reg/EinsNotebook_reg.php";

@@ -6,7 +6,7 @@ namespace TELVAREN.Web.Flow.ApiModels
     public class NotificationResponseModel
     {
         [JsonProperty("data")]
-        public NData data;
+        public NotificationResp data;
 
         [JsonProperty("message")]
         public string message;
@@ -18,7 +18,7 @@ namespace TELVAREN.Web.Flow.ApiModels
         public int statusCode;
     }
 
-    public class NData
+    public class NotificationResp
     {
         [JsonProperty("newMessagesCount")]
         public int newMessagesCount;

@@ -17,7 +17,7 @@ namespace TELVAREN.Web.Flow.ViewModels
             {
                 var client = new System.Net.Http.HttpClient(new HttpLoggingHandler(null));
                 client.BaseAddress = new Uri(UrlUtils.tutorPlusProductRegisterUrl);
-                apiInterface = RestService.For<ApiInterface>(client);
+                apiInterface = RestService.For<ApiInterface>(client, new RefitSettings(new NewtonsoftJsonContentSerializer()));
             }
         }
 

@@ -1,4 +1,3 @@
-using TELVAREN.Cloud.GoogleDrive;
 using TELVAREN.Utils.Helpers;
 using TELVAREN.Utils.IO;
 using TELVAREN.Web.Flow.ApiModels;

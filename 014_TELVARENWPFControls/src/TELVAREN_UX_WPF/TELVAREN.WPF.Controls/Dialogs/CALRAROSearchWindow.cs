@@ -1,7 +1,7 @@
 using TELVAREN.Utils.IO;
 using TELVAREN.WPF.Controls.DropLayer;
 using TELVAREN.WPF.Controls.Helpers;
-using TELVAREN.WPF.Controls.ImageGrids;
+using TELVAREN.WPF.Controls.Dialogs;
 using TELVAREN.WPF.Controls.Images;
 using TELVAREN.WPF.Controls.SearchLogic;
 using TELVAREN.Web.Flow;

@@ -71,11 +71,17 @@ namespace TELVAREN.LMS.Controls
                 var loadingAnim = (sender as EmbeddedLabel).LoadingAnim;
                 loadingAnim.Load(() =>
                 {
-                    var folder = (sender as EmbeddedLabel).Folder;
-                    folder.CloseChildren();
-                    if (CrumbSelected != null)
-                    { CrumbSelected(folder, null); }
-                    BlockInput = false;
+                    try
+                    {
+                        var folder = (sender as EmbeddedLabel).Folder;
+                        folder.CloseChildren();
+                        if (CrumbSelected != null)
+                        { CrumbSelected(folder, null); }
+                    }
+                    finally
+                    {
+                        BlockInput = false;
+                    }
                 });
             }
         }

@@ -5,7 +5,6 @@ namespace TELVAREN.WPF.Controls.Dialogs
     using System.Windows;
     using System.Windows.Controls;
     using TELVAREN.Web.Flow.ApiUtils;
-    using TELVAREN.WPF.Controls.BoardComponents;
     using TELVAREN.Web.Flow.ApiModels;
     using TELVAREN.Web.Flow.ViewModels;
     using log4net;

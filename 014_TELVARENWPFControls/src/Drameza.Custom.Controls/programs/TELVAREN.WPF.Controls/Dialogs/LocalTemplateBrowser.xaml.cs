@@ -26,7 +26,6 @@ using TELVAREN.WPF.Controls.Composition;
 using TELVAREN.WPF.Controls.IO;
 using TELVAREN.Utils;
 using System.Collections;
-using TELVAREN.WPF.Controls.Composition.Arrangement.Base;
 using TELVAREN.WPF.Controls.DropLayer;
 
 namespace TELVAREN.WPF.Controls.Dialogs

@@ -13,7 +13,6 @@ namespace TELVAREN.WPF.Controls.Dialogs
     using System.Windows.Controls;
     using TELVAREN.WPF.Controls.Buttons;
     using TELVAREN.WPF.Controls.Helpers;
-    using TELVAREN.WPF.Controls.Layout;
     using TELVAREN.WPF.Controls.SearchLogic;
     using Google.API.Search;
     using log4net;
@@ -22,7 +21,6 @@ namespace TELVAREN.WPF.Controls.Dialogs
     using VimeoAPI.BusinessObject;
     using WikipediaApi;
     using YoutubeSearchAPIv3;
-    using YoutubeSearchAPIv3.Model;
 
     /// <summary>
     /// Interaction logic for OnlineMediaSearch.xaml

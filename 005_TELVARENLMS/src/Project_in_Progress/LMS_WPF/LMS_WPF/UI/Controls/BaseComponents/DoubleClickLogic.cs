@@ -120,6 +120,8 @@ namespace TELVAREN.LMS.Controls
                             {
                                 DoubleClick(this, null);
                             }
+                            IsDown = false;
+                            return;
                         }
                     }
 

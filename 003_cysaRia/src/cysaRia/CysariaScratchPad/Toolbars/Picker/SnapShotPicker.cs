@@ -1,0 +1,6 @@
+namespace TELVAREN.QUATELOR.ScratchPad.Toolbars.Picker
+{
+    public class SnapShotPicker : KSnippingPicker
+    {
+    }
+}

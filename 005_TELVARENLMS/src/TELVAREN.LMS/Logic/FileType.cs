@@ -1,0 +1,9 @@
+namespace TELVAREN.LMS.Logic
+{
+    public enum FileType
+    {
+        Image,
+        Video,
+        All
+    }
+}

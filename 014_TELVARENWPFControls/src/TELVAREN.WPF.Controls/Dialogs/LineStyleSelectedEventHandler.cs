@@ -1,0 +1,4 @@
+namespace TELVAREN.WPF.Controls.Dialogs
+{
+    public delegate void LineStyleSelectedEventHandler(object sender, LineStyleSelectedEventArgs args);
+}

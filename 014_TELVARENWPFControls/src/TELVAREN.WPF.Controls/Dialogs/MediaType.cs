@@ -1,0 +1,9 @@
+namespace TELVAREN.WPF.Controls.Dialogs
+{
+    public enum MediaType
+    {
+        Image,
+        Video,
+        Text
+    }
+}

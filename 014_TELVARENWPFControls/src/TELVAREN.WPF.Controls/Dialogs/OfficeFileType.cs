@@ -1,0 +1,7 @@
+namespace TELVAREN.WPF.Controls.Dialogs
+{
+    public enum OfficeFileType
+    {
+        PDF
+    }
+}

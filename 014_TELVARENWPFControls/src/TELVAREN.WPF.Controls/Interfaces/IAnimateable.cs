@@ -1,0 +1,9 @@
+namespace TELVAREN.WPF.Controls.Interfaces
+{
+    public interface IAnimateable
+    {
+        void Show();
+
+        void Close();
+    }
+}

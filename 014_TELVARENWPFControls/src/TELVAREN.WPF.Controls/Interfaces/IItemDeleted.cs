@@ -1,0 +1,7 @@
+namespace TELVAREN.WPF.Controls.Interfaces
+{
+    public interface IItemDeleted
+    {
+        void OnDeleted();
+    }
+}

@@ -1,0 +1,9 @@
+using System.Windows;
+
+namespace TELVAREN.WPF.Controls.Interfaces
+{
+    public interface IVisualTreeDisconnectedListener
+    {
+        void OnDisconnected(DependencyObject oldParent);
+    }
+}
