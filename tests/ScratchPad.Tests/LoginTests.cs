@@ -103,7 +103,7 @@ namespace ScratchPad.Tests
             }
 
             Assert.True(qr.Task.IsCompleted);
-            Assert.Equal(Loopback.Server.Url + "device/123456", qr.Task.Result);
+            Assert.Equal(Loopback.Server.Url + "device/123456", await qr.Task);
         }
 
         [Fact]

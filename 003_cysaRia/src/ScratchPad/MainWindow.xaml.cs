@@ -1,31 +1,23 @@
 using CefSharp;
 using TELVAREN.QUATELOR.ScratchPad;
-using TELVAREN.QUATELOR.ScratchPad.Catalog;
 using TELVAREN.QUATELOR.ScratchPad.Composition;
 using TELVAREN.QUATELOR.ScratchPad.Composition.EventArguments;
 using TELVAREN.QUATELOR.ScratchPad.EventManager;
 using TELVAREN.QUATELOR.ScratchPad.Helpers;
 using TELVAREN.QUATELOR.ScratchPad.Language;
-using TELVAREN.QUATELOR.ScratchPad.Media;
-using TELVAREN.QUATELOR.ScratchPad.Properties;
 using TELVAREN.QUATELOR.ScratchPad.Toolbars;
 using TELVAREN.QUATELOR.ScratchPad.Toolbars.Handler;
 using TELVAREN.QUATELOR.ScratchPad.Toolbars.Handler.EventArguments;
-using TELVAREN.QUATELOR.ScratchPad.Toolbars.Handler.Ink;
 using TELVAREN.QUATELOR.ScratchPad.UndoRedo;
 using TELVAREN.QUATELOR.ScratchPad.UndoRedo.Commands;
 using TELVAREN.QUATELOR.ScratchPad.Widgets.Controls.EventArguments;
 using TELVAREN.QUATELOR.ScratchPad.Widgets.Menu;
 using TELVAREN.QUATELOR.ScratchPad.Widgets.Menu.EventArguments;
 using TELVAREN.QUATELOR.ScratchPad.Widgets.Tools;
-using TELVAREN.QUATELOR.ScratchPad.Widgets.Zoomer;
-using TELVAREN.QUATELOR.Utility;
 using TELVAREN.Utils;
 using TELVAREN.Utils.Helpers;
 using TELVAREN.WPF.Controls;
 using TELVAREN.WPF.Controls.Composition;
-using TELVAREN.WPF.Controls.Composition.EventArguments;
-using TELVAREN.WPF.Controls.DrawingSheet;
 using TELVAREN.WPF.Controls.DropLayer;
 using TELVAREN.WPF.Controls.Dialogs;
 using TELVAREN.WPF.Controls.Dialogs.EventArguments;
@@ -55,19 +47,14 @@ using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
 using Control = System.Windows.Controls.Control;
-using TELVAREN.HardwareController.Controllers;
 using TELVAREN.License;
 using TELVAREN.Web.Flow.ApiModels;
-using SharpClipboard;
 using System.Windows.Ink;
 using System.Windows.Media.TextFormatting;
 using Color = System.Windows.Media.Color;
 using ColorConverter = System.Windows.Media.ColorConverter;
 using TELVAREN.Utils.IO;
-using TELVAREN.WPF.Controls.JSONParser.Models;
 using System.Web.UI;
-using TELVAREN.QUATELOR.ScratchPad.Widgets.KFeatures;
-using TELVAREN.QUATELOR.ScratchPad.Widgets.KFeatures.TextFeatures;
 
 namespace TELVAREN.QUATELOR.ScratchPad
 {
@@ -758,7 +745,7 @@ namespace TELVAREN.QUATELOR.ScratchPad
 			if (args.DroppedElement != null && args.DroppedElement is System.Windows.Shapes.Path
 				&& args.PathPoints != null && args.PathPoints.Count > 0)
 			{
-				AddStroke(args.PathPoints[0], args.DroppedElement);
+				AddStroke(args.PathPoints[0], args.DroppedElement, null, true);
 				ZPositionHelper.AdjustZOrder(args.DroppedElement, RelativeZPosition.Front);
 			}
 		}

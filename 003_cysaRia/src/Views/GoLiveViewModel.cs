@@ -11,7 +11,6 @@ using TELVAREN.QUATELOR.ScratchPad.UndoRedo.Commands;
 using log4net;
 
 using System.Windows.Threading;
-using TELVAREN.Controls.VideoCapture;
 using TELVAREN.Web.Flow.ApiUtils;
 using TELVAREN.Web.Flow.ApiModels;
 

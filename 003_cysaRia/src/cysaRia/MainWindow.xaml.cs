@@ -21,23 +21,14 @@ using TELVAREN.Utils.IO;
 using TELVAREN.WPF.Controls;
 using TELVAREN.WPF.Controls.Dialogs;
 using TELVAREN.WPF.Controls.DropLayer;
-using TELVAREN.WPF.Controls.Forms;
-using TELVAREN.WPF.Controls.InkCanvasTools;
 using TELVAREN.WPF.Controls.IO;
 using TELVAREN.WPF.Controls.JSONParser;
 using TELVAREN.WPF.Controls.Player;
-using TELVAREN.WPF.Controls.ToolBar;
-using TELVAREN.WPF.Controls.VideoCalls;
-using TELVAREN.WPF.Controls.VideoCalls.Fbbb;
 using TELVAREN.Web.Flow;
 using TELVAREN.Web.Flow.ApiModels;
 using TELVAREN.Web.Flow.ViewModels;
 using CefSharp.Wpf;
-using TELVAREN.QUATELOR.ScratchPad.Widgets.VideoPlayer;
 using CefSharp;
-using TELVAREN.WPF.Controls.Viewbox;
-using TELVAREN.QUATELOR.ScratchPad.Notifications;
-using TELVAREN.IntelliSpace.Res.Widgets.Files;
 
 namespace TELVAREN.QUATELOR.ScratchPad
 {
@@ -201,7 +192,6 @@ namespace TELVAREN.QUATELOR.ScratchPad
         #endregion Create Lesson Plan Functionality
 
         #region Open document/image common helpers
-        KSelectDocImportType docImportTypeSelector;
         private void BottomMenu_ShowDocTypeChooser(object s, Tuple<string, FileTypes> args)
         {
             string path = args.Item1;
@@ -241,6 +231,13 @@ namespace TELVAREN.QUATELOR.ScratchPad
             dialogHolder.SetMainAreaChild(fileCtrl);
             TopGrid.Children.Add(dialogHolder);
             dialogHolder.Show();
+        }
+
+        private void UpdateLiveBoardFromPath(string path, FileTypes filetype, bool isLocalBoard)
+        {
+            FileTypes type;
+            object importedObj = FileImporter.Import(out type, path, DocImportType.ImportAsIs, this);
+            BottomMenu.Import(importedObj, type);
         }
         #endregion Open document/image common helpers
 

@@ -66,7 +66,7 @@ namespace TELVAREN.YoutubeDownloader
                             }));
                         }
 
-                        if (QualityList.Items.Count == 0)
+                        if ((int)Dispatcher.Invoke(new Func<int>(() => QualityList.Items.Count)) == 0)
                         {
 
                             Dispatcher.Invoke(new Action(() =>

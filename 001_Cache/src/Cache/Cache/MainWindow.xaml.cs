@@ -10,6 +10,8 @@ using System.Windows.Threading;
 
 using TELVAREN.LMS.Logic;
 using TELVAREN.LMS.Logic.Youtube;
+using DownloadProgressChangedEventArgs = System.Net.DownloadProgressChangedEventArgs;
+using DownloadProgressChangedEventHandler = System.Net.DownloadProgressChangedEventHandler;
 
 namespace TELVAREN.YoutubeDownloader
 {
@@ -18,6 +20,7 @@ namespace TELVAREN.YoutubeDownloader
         private bool IsPaused;
         private DateTime Stamp;
         private String DownloadPath;
+        private WebClient Client;
 
         public MainWindow()
         {
@@ -58,7 +61,7 @@ namespace TELVAREN.YoutubeDownloader
                             }));
                         }
 
-                        if(this.QualityList.Items.Count == 0)
+                        if((int)Dispatcher.Invoke(new Func<int>(() => this.QualityList.Items.Count)) == 0)
                         {
                             Dispatcher.Invoke((Action)(() =>
                             {                                
@@ -146,7 +149,7 @@ namespace TELVAREN.YoutubeDownloader
                     this.Close();
                 }
 
-                if (!args.Cancelled && args.Error == null && App.ThumbPath != null)
+                if (!args.Cancelled && args.Error == null && !string.IsNullOrEmpty(App.ThumbPath))
                 {
 
                     try
@@ -188,7 +191,7 @@ namespace TELVAREN.YoutubeDownloader
 
             Uri url = new Uri((this.QualityList.SelectedItem as YoutubeVideoInfo).DownloadUrl);
 
-            using (WebClient client = new WebClient())
+            using (WebClient client = Client = new WebClient())
             {
                 client.DownloadProgressChanged += new DownloadProgressChangedEventHandler(downloader_ProgressChanged);
                 client.DownloadFileCompleted += new AsyncCompletedEventHandler(downloader_DownloadCompleted);
@@ -211,7 +214,7 @@ namespace TELVAREN.YoutubeDownloader
 
         private void CancelBtn_Click(object sender, RoutedEventArgs e)
         {
-            Environment.Exit(0);
+            Client.CancelAsync();
         }
 
         private void OkBtn_Click(object sender, RoutedEventArgs e)

@@ -12,18 +12,15 @@ namespace TELVAREN.QUATELOR.ScratchPad
     using System.Windows.Media;
     using System.Windows.Media.Imaging;
 
-    using TELVAREN.Utils.ErrorTracker;
     using TELVAREN.Utils.IO;
     using TELVAREN.Web.Flow.ApiModels;
     using TELVAREN.Web.Flow.ApiUtils;
-    using TELVAREN.Web.Flow.SpecificExtensions;
     using TELVAREN.Web.Flow.ViewModels;
-    using TELVAREN.WPF.Controls.Awareness;
     using TELVAREN.WPF.Controls.Buttons;
     using TELVAREN.WPF.Controls.Composition;
     using TELVAREN.WPF.Controls.DropLayer;
     using TELVAREN.WPF.Controls.Helpers;
-    using TELVAREN.WPF.Controls.IO.FileImporter;
+    using TELVAREN.WPF.Controls.IO;
     using TELVAREN.WPF.Controls.Images;
     using TELVAREN.WPF.Controls.JSONParser;
     using TELVAREN.WPF.Controls.Player;

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Input;
 using System.Collections.Generic;
-using TELVAREN.QUATELOR.ScratchPad.Properties;
 using System.Windows.Media;
 using log4net;
 using System.Linq;

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Controls;
 using TELVAREN.WPF.Controls.Composition;
 using System.Windows;
-using TELVAREN.WPF.Controls.Shapes;
 using System.Windows.Ink;
 
 namespace TELVAREN.QUATELOR.ScratchPad.Widgets.Menu.EventArguments

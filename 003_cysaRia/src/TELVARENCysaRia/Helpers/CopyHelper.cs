@@ -8,8 +8,6 @@ using System.Windows.Markup;
 using System.IO;
 using System.Windows.Ink;
 using TELVAREN.WPF.Controls.Images;
-using TELVAREN.WPF.Controls.EditTools;
-using TELVAREN.WPF.Controls.TextBoxes.WPF;
 using TELVAREN.Utils.IO;
 using TELVAREN.WPF.Controls.Helpers;
 using log4net;

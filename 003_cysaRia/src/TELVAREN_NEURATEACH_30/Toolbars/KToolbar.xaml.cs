@@ -12,7 +12,6 @@ using TELVAREN.WPF.Controls.Dialogs;
 using TELVAREN.WPF.Controls.DropLayer;
 using TELVAREN.WPF.Controls.Helpers;
 using TELVAREN.WPF.Controls.Interfaces;
-using MessageBox = TELVAREN.WPF.Controls.Dialogs.MessageBox;
 
 namespace TELVAREN.QUATELOR.ScratchPad.Toolbars
 {

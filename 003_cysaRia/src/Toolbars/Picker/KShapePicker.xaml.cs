@@ -1,5 +1,4 @@
 using TELVAREN.QUATELOR.ScratchPad.DropLayer;
-using TELVAREN.QUATELOR.ScratchPad.Kinect;
 using TELVAREN.QUATELOR.ScratchPad.Toolbars.Picker.EventArguments;
 using System;
 using System.Windows;

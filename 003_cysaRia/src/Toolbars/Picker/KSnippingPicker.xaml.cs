@@ -1,7 +1,5 @@
 using TELVAREN.QUATELOR.ScratchPad.Helpers;
-using TELVAREN.QUATELOR.ScratchPad.Kinect;
 using TELVAREN.Utils.ScreenShot;
-using TELVAREN.Utils.SystemHelpers;
 using TELVAREN.WPF.Controls;
 using TELVAREN.WPF.Controls.Buttons;
 using TELVAREN.WPF.Controls.DropLayer;

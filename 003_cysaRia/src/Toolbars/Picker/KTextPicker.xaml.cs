@@ -1,15 +1,8 @@
-using TELVAREN.QUATELOR.ScratchPad.Drawing;
 using TELVAREN.QUATELOR.ScratchPad.Helpers;
-using TELVAREN.QUATELOR.ScratchPad.Kinect;
-using TELVAREN.QUATELOR.ScratchPad.StickyNotes;
-using TELVAREN.QUATELOR.ScratchPad.Tools;
-using TELVAREN.QUATELOR.ScratchPad.Tools.CircleMenu;
-using TELVAREN.QUATELOR.ScratchPad.Tools.Menu;
 using TELVAREN.WPF.Controls;
 using TELVAREN.WPF.Controls.Buttons;
 using TELVAREN.WPF.Controls.DropLayer;
 using TELVAREN.WPF.Controls.Helpers;
-using TELVAREN.WPF.Controls.Images.NMath;
 using log4net;
 using System;
 using System.Windows;

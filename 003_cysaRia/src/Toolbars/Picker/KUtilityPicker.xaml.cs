@@ -1,5 +1,4 @@
 using TELVAREN.QUATELOR.ScratchPad.Helpers;
-using TELVAREN.QUATELOR.ScratchPad.Tools.Curtain;
 using TELVAREN.WPF.Controls;
 using System;
 using System.Windows.Controls;

@@ -6,7 +6,6 @@ using TELVAREN.QUATELOR.ScratchPad.Helpers;
 using System.Windows.Controls;
 using System.Windows.Interop;
 using System;
-using TELVAREN.QUATELOR.ScratchPad.Properties;
 using System.Drawing.Imaging;
 using System.Media;
 

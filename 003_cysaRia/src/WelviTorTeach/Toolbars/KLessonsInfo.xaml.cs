@@ -1,9 +1,7 @@
 using CefSharp;
 using CefSharp.Wpf;
 using TELVAREN.QUATELOR.ScratchPad.Language;
-using TELVAREN.QUATELOR.ScratchPad.Toolbars.URateach;
 using TELVAREN.QUATELOR.ScratchPad.ViewModels;
-using TELVAREN.QUATELOR.ScratchPad.ViewModels.WelcomeWizard;
 using TELVAREN.Utils;
 using TELVAREN.Utils.IO;
 using TELVAREN.WPF.Controls.Dialogs;

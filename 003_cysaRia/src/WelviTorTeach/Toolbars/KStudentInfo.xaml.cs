@@ -1,7 +1,6 @@
 using CefSharp;
 using CefSharp.Wpf;
 using TELVAREN.QUATELOR.ScratchPad.Language;
-using TELVAREN.QUATELOR.ScratchPad.Toolbars.URateach;
 using TELVAREN.QUATELOR.ScratchPad.ViewModels;
 using TELVAREN.Utils;
 using TELVAREN.Utils.IO;

@@ -92,7 +92,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.Toolbars
                 return;
             }
             ShowOrHideLoadingEvent(this,new LoadingModel { IsLoading = true });
-            HttpResponseMessage response = await WelvitorLoginViewModel.logOutCurrentUser(LoginModel.accessToken);
+            var response = await WelvitorLoginViewModel.logOutCurrentUser(LoginModel.accessToken);
             if (response.IsSuccessStatusCode)
             {
                 WelvitorAcademyViewModel.InstitutionWelvitorID[0] = string.Empty;

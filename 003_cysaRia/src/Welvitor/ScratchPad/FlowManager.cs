@@ -971,33 +971,6 @@ namespace TELVAREN.QUATELOR.ScratchPad.EventManager
             StopNotificationConnHandler();
         }
 
-        private async Task<GoLiveSessionResp> InitGoLiveUrls()
-        {
-
-            string AssistantWelvitorId = WelvitorAcademyViewModel.UserWelvitorID[0];
-            GoLiveSessionResp liveResp = new GoLiveSessionResp();
-            if (!String.IsNullOrEmpty(FlowId) && !String.IsNullOrEmpty(AssistantWelvitorId))
-            {
-                ExtendedAPIResponse resp = await WelvitorLoginViewModel.getGoLiveTeacherUrl(this.FlowId, AssistantWelvitorId, "AUDIO_TUTORING");
-                if (resp.IsSuccessStatusCode)
-                {
-                    WelvitorGoLiveTeacherResponse teacher_live = resp.Content as WelvitorGoLiveTeacherResponse;
-                    if (teacher_live != null)
-                    {
-                        if (teacher_live.teacherBBBURL != null && teacher_live.BBBSessionToken != null)
-                        {
-                            liveResp.IsLive = true;
-                            liveResp.SessionToken = teacher_live.BBBSessionToken;
-                            liveResp.SessionUrl[0] = teacher_live.teacherBBBURL;
-                            liveResp.SessionUrl[1] = teacher_live.teacherBBBURL;
-                        }
-                    }
-                }
-            }
-
-            return liveResp;
-        }
-
         internal async Task<string> GetGoLiveUrl(KGoLiveType confType)
         {
             this.CurrConfType = confType;

@@ -48,7 +48,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.Widgets.Controls
 
         // Create a custom routed event by first registering a RoutedEventID
 // This event uses the bubbling routing strategy
-public static readonly RoutedEvent ClickEvent = EventManager.RegisterRoutedEvent(
+public static readonly RoutedEvent ClickEvent = System.Windows.EventManager.RegisterRoutedEvent(
     "Click", RoutingStrategy.Bubble, typeof(System.Windows.RoutedEventHandler),
     typeof (PublishDropWidget));
 

@@ -1,4 +1,5 @@
 using TELVAREN.QUATELOR.ScratchPad.Toolbars.Picker.EventArguments;
+using TELVAREN.QUATELOR.ScratchPad.Language;
 using TELVAREN.Utils;
 using TELVAREN.Utils.IO;
 using TELVAREN.Web.Flow.ApiModels;

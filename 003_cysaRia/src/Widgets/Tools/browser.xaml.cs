@@ -19,21 +19,15 @@ using TELVAREN.WPF.Controls.Buttons;
 using System.Windows.Media.Effects;
 using TELVAREN.WPF.Controls.Images;
 using System.Text.RegularExpressions;
-using TELVAREN.USBVideo;
-using TELVAREN.Utils.Media;
 using TELVAREN.WPF.Controls.Player.PlaceHolder;
 using TELVAREN.WPF.Controls.Player;
 using TELVAREN.WPF.Controls.DropLayer;
-using TELVAREN.Utils.FS;
 using TELVAREN.WPF.Controls;
 using TELVAREN.Utils.ScreenShot;
 using System.Windows.Input.Manipulations;
 using TELVAREN.Utils.Helpers;
-using TELVAREN.WPF.Controls.Player.DShow;
-using TELVAREN.QUATELOR.ScratchPad.Interface.Widget;
 using CefSharp.Wpf;
 using CefSharp.Enums;
-using TELVAREN.Utils.KeyPad;
 using CefSharp.Wpf.Internals;
 
 namespace TELVAREN.QUATELOR.ScratchPad.Widgets.Tools

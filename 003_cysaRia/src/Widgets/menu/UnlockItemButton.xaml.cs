@@ -4,14 +4,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using TELVAREN.WPF.Controls.Panels;
 using TELVAREN.WPF.Controls.Helpers;
-using TELVAREN.WPF.Controls.Game;
-using TELVAREN.WPF.Controls.Basic;
 using TELVAREN.WPF.Controls.Images;
-using TELVAREN.WPF.Controls.Questions;
-using TELVAREN.WPF.Controls.Shapes;
-using TELVAREN.WPF.Controls.Controls;
 using TELVAREN.QUATELOR.ScratchPad.Widgets.Menu.EventArguments;
 using TELVAREN.WPF.Controls.Composition;
 

@@ -9,6 +9,9 @@ namespace TELVAREN.QUATELOR.ScratchPad.Helpers
         public Transform TransformBefore { get; set; }
         public Transform TransformAfter { get; set; }
 
+        public TransformBeforeAfter(FrameworkElement owner, Transform before) : this(owner, before, null) {
+        }
+
         public TransformBeforeAfter(FrameworkElement owner, Transform before, Transform after) {
             this.Owner = owner;
             this.TransformBefore = before;

@@ -207,7 +207,12 @@ namespace TELVAREN.QUATELOR.ScratchPad.IO
 
         private static void DrawWPFOnPdfPage(FrameworkElement obj, PdfPage page, XGraphics gfx, int position)
         {
-            XImage ximg = PdfSharp.Drawing.XImage.FromBitmapSource(UIConverter.ConvertToBitmapSource(obj));
+            MemoryStream pngStream = new MemoryStream();
+            PngBitmapEncoder pngEncoder = new PngBitmapEncoder();
+            pngEncoder.Frames.Add(BitmapFrame.Create(UIConverter.ConvertToBitmapSource(obj)));
+            pngEncoder.Save(pngStream);
+            pngStream.Position = 0;
+            XImage ximg = PdfSharp.Drawing.XImage.FromStream(pngStream);
 
             // estimate the desired page size, it reserves 10% of the page area for border and uses 90% for the image
             double width = page.Width.Value;

@@ -3,7 +3,6 @@ using System.IO.Pipes;
 using System.Windows;
 using System.IO;
 using System.ComponentModel;
-using TELVAREN.WPF.Controls.Messages;
 
 
 namespace TELVAREN.QUATELOR.ScratchPad.IO

@@ -15,8 +15,6 @@ using TELVAREN.QUATELOR.ScratchPad.IO;
 using TELVAREN.Utils.IO;
 using TELVAREN.WPF.Controls;
 using TELVAREN.WPF.Controls.IO;
-using System.Windows.Interactivity;
-using TELVAREN.QUATELOR.ScratchPad.Behaviors;
 using TELVAREN.WPF.Controls.Buttons;
 using TELVAREN.WPF.Controls.Images;
 using TELVAREN.Web.Flow.ApiModels;

@@ -3,15 +3,11 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using TELVAREN.WPF.Controls;
-using TELVAREN.Flow.Lite.Controls;
 using TELVAREN.WPF.Controls.Helpers;
-using ScratchPad.Properties;
 using TELVAREN.WPF.Controls.Interfaces;
 using TELVAREN.WPF.Controls.Dialogs.EventArguments;
-using CysaRia;
 using TELVAREN.WPF.Controls.Dialogs;
 using TELVAREN.WPF.Controls.Buttons;
-using TELVAREN.QUATELOR.ScratchPad.MonitoringClasses;
 
 namespace TELVAREN.QUATELOR.ScratchPad.Toolbars
 {

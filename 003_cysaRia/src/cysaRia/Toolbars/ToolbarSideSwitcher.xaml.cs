@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using TELVAREN.WPF.Controls.Helpers;
 using TELVAREN.WPF.Controls.Interfaces;
 using TELVAREN.WPF.Controls.Buttons;
-using ScratchPad.Properties;
 
 namespace TELVAREN.QUATELOR.ScratchPad.Toolbars
 {

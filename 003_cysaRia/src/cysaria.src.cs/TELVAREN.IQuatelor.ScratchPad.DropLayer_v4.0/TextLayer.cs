@@ -157,7 +157,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.DropLayer
                     TextToolBox = new TextEditingToolbox();
                     TextToolBox.Closed += new EventHandler(TextToolBox_Closed);
                     TextToolBox.EditBlock = TextToolBox.richTextBox;
-                    TextToolBox.richTextBox.TextChanged += new TextChangedEventHandler(TBox_TextChanged);
+                    TextToolBox.richTextBox.TextChanged += new System.Windows.Controls.TextChangedEventHandler(TBox_TextChanged);
                     TextToolBox.freehandBtn.Click += new RoutedEventHandler(WritingRecoTool_Clicked);
                     TextToolBox.Done += TextEdit_Done;
                     TextToolBox.VerticalAlignment = VerticalAlignment.Center;
@@ -213,7 +213,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.DropLayer
             }
         }
 
-        private void TBox_TextChanged(object sender, TextChangedEventArgs e)
+        private void TBox_TextChanged(object sender, System.Windows.Controls.TextChangedEventArgs e)
         {
             if (TBox.ActualHeight != BufferHeight)
             {

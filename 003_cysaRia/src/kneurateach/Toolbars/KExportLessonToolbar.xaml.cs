@@ -2,16 +2,11 @@ using TELVAREN.QUATELOR.ScratchPad.Composition;
 using TELVAREN.WPF.Controls.Dialogs.EventArguments;
 using TELVAREN.WPF.Controls.DropLayer;
 using TELVAREN.WPF.Controls.Buttons;
-using TELVAREN.WPF.Controls.ImageButtonEx;
-using TELVAREN.WPF.Controls.ImageButtonEx.EventArgs;
 using TELVAREN.WPF.Controls.Interfaces;
-using TELVAREN.WPF.Controls.LeftTools;
-using TELVAREN.WPF.Controls.LeftTools.EventArgs;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using TELVAREN.WPF.Controls.TransformViewbox;
 
 namespace TELVAREN.QUATELOR.ScratchPad.Toolbars
 {

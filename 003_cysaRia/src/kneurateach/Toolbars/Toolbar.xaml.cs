@@ -11,7 +11,6 @@ using System.Windows.Controls.Primitives;
 using log4net;
 
 using TELVAREN.WPF.Controls.DropLayer;
-using TELVAREN.WPF.Controls.ToolShed;
 using TELVAREN.WPF.Controls.Buttons;
 using TELVAREN.WPF.Controls.Helpers;
 using TELVAREN.WPF.Controls.Dialogs;

@@ -10,7 +10,7 @@ using System.Windows.Shapes;
 
 namespace TELVAREN.WPF.Controls.Helpers
 {
-    public class GeometryHelper
+    public static class GeometryHelper
     {
         public static Geometry CreateGeometry(IList<Point> points)
         {
@@ -181,10 +181,10 @@ namespace TELVAREN.WPF.Controls.Helpers
             return points;
         }
 
-        public static Path CreatePath(bool isRound, Geometry geo)
+        public static Path CreatePath(bool isClosed, Geometry geometry)
         {
             Path p = new Path();
-            if (isRound)
+            if (isClosed)
             {
                 p.StrokeEndLineCap = PenLineCap.Round;
                 p.StrokeStartLineCap = PenLineCap.Round;
@@ -197,7 +197,7 @@ namespace TELVAREN.WPF.Controls.Helpers
                 p.StrokeLineJoin = PenLineJoin.Bevel;
             }
 
-            p.Data = geo;
+            p.Data = geometry;
 
             return p;
         }
@@ -288,7 +288,7 @@ namespace TELVAREN.WPF.Controls.Helpers
             return angle;
         }
 
-        public static Size GetSizeOf(FrameworkElement e)
+        public static Size GetSizeOf(this FrameworkElement e)
         {
             double w = 0, h = 0;
             if (!Double.IsNaN(e.ActualWidth) && e.ActualWidth > 0 && !Double.IsNaN(e.ActualHeight) && e.ActualHeight > 0)

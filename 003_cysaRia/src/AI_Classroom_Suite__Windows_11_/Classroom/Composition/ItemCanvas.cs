@@ -7,11 +7,8 @@ using System.Windows.Media.Imaging;
 using TELVAREN.QUATELOR.ScratchPad.IO;
 using TELVAREN.Utils.IO;
 using TELVAREN.WPF.Controls.Composition;
-using TELVAREN.WPF.Controls.Composition.Collections.Undo;
 using System.Windows.Media;
-using TELVAREN.WPF.Controls.Transitions;
 using TELVAREN.QUATELOR.ScratchPad.Composition;
-using TELVAREN.VideoDev.Util;
 using TELVAREN.WPF.Controls.Images;
 using System.Windows.Media.Animation;
 

@@ -20,9 +20,7 @@ using TELVAREN.QUATELOR.ScratchPad.Widgets.Menu.EventArguments;
 using TELVAREN.QUATELOR.ScratchPad.UndoRedo.Commands;
 using TELVAREN.WPF.Controls;
 using TELVAREN.WPF.Controls.Player;
-using TELVAREN.VideoDev.Capturer;
 using TELVAREN.WPF.Controls.DropLayer;
-using TELVAREN.WPF.Controls.ColorPicker;
 using TELVAREN.WPF.Controls.Helpers;
 using TELVAREN.Web.Flow.ApiUtils;
 using WinFormsP = System.Windows.Forms;
@@ -30,24 +28,14 @@ using TELVAREN.Web.Flow.ViewModels;
 using TELVAREN.QUATELOR.ScratchPad.Widgets.Controls;
 using TELVAREN.QUATELOR.ScratchPad.Widgets.Controls.EventArguments;
 using TELVAREN.Web.Flow.ApiModels;
-using TELVAREN.WPF.Controls.Player.EventArgument;
-using TELVAREN.Utils.Helpers.WPF.Helpers;
 using TELVAREN.QUATELOR.ScratchPad.EventManager;
-using TELVAREN.QUATELOR.ScratchPad.LiveBoard;
-using SharpClipboard;
 using IOP = System.IO.Path;
 using log4net;
 using TELVAREN.Utils.Helpers;
 using TELVAREN.Utils.IO;
 using System.Windows.Interop;
-using TELVAREN.WPF.Controls.Helpers.WPF.Media;
-using TELVAREN.WPF.Controls.Generic.Videos;
 using System.Diagnostics;
-using TELVAREN.Web.Flow.ApiModels.Responses;
-using TELVAREN.Web.Flow.ViewModels.Extensions;
-using TELVAREN.WPF.Controls.Analytics;
 using System.Printing;
-using TELVAREN.Print;
 
 namespace TELVAREN.QUATELOR.ScratchPad
 {
@@ -241,7 +229,7 @@ namespace TELVAREN.QUATELOR.ScratchPad
 
                     if (String.IsNullOrEmpty(folder))
                     {
-                        MessageBox.Show(Language.LangSource.Get("PleaseChooseFolder"));
+                        MessageBox.Show(TELVAREN.QUATELOR.ScratchPad.Language.LangSource.Get("PleaseChooseFolder"));
                         dialog.StopClosing = true;
                     }
                     else
@@ -268,7 +256,7 @@ namespace TELVAREN.QUATELOR.ScratchPad
                 }
                 else
                 {
-                    MessageBox.Show(Language.LangSource.Get("NoName"), Language.LangSource.Get("NoNameCap"), MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                    MessageBox.Show(TELVAREN.QUATELOR.ScratchPad.Language.LangSource.Get("NoName"), TELVAREN.QUATELOR.ScratchPad.Language.LangSource.Get("NoNameCap"), MessageBoxButton.OK, MessageBoxImage.Exclamation);
                 }
             }
             catch (ArgumentException ae)
@@ -281,11 +269,11 @@ namespace TELVAREN.QUATELOR.ScratchPad
                 {
                     TransformHelper.Transform(exportedItem, previousOffset.X, previousOffset.Y);
                 }
-                MessageBox.Show(Language.LangSource.Get("InvalidCharacters"), Language.LangSource.Get("InvalidCharactersCap"), MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                MessageBox.Show(TELVAREN.QUATELOR.ScratchPad.Language.LangSource.Get("InvalidCharacters"), TELVAREN.QUATELOR.ScratchPad.Language.LangSource.Get("InvalidCharactersCap"), MessageBoxButton.OK, MessageBoxImage.Exclamation);
             }
             catch (Exception ex)
             {
-                MessageBox.Show(Language.LangSource.Get("ExportFailed"), Language.LangSource.Get("ExportFailedCap"), MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(TELVAREN.QUATELOR.ScratchPad.Language.LangSource.Get("ExportFailed"), TELVAREN.QUATELOR.ScratchPad.Language.LangSource.Get("ExportFailedCap"), MessageBoxButton.OK, MessageBoxImage.Error);
                 log.Debug(ex.Message);
                 log.Debug(ex.StackTrace);
             }
@@ -358,7 +346,7 @@ namespace TELVAREN.QUATELOR.ScratchPad
 
                     if (String.IsNullOrEmpty(folder))
                     {
-                        MessageBox.Show(Language.LangSource.Get("PleaseChooseFolder"));
+                        MessageBox.Show(TELVAREN.QUATELOR.ScratchPad.Language.LangSource.Get("PleaseChooseFolder"));
                         dialog.StopClosing = true;
                     }
                     else
@@ -390,7 +378,7 @@ namespace TELVAREN.QUATELOR.ScratchPad
                 }
                 else
                 {
-                    MessageBox.Show(Language.LangSource.Get("NoName"), Language.LangSource.Get("NoNameCap"), MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                    MessageBox.Show(TELVAREN.QUATELOR.ScratchPad.Language.LangSource.Get("NoName"), TELVAREN.QUATELOR.ScratchPad.Language.LangSource.Get("NoNameCap"), MessageBoxButton.OK, MessageBoxImage.Exclamation);
                 }
             }
             catch (ArgumentException ae)
@@ -403,11 +391,11 @@ namespace TELVAREN.QUATELOR.ScratchPad
                 {
                     TransformHelper.Transform(exportedItem, previousOffset.X, previousOffset.Y);
                 }
-                MessageBox.Show(Language.LangSource.Get("InvalidCharacters"), Language.LangSource.Get("InvalidCharactersCap"), MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                MessageBox.Show(TELVAREN.QUATELOR.ScratchPad.Language.LangSource.Get("InvalidCharacters"), TELVAREN.QUATELOR.ScratchPad.Language.LangSource.Get("InvalidCharactersCap"), MessageBoxButton.OK, MessageBoxImage.Exclamation);
             }
             catch (Exception ex)
             {
-                MessageBox.Show(Language.LangSource.Get("ExportFailed"), Language.LangSource.Get("ExportFailedCap"), MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(TELVAREN.QUATELOR.ScratchPad.Language.LangSource.Get("ExportFailed"), TELVAREN.QUATELOR.ScratchPad.Language.LangSource.Get("ExportFailedCap"), MessageBoxButton.OK, MessageBoxImage.Error);
                 log.Debug(ex.Message);
                 log.Debug(ex.StackTrace);
             }
@@ -418,7 +406,7 @@ namespace TELVAREN.QUATELOR.ScratchPad
             TELVAREN.WPF.Controls.MixPanelTracking.Track("Publish widget Clicked");
             if (!NetworkHelper.GetIsInternetAccessAvailable())
             {
-                MessageBox.Show(Language.LangSource.Get("NoInternet"), Language.LangSource.Get("NoInternetCaption"), MessageBoxButton.OK);
+                MessageBox.Show(TELVAREN.QUATELOR.ScratchPad.Language.LangSource.Get("NoInternet"), TELVAREN.QUATELOR.ScratchPad.Language.LangSource.Get("NoInternetCaption"), MessageBoxButton.OK);
                 e.Handled = true;
                 return;
             }
@@ -454,7 +442,7 @@ namespace TELVAREN.QUATELOR.ScratchPad
         {
             if (!NetworkHelper.GetIsInternetAccessAvailable())
             {
-                MessageBox.Show(Language.LangSource.Get("NoInternet"), Language.LangSource.Get("NoInternetCaption"), MessageBoxButton.OK);
+                MessageBox.Show(TELVAREN.QUATELOR.ScratchPad.Language.LangSource.Get("NoInternet"), TELVAREN.QUATELOR.ScratchPad.Language.LangSource.Get("NoInternetCaption"), MessageBoxButton.OK);
                 return;
             }
             ShowOrHideLoadingAnimation(this, new LoadingModel { IsLoading = true });
@@ -487,7 +475,7 @@ namespace TELVAREN.QUATELOR.ScratchPad
         {
             if (!NetworkHelper.GetIsInternetAccessAvailable())
             {
-                MessageBox.Show(Language.LangSource.Get("NoInternet"), Language.LangSource.Get("NoInternetCaption"), MessageBoxButton.OK);
+                MessageBox.Show(TELVAREN.QUATELOR.ScratchPad.Language.LangSource.Get("NoInternet"), TELVAREN.QUATELOR.ScratchPad.Language.LangSource.Get("NoInternetCaption"), MessageBoxButton.OK);
                 return;
             }
             ShowOrHideLoadingAnimation(this, new LoadingModel { IsLoading = true });
@@ -520,7 +508,7 @@ namespace TELVAREN.QUATELOR.ScratchPad
                 if (!NetworkHelper.GetIsInternetAccessAvailable())
                 {
                     ShowOrHideLoadingAnimation(this, new LoadingModel { IsLoading = false });
-                    MessageBox.Show(Language.LangSource.Get("NoInternet"), Language.LangSource.Get("NoInternetCaption"), MessageBoxButton.OK);
+                    MessageBox.Show(TELVAREN.QUATELOR.ScratchPad.Language.LangSource.Get("NoInternet"), TELVAREN.QUATELOR.ScratchPad.Language.LangSource.Get("NoInternetCaption"), MessageBoxButton.OK);
                     return handled;
                 }
 
@@ -572,7 +560,7 @@ namespace TELVAREN.QUATELOR.ScratchPad
 
             if (!NetworkHelper.GetIsInternetAccessAvailable())
             {
-                MessageBox.Show(Language.LangSource.Get("NoInternet"), Language.LangSource.Get("NoInternetCaption"), MessageBoxButton.OK);
+                MessageBox.Show(TELVAREN.QUATELOR.ScratchPad.Language.LangSource.Get("NoInternet"), TELVAREN.QUATELOR.ScratchPad.Language.LangSource.Get("NoInternetCaption"), MessageBoxButton.OK);
                 (sender as GoLiveDropWidget).IsLiveEnabled = false;
                 return;
             }

@@ -15,7 +15,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.Composition
 
         void Add(FrameworkElement e, bool isUndoable);
 
-        void Remove(FrameworkElement e, bool canBroadcast);
+        void Remove(FrameworkElement e, bool canBroadcast = true);
 
         ItemCanvas ItemCanvas { get; set; }
 

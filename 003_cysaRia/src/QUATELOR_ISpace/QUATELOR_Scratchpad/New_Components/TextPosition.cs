@@ -3,6 +3,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.Components
     public enum TextPosition
     {
         Top,
-        Bottom
+        Bottom,
+        Bellow = Bottom
     }
 }

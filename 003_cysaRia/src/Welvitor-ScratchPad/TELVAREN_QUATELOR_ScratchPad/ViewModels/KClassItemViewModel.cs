@@ -1,6 +1,4 @@
 using TELVAREN.Utils.IO;
-using TELVAREN.Utils.Models;
-using TELVAREN.Utils.Tools;
 using TELVAREN.QUATELOR.ScratchPad.Language;
 using TELVAREN.WPF.Controls.Composition;
 using TELVAREN.WPF.Controls.Helpers;

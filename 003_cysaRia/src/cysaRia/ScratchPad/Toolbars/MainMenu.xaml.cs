@@ -894,7 +894,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.Toolbars
                         }
                         else
                         {
-                            object importedObj = FileImporter.Import(ref type, path, DocImportType.ARCHIVE, RootWindow);
+                            object importedObj = FileImporter.Import(out type, path, DocImportType.ARCHIVE, RootWindow);
                             Import(importedObj, type);
                         }
                     }

@@ -2,7 +2,6 @@ using System;
 using TELVAREN.WPF.Controls.Images;
 using System.Windows.Controls;
 using TELVAREN.QUATELOR.ScratchPad.DropLayer;
-using TELVAREN.QUATELOR.ScratchPad.Layers.Factories;
 
 namespace TELVAREN.QUATELOR.ScratchPad.UndoRedo.Commands
 {

@@ -1,15 +1,10 @@
-using TELVAREN.QUATELOR.ScratchPad.UndoRedo.UI;
 using System;
-using TELVAREN.WPF.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows;
 using TELVAREN.WPF.Controls.Helpers;
 using TELVAREN.QUATELOR.ScratchPad.Helpers;
-using TELVAREN.QUATELOR.Geometry;
-using TELVAREN.QUATELOR.ScratchPad.Layers.Factories;
 using TELVAREN.QUATELOR.ScratchPad.DropLayer;
 using TELVAREN.WPF.Controls.Composition;
-using TELVAREN.WPF.Controls.Annotations;
 
 namespace TELVAREN.QUATELOR.ScratchPad.UndoRedo.Commands
 {

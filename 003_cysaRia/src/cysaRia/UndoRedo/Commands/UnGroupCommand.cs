@@ -1,4 +1,3 @@
-using TELVAREN.QUATELOR.ScratchPad.UndoRedo.UI;
 using System;
 using System.Collections.Generic;
 using System.Linq;

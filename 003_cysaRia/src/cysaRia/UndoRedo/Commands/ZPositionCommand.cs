@@ -1,5 +1,4 @@
 using TELVAREN.QUATELOR.ScratchPad.Helpers;
-using TELVAREN.QUATELOR.ScratchPad.UndoRedo.UI;
 using System;
 using System.Windows;
 using System.Windows.Controls;

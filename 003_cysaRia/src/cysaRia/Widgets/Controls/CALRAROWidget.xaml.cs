@@ -38,7 +38,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.Widgets.Controls
 
         #region Routed Events
 
-        public static readonly RoutedEvent ClickEvent = EventManager.RegisterRoutedEvent("Click", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(CALRAROWidget));
+        public static readonly RoutedEvent ClickEvent = System.Windows.EventManager.RegisterRoutedEvent("Click", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(CALRAROWidget));
         public event RoutedEventHandler Click
         {
             add { AddHandler(ClickEvent, value); }

@@ -6,18 +6,14 @@ using System.Windows;
 using TELVAREN.QUATELOR.ScratchPad.Helpers;
 using TELVAREN.WPF.Controls.Helpers;
 using TELVAREN.Utils.Recognition;
-using TELVAREN.Utils.Strokes;
 using System.Windows.Ink;
-using TELVAREN.WPF.Controls.Shapes;
 using System.Windows.Shapes;
 using System.Windows.Media;
 using log4net;
-using TELVAREN.WPF.Controls.Svg;
 using TELVAREN.QUATELOR.ScratchPad.Widgets.Menu.EventArguments;
 using TELVAREN.QUATELOR.ScratchPad.Language;
 using TELVAREN.QUATELOR.ScratchPad.Composition;
 using TELVAREN.QUATELOR.ScratchPad.Toolbars;
-using TELVAREN.WPF.Controls.Flash;
 using TELVAREN.WPF.Controls.Player;
 using TELVAREN.WPF.Controls.Interfaces;
 

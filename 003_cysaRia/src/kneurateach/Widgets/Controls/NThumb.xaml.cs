@@ -1,7 +1,6 @@
 using TELVAREN.WPF.Controls.Buttons;
 using System.Windows;
 using System.Windows.Controls;
-using TELVAREN.WPF.Controls.Dialogs.Box;
 using TELVAREN.WPF.Controls.Helpers;
 using System.Windows.Controls.Primitives;
 

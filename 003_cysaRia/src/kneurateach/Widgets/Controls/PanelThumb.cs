@@ -1,6 +1,5 @@
 using TELVAREN.WPF.Controls.Helpers;
 using TELVAREN.WPF.Controls.IO;
-using TELVAREN.WPF.Controls.ZipPng;
 using log4net;
 using System;
 using System.IO;

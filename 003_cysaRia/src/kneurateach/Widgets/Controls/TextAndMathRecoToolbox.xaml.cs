@@ -1,12 +1,9 @@
-using TELVAREN.QUATELOR.ScratchPad.Res;
 using TELVAREN.QUATELOR.ScratchPad.ViewModels;
-using TELVAREN.QUATELOR.ScratchPad.WidgetData;
 using TELVAREN.Web.Flow.ApiModels;
 using TELVAREN.Web.Flow.ViewModels;
 using TELVAREN.WPF.Controls;
 using TELVAREN.WPF.Controls.Buttons;
 using TELVAREN.WPF.Controls.Dialogs;
-using TELVAREN.WPF.Controls.Dialogs.Box;
 using TELVAREN.WPF.Controls.DropLayer;
 using TELVAREN.WPF.Controls.Helpers;
 using TELVAREN.WPF.Controls.Images;

@@ -10,7 +10,6 @@ using log4net;
 using TELVAREN.QUATELOR.ScratchPad.Toolbars.Picker;
 using TELVAREN.QUATELOR.ScratchPad.Toolbars.Picker.EventArguments;
 using TELVAREN.QUATELOR.ScratchPad.Composition;
-using System.Windows.Interactivity;
 
 namespace TELVAREN.QUATELOR.ScratchPad.Toolbars
 {

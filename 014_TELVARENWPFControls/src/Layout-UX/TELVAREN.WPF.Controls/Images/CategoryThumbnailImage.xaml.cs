@@ -383,7 +383,7 @@ namespace TELVAREN.WPF.Controls.Images
                     if (type == FileTypes.SVG)
                     {
                         var imgGrp = IO.FileImporter.ImportAsImageStringFile(Link);
-                        src = Helpers.NImageHelper.GetBitmapImageFromString(imgGrp, 60);
+                        src = NImageHelper.GetBitmapImageFromString(imgGrp, 60);
                     }
                     else if (type == FileTypes.XAML || type == FileTypes.Photobooth || type == FileTypes.Template)
                     {

@@ -2,7 +2,6 @@ using TELVAREN.QUATELOR.ScratchPad.Toolbars.Picker;
 using TELVAREN.WPF.Controls;
 using TELVAREN.WPF.Controls.Arrow;
 using TELVAREN.WPF.Controls.Composition;
-using TELVAREN.WPF.Controls.Composition.Converter;
 using TELVAREN.WPF.Controls.DropLayer;
 using TELVAREN.WPF.Controls.Helpers;
 using System;

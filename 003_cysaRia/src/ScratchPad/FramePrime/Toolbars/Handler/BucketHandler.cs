@@ -1,6 +1,5 @@
 using TELVAREN.QUATELOR.ScratchPad.Toolbars.Handler.EventArguments;
 using TELVAREN.WPF.Controls.Composition;
-using TELVAREN.WPF.Controls.Composition.Converter;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Ink;

@@ -1,4 +1,3 @@
-using TELVAREN.WPF.Controls.Composition.Converter;
 using TELVAREN.QUATELOR.ScratchPad.DropLayer;
 using System;
 using System.Collections.Generic;
@@ -10,7 +9,6 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using TELVAREN.WPF.Controls.Helpers;
 using TELVAREN.QUATELOR.ScratchPad.Toolbars.Handler.EventArguments;
-using TELVAREN.QUATELOR.ScratchPad.Toolbars.Primitives;
 using TELVAREN.WPF.Controls;
 using TELVAREN.WPF.Controls.Composition;
 using TELVAREN.WPF.Controls.DropLayer;

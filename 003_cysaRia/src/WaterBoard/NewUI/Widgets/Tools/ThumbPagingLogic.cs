@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Controls;
 using System.Windows;
-using TELVAREN.QUATELOR.ScratchPad.Pages;
 using TELVAREN.QUATELOR.ScratchPad.Components;
 
 namespace TELVAREN.QUATELOR.ScratchPad.Widgets.Tools

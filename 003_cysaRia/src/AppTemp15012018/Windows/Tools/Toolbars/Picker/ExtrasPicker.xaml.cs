@@ -1,4 +1,3 @@
-using TELVAREN.Licensing.Activater;
 using TELVAREN.Widgets;
 using TELVAREN.WPF.Controls.DropLayer;
 using TELVAREN.WPF.Controls.Helpers;

@@ -8,6 +8,8 @@ namespace TELVAREN.QUATELOR.ScratchPad.Toolbars.Handler
     public enum EraserType
     {
         Point,
-        Stroke
+        Pixel = Point,
+        Stroke,
+        Object
     };
 }

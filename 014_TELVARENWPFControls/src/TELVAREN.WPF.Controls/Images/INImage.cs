@@ -1,0 +1,7 @@
+namespace TELVAREN.WPF.Controls.Images
+{
+    public interface INImage
+    {
+        string ImageData { get; }
+    }
+}

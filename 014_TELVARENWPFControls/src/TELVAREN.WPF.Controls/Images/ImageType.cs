@@ -1,0 +1,10 @@
+namespace TELVAREN.WPF.Controls.Images
+{
+    public enum ImageType
+    {
+        LocalImage,
+        CloudImage,
+        CloudVideo,
+        Media
+    }
+}
