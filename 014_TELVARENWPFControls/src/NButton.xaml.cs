@@ -21,6 +21,26 @@ namespace TELVAREN.WPF.Controls.Buttons
             set { SetValue(IsBGVisibleProperty, value); }
         }
 
+        public static readonly DependencyProperty IconProperty =
+        DependencyProperty.Register("Icon", typeof(object),
+          typeof(NButton), new PropertyMetadata(null, (d, e) => { ((NButton)d).Content = e.NewValue; }));
+
+        public object Icon
+        {
+            get { return GetValue(IconProperty); }
+            set { SetValue(IconProperty, value); }
+        }
+
+        public static readonly DependencyProperty HoverDescriptionProperty =
+        DependencyProperty.Register("HoverDescription", typeof(string),
+          typeof(NButton), new PropertyMetadata(null, (d, e) => { ((NButton)d).ToolTip = e.NewValue; }));
+
+        public string HoverDescription
+        {
+            get { return (string)GetValue(HoverDescriptionProperty); }
+            set { SetValue(HoverDescriptionProperty, value); }
+        }
+
         public event EventHandler Pressing, Releasing;
 
         public NButton()

@@ -21,6 +21,7 @@ namespace TELVAREN.LMS
         private FolderTreeView Tree;
         private DragDropLogic DragLogic;
         private LMSFolder CurrentFolder;
+        private FolderEditPanel TreeEdit;
 
         public MainWindow()
         {
@@ -41,10 +42,6 @@ namespace TELVAREN.LMS
             Tree.EditStarted += Tree_EditStarted;
             Crumbs.CrumbSelected += (s, e) => OpenFolder(s as LMSFolder);
             Crumbs.SelectFolder(null);
-
-            TreeEdit.ManagedElement = TreeEdit;
-            TreeEdit.Edited += (s, e) => Dispatcher.BeginInvoke(new Action(Refresh));
-            TreeEdit.KeyboardRequested += Keyboard_Requested;
 
             DragLogic = new DragDropLogic(this, DragLayer);
             DragLogic.FileMoved += (s, e) => Refresh();
@@ -138,12 +135,22 @@ namespace TELVAREN.LMS
 
         private void Tree_EditStarted(object sender, EventArgs e)
         {
-            if (!TreeEdit.IsClosed)
+            if (TreeEdit != null && !TreeEdit.IsClosed)
             {
                 TreeEdit.Close(false, false);
             }
             else if (Tree.LastOpenFolder != null)
             {
+                if (TreeEdit != null)
+                {
+                    TreeEdit.Dispose();
+                }
+                TreeEdit = new FolderEditPanel();
+                TreeEdit.Width = 250;
+                TreeEdit.ManagedElement = TreeEdit;
+                TreeEdit.Edited += (s, a) => Dispatcher.BeginInvoke(new Action(Refresh));
+                TreeEdit.KeyboardRequested += Keyboard_Requested;
+                TreeEditHost.Child = TreeEdit;
                 TreeEdit.Open(Tree.LastOpenFolder, false);
             }
         }

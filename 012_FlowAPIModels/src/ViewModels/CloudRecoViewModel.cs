@@ -1,10 +1,10 @@
 using Refit;
-using System;
 using System.Net.Http;
 using System.Reflection;
 using System.Threading.Tasks;
 using log4net;
 using TELVAREN.Web.Flow.ApiModels;
+using TELVAREN.Web.Flow.ApiUtils;
 
 namespace TELVAREN.Web.Flow.ViewModels
 {
@@ -12,17 +12,7 @@ namespace TELVAREN.Web.Flow.ViewModels
     {
         protected static readonly ILog log = LogManager.GetLogger(typeof(CloudRecoViewModel));
 
-        public static ApiInterface ApiInterface { get; set; } = null;
-        public static HttpClient HttpClient { get; set; } = null;
-
-        static CloudRecoViewModel()
-        {
-            HttpClient = new HttpClient(new HttpLoggingHandler())
-            {
-                BaseAddress = new Uri(UrlUtils.myScriptCloud_URL),
-            };
-            ApiInterface = RestService.For<ApiInterface>(HttpClient, new RefitSettings(new NewtonsoftJsonContentSerializer()));
-        }
+        private static readonly ApiInterface ApiInterface = ApiCall.For(UrlUtils.myScriptCloud_URL);
 
         public static async Task<ApiResponse<HttpContent>> getMathRecoData(CloudRecoRequestModel body)
         {

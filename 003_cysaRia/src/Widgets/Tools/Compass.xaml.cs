@@ -74,9 +74,9 @@ namespace TELVAREN.QUATELOR.ScratchPad.Widgets.Tools
 		private void Init()
 		{
 			//icons of the thumbs
-			this.ScaleThumbRight.Icon = Controls.ThumbIcon.Scale;
-			this.RotateThumb.Icon = Controls.ThumbIcon.Rotate;
-			this.DrawThumb.Icon = Controls.ThumbIcon.Pen;
+			this.ScaleThumbRight.Icon = ThumbIcon.Scale;
+			this.RotateThumb.Icon = ThumbIcon.Rotate;
+			this.DrawThumb.Icon = ThumbIcon.Pen;
 
 			this.LeftLeg = new Point(5, this.Height + 2);
 			this.RightLeg = new Point(this.Width - 5, this.Height + 3);

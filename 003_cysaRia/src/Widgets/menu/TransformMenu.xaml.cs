@@ -6,6 +6,7 @@ using TELVAREN.WPF.Controls.Composition;
 using TELVAREN.WPF.Controls.Helpers;
 using System.Windows.Media;
 using TELVAREN.WPF.Controls.Interfaces;
+using TELVAREN.WPF.Controls.Buttons;
 
 namespace TELVAREN.QUATELOR.ScratchPad.Widgets.Menu
 {
@@ -29,8 +30,8 @@ namespace TELVAREN.QUATELOR.ScratchPad.Widgets.Menu
             : base(canvas)
         {
             InitializeComponent();
-            RotateThumb.Icon = Controls.ThumbIcon.Rotate;
-            ScaleThumb.Icon = Controls.ThumbIcon.ScaleDiagonal;
+            RotateThumb.Icon = ThumbIcon.Rotate;
+            ScaleThumb.Icon = ThumbIcon.ScaleDiagonal;
 
             RotateThumb.DragDelta += new System.Windows.Controls.Primitives.DragDeltaEventHandler(RotateThumb_DragDelta);
             RotateThumb.DragStarted += new System.Windows.Controls.Primitives.DragStartedEventHandler(RotateThumb_DragStarted);

@@ -10,12 +10,10 @@ namespace TELVAREN.Utils.IO
 {
     public class RecordException : Exception
     {
-        public ERROR_CODE Code { get; private set; }
         public string Description { get; private set; }
 
         public RecordException(ERROR_CODE code, string description) : base(code.ToString())
         {
-            Code = code;
             Description = description;
         }
     }

@@ -10,7 +10,6 @@ namespace TELVAREN.Utils.IO
     {
         // "host:port" reached to tell whether the internet is available (appSettings key "InternetProbeHost").
         public static string ProbeHost = ConfigurationManager.AppSettings["InternetProbeHost"] ?? "www.msftconnecttest.com:80";
-        public static int ProbeTimeout = 2000;
 
         public static bool GetIsInternetAccessAvailable()
         {
@@ -22,7 +21,7 @@ namespace TELVAREN.Utils.IO
                 using (var client = new TcpClient())
                 {
                     var connect = client.ConnectAsync(parts[0], parts.Length > 1 ? int.Parse(parts[1]) : 80);
-                    return connect.Wait(ProbeTimeout) && client.Connected;
+                    return connect.Wait(2000) && client.Connected;
                 }
             }
             catch (Exception)

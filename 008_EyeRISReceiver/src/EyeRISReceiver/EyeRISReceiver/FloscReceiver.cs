@@ -114,14 +114,92 @@ namespace TELVAREN.EyeRIS.Receiver
                     {
                         try
                         {
-                            string RawData = FloscPacket.Read(this.Receiver.GetStream());
-                            if (RawData == null)
+                            bool DataComplete = true;
+                            string RawData = "";
+                            while (DataComplete) 
                             {
-                                //Feed closed: drop the connection, Reconnect opens a new one
-                                this.Receiver.Close();
-                                return;
+                                int b = this.Receiver.GetStream().ReadByte();
+                                if (b == -1)
+                                {
+                                    //Feed closed: drop the connection, Reconnect opens a new one
+                                    this.Receiver.Close();
+                                    return;
+                                }
+                                char chr = (char)b;
+                                if (chr == 0)
+                                {
+                                    //End of Line
+                                    DataComplete = false;
+                                }
+                                RawData += chr;
+                               
+
                             }
-                            Analyzer.Anaylze(FloscPacket.Parse(RawData));
+                            IList<FloscPoint> Points = new List<FloscPoint>();
+
+                            using (XmlReader reader = XmlReader.Create(new StringReader(RawData)))
+                            {
+                                XmlWriterSettings writerSettings = new XmlWriterSettings();
+                                writerSettings.Indent = true;
+
+                                double X=-1;
+                                double Y = -1;
+                                long Tid=0;
+                                long T = 0;
+                            
+                                bool InSet = false;
+                                
+                               
+
+                                
+                                while (reader.Read())
+                                {
+                                    
+                                    if ((reader.NodeType == XmlNodeType.EndElement) && (reader.LocalName == "OSCPACKET"))
+                                    {
+                                        break;
+                                    }
+
+                                    if (InSet && (reader.NodeType == XmlNodeType.EndElement) && (reader.LocalName == "MESSAGE"))
+                                    {
+
+                                        FloscPoint p = new FloscPoint(new Point(X, Y), Tid, T);
+                                        Points.Add(p);
+                                        InSet = false;
+
+                                        X = -1; Y = -1; Tid = 0; T = 0;
+                                    }                                   
+                                   
+                                    if (reader.LocalName == "ARGUMENT")
+                                    {
+                                        string value = reader.GetAttribute("VALUE");
+                                        string type = reader.GetAttribute("TYPE");
+                                        if (type == "s" && value == "set")
+                                        {
+                                            InSet = true;
+                                        }
+                                        else if (InSet && type == "i")
+                                        {
+                                            Tid = long.Parse(value, CultureInfo.InvariantCulture);
+
+                                                
+                                        }
+                                        else if (InSet && type == "f")
+                                        {
+                                            if (X == -1)
+                                            {
+                                                X = Convert.ToDouble(value, CultureInfo.InvariantCulture);
+                                            }
+                                            else if (Y == -1)
+                                            {
+                                                Y = Convert.ToDouble(value, CultureInfo.InvariantCulture);
+                                            }
+                                        }
+                                    }
+                                   
+                                }
+                                Analyzer.Anaylze(Points);
+                            }
                         }
                         catch (Exception e)
                         {

@@ -9,6 +9,7 @@ using TELVAREN.WPF.Controls.DropLayer;
 using TELVAREN.WPF.Controls.Helpers;
 using TELVAREN.WPF.Controls.Composition;
 using TELVAREN.QUATELOR.ScratchPad.Widgets.Controls;
+using TELVAREN.WPF.Controls.Buttons;
 
 namespace TELVAREN.QUATELOR.ScratchPad.Widgets.Tools
 {

@@ -63,8 +63,8 @@ namespace TELVAREN.QUATELOR.ScratchPad.Widgets.Tools
             Offset = offset;
             InitializeComponent();
 
-            ScaleThumbRight.Icon = Controls.ThumbIcon.Scale;
-            RotateThumb.Icon = Controls.ThumbIcon.Rotate;
+            ScaleThumbRight.Icon = ThumbIcon.Scale;
+            RotateThumb.Icon = ThumbIcon.Rotate;
             RefreshScale();
 
 

@@ -578,6 +578,14 @@ namespace TELVAREN.WPF.Controls.IO
             {
                 return FileTypes.Ecls;
             }
+            else if (ex == "xaml")
+            {
+                return FileTypes.XAML;
+            }
+            else if (ex == "svg")
+            {
+                return FileTypes.SVG;
+            }
             else
             {
                 return FileTypes.Supported;

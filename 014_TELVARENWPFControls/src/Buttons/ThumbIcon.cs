@@ -1,4 +1,4 @@
-namespace TELVAREN.QUATELOR.ScratchPad.Widgets.Controls
+namespace TELVAREN.WPF.Controls.Buttons
 {
     /// <summary>
     /// Represents resize behavior of a generic thumb.

@@ -1,10 +1,9 @@
-using TELVAREN.WPF.Controls.Buttons;
 using System.Windows;
 using System.Windows.Controls;
 using TELVAREN.WPF.Controls.Helpers;
 using System.Windows.Controls.Primitives;
 
-namespace TELVAREN.QUATELOR.ScratchPad.Widgets.Controls
+namespace TELVAREN.WPF.Controls.Buttons
 {
     /// <summary>
     /// Interaction logic for NThumb.xaml
