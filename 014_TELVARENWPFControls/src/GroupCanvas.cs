@@ -105,6 +105,14 @@ namespace TELVAREN.WPF.Controls.Composition
                             element = new NRect(0, 0, s.Width, s.Height);
                         }
                     }
+                    if (e is Shape)
+                    {
+                        double thickness = ((Shape)e).StrokeThickness;
+                        // scale the points to accomodate for the line width using effective scale
+                        var scale = e.RenderTransform.TransformBounds(new Rect(0, 0, 1, 1));
+                        element.X -= ((double)thickness / 2 )* scale.Width;
+                        element.Y -= ((double)thickness / 2) * scale.Height;
+                    }
                     if (isFirst)
                     {
                         r = new NRect(element.X, element.Y, element.X + element.Width, element.Y + element.Height);
@@ -123,14 +131,6 @@ namespace TELVAREN.WPF.Controls.Composition
 
                         if (element.Y + element.Height > r.Height)
                             r.Height = element.Y + element.Height;
-                    }
-                    if (e is Shape)
-                    {
-                        double thickness = ((Shape)e).StrokeThickness;
-                        // scale the points to accomodate for the line width using effective scale
-                        var scale = e.RenderTransform.TransformBounds(new Rect(0, 0, 1, 1));
-                        r.X -= ((double)thickness / 2 )* scale.Width;
-                        r.Y -= ((double)thickness / 2) * scale.Height;
                     }
                 }
                 return new NRect(r.X, r.Y, r.Width - r.X, r.Height - r.Y);
@@ -241,7 +241,7 @@ namespace TELVAREN.WPF.Controls.Composition
                     {
                         list.Add(e);
                     }
-                    else if (e is GroupCanvas)
+                    if (e is GroupCanvas && e.GetType() != type)
                     {
                         GetAllTreeChildren(e as GroupCanvas, list, type);
                     }

@@ -169,7 +169,7 @@ namespace TELVAREN.WPF.Controls.Player
 
         protected override VideoPlaceHolder CreatePlaceHolder(string path)
         {
-            return new Player.PlaceHolder.WebWidgetPlaceHolder(path);
+            return new Player.PlaceHolder.WebGadgetPlaceHolder(path);
         }
 
         public void CloseWebGadgets()

@@ -8,14 +8,11 @@ namespace Amazon
 {
     public class RegionEndpoint
     {
-        public static readonly RegionEndpoint USEast1 = new RegionEndpoint("us-east-1");
+        public static readonly RegionEndpoint USEast1 = new RegionEndpoint();
 
-        private RegionEndpoint(string systemName)
+        private RegionEndpoint()
         {
-            SystemName = systemName;
         }
-
-        public string SystemName { get; private set; }
     }
 }
 

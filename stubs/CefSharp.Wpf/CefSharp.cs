@@ -127,7 +127,6 @@ namespace CefSharp
 
     public class FrameLoadEndEventArgs : EventArgs
     {
-        public string Url { get; set; }
     }
 
     public class LoadingStateChangedEventArgs : EventArgs
@@ -143,7 +142,6 @@ namespace CefSharp
     public class LoadErrorEventArgs : EventArgs
     {
         public string FailedUrl { get; set; }
-        public string ErrorText { get; set; }
     }
 }
 

@@ -14,21 +14,19 @@ namespace OfficeFilesViewer
 
     public class OfficeToXpsConversionResult
     {
-        public OfficeToXpsConversionResult(ConversionResult result, string resultText)
+        public OfficeToXpsConversionResult(ConversionResult result)
         {
             Result = result;
-            ResultText = resultText;
         }
 
         public ConversionResult Result { get; private set; }
-        public string ResultText { get; private set; }
     }
 
     public static class OfficeToXps
     {
         public static OfficeToXpsConversionResult ConvertToXps(string sourceFilePath, ref string resultFilePath)
         {
-            return new OfficeToXpsConversionResult(ConversionResult.ErrorUnableToInitializeOfficeApp, "Office not available");
+            return new OfficeToXpsConversionResult(ConversionResult.ErrorUnableToInitializeOfficeApp);
         }
     }
 }

@@ -20,9 +20,9 @@ namespace Microsoft.Office.Interop
 
 namespace Microsoft.Office.Interop.Excel
 {
-    public enum XlFixedFormatType { xlTypePDF = 0, xlTypeXPS = 1 }
+    public enum XlFixedFormatType { xlTypePDF = 0 }
 
-    public enum XlPlatform { xlMacintosh = 1, xlWindows = 2, xlMSDOS = 3 }
+    public enum XlPlatform { xlWindows = 2 }
 
     public class Application
     {
@@ -68,7 +68,7 @@ namespace Microsoft.Office.Interop.PowerPoint
 
     public enum PpSaveAsFileType { ppSaveAsJPG = 17, ppSaveAsPDF = 32 }
 
-    public enum PpWindowState { ppWindowNormal = 1, ppWindowMinimized = 2, ppWindowMaximized = 3 }
+    public enum PpWindowState { ppWindowMinimized = 2 }
 
     public class Application
     {

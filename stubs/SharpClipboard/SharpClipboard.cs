@@ -16,10 +16,7 @@ namespace WK.Libraries.SharpClipboardNS
 
         public class ObservableDataFormats
         {
-            public bool Texts { get; set; } = true;
-            public bool Files { get; set; } = true;
-            public bool Images { get; set; } = true;
-            public bool Others { get; set; } = true;
+            public bool Others { get; set; }
         }
 
         public class SourceApplication
@@ -29,7 +26,6 @@ namespace WK.Libraries.SharpClipboardNS
 
         public class ClipboardChangedEventArgs : EventArgs
         {
-            public object Content { get; set; }
             public SourceApplication SourceApplication { get; set; }
         }
     }

@@ -15,17 +15,11 @@ namespace SocketIOClient
 
     public class SocketIO
     {
-        public SocketIO(string uri) : this(new Uri(uri))
+        public SocketIO(string uri)
         {
-        }
-
-        public SocketIO(Uri uri)
-        {
-            Uri = uri;
             Parameters = new Dictionary<string, string>();
         }
 
-        public Uri Uri { get; private set; }
         public Dictionary<string, string> Parameters { get; set; }
         public SocketIOState State { get; private set; }
 
@@ -59,6 +53,5 @@ namespace SocketIOClient.Arguments
     public class ResponseArgs
     {
         public string Text { get; set; }
-        public string RawText { get; set; }
     }
 }

@@ -37,8 +37,6 @@ namespace Vlc.DotNet.Core
 {
     public class VlcMediaPlayer
     {
-        private Uri media;
-
         public long Length { get { return 0; } }
         public float Position { get; set; }
 
@@ -48,7 +46,6 @@ namespace Vlc.DotNet.Core
 
         public void SetMedia(Uri uri)
         {
-            media = uri;
         }
 
         public void Play()
@@ -75,7 +72,6 @@ namespace Vlc.DotNet.Core
 
     public class VlcMediaPlayerPositionChangedEventArgs : EventArgs
     {
-        public float NewPosition { get; set; }
     }
 
     public class VlcMediaPlayerEndReachedEventArgs : EventArgs

@@ -45,7 +45,7 @@ namespace Xceed.Wpf.Toolkit
             set { SetValue(ValueProperty, value); }
         }
 
-        public void Press(string key)
+        private void Press(string key)
         {
             switch (key)
             {

@@ -31,7 +31,6 @@ namespace ZetaLongPaths
 
         public string OriginalPath { get; private set; }
         public string FullName { get { return Path.GetFullPath(OriginalPath); } }
-        public string Name { get { return Path.GetFileName(OriginalPath.TrimEnd('\\', '/')); } }
     }
 
     public class ZlpFileInfo
@@ -42,8 +41,7 @@ namespace ZetaLongPaths
         }
 
         public string OriginalPath { get; private set; }
-        public string FullName { get { return Path.GetFullPath(OriginalPath); } }
         public string Name { get { return Path.GetFileName(OriginalPath); } }
-        public ZlpDirectoryInfo Directory { get { return new ZlpDirectoryInfo(Path.GetDirectoryName(FullName)); } }
+        public ZlpDirectoryInfo Directory { get { return new ZlpDirectoryInfo(Path.GetDirectoryName(Path.GetFullPath(OriginalPath))); } }
     }
 }

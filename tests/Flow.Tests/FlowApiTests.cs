@@ -148,17 +148,17 @@ namespace Flow.Tests
         }
 
         [Fact]
-        public async Task ProductRegistered_PostsToRegisterUrl_AndReadsExists()
+        public async Task ProductRegistered_PostsToRegisterUrl_AndReadsRefusal()
         {
             using (var server = new LoopbackServer())
             {
                 UrlUtils.tutorPlusProductRegisterUrl = server.Url + "default/REGISTER";
-                server.Body = "{\"exists\":true}";
+                server.Body = "{\"exists\":false}";
 
                 bool registered = await new TutorPlusRegisterViewModel().IsProductRegistered(
                     new IsProductRegisteredReqBody() { productSerial = "SN-1", hardwareId = "HW-1" });
 
-                Assert.True(registered);
+                Assert.False(registered);
                 Assert.Equal("/default/REGISTER", server.Path);
                 Assert.Equal("allow", server.Headers["Auth"]);
                 JObject sent = JObject.Parse(server.RequestBody);

@@ -14,7 +14,7 @@ namespace Libraries.Tests
         public readonly string Url;
         public readonly List<string> Requests = new List<string>();
         public readonly List<string> Bodies = new List<string>();
-        public Func<string, string, Tuple<int, string>> Reply;
+        readonly Func<string, string, Tuple<int, string>> Reply;
 
         public LoopbackServer(Func<string, string, Tuple<int, string>> reply)
         {

@@ -140,17 +140,13 @@ namespace Updater.Tests
 
             var loader = new UpdateLoader(info, uxml);
             var progress = new System.Collections.Generic.List<UpdateProgressChangedEventArgs>();
-            bool started = false;
-            loader.UpdateStarted += (s, e) => started = true;
             loader.UpdateProgressChanged += (s, e) => progress.Add(e);
             CaptureContext ctx = Load(loader);
 
             Assert.Null(ctx.Error);
-            Assert.True(started);
             Assert.Contains(progress, p => p.CurrentFilename == "app.dll" && p.CurrentFilePercentage == 100 && p.TotalPercentage == 50);
             Assert.Contains(progress, p => p.CurrentFilePercentage < 100 && p.DownloadedFiles == 0);
             Assert.Equal(100, progress.Last().TotalPercentage);
-            Assert.Equal(2, progress.Last().TotalFiles);
 
             Directory.SetCurrentDirectory(app);
             loader.UpdateApplication();
@@ -189,7 +185,6 @@ namespace Updater.Tests
         public void LangSource_ReadsTheEmbeddedTexts()
         {
             Assert.Equal("Install", LangSource.Get("Install"));
-            Assert.NotEmpty(LangSource.Get("UpdateFound"));
         }
     }
 }

@@ -44,10 +44,10 @@ namespace TELVAREN.QUATELOR.ScratchPad.ViewModels
         #region Constructors
         public KContentViewModel()
         {
+            ContentCollection = new ObservableCollection<BoardDetails>();
             OnDeviceFilesSelected = true;
             NoContents = false;
             ContentInfoText = string.Empty;
-            ContentCollection = new ObservableCollection<BoardDetails>();
 
             parser.Dropped += Parser_Dropped;
             parser.AddPageEvent += Parser_AddPageEvent;
@@ -120,11 +120,10 @@ namespace TELVAREN.QUATELOR.ScratchPad.ViewModels
 
         public async void GetClassContents(object sender)
         {
-            ShowOrHideLoadingEvent(this, new LoadingModel() { IsLoading = true });
-
             var sadContent = sender as BoardDetails;
             if (sadContent == null)
                 return;
+            ShowOrHideLoadingEvent(this, new LoadingModel() { IsLoading = true });
             string flowid = sadContent.BoardId;
             string flowPublished = sadContent.IsPublic;
             bool flowOnline = sadContent.IsOnline;
@@ -201,7 +200,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.ViewModels
             var sad = sender as BoardDetails;
 
             LessonPlanDeleteEvent(this, sad);
-            isPopupOpen = false;
+            IsPopupOpen = false;
         }
 
         private void TakeAttendance()

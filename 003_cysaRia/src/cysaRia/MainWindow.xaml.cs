@@ -121,6 +121,7 @@ namespace TELVAREN.QUATELOR.ScratchPad
 
         private void StartMousePointer()
         {
+            mousePointerTimer?.Stop();
             mousePointerTimer = new DispatcherTimer();
             mousePointerTimer.Interval = TimeSpan.FromSeconds(0.5);
             mousePointerTimer.Tick += MousePointerToLiveRoom;
@@ -129,7 +130,8 @@ namespace TELVAREN.QUATELOR.ScratchPad
 
         private void StopMousePointer()
         {
-            TopGrid.Children.Clear();
+            for (int i = TopGrid.Children.Count - 1; i >= 0; i--)
+                if (TopGrid.Children[i] is UserMousePointer) TopGrid.Children.RemoveAt(i);
             userCursors?.Clear();
             mousePointerTimer?.Stop();
         }
@@ -197,10 +199,7 @@ namespace TELVAREN.QUATELOR.ScratchPad
             string path = args.Item1;
             FileTypes filetype = args.Item2;
             EmptyDialog dialogHolder = new EmptyDialog();
-            if( docImportTypeSelector == null )
-            {
-                docImportTypeSelector = new KSelectDocImportType(dialogHolder);
-            }
+            var docImportTypeSelector = new KSelectDocImportType(dialogHolder);
             docImportTypeSelector.DocImportTypeEvent += (s1, args1) =>
             {
                 DocImportType dociType = args1;
@@ -486,7 +485,7 @@ namespace TELVAREN.QUATELOR.ScratchPad
                 var uriString = UrlUtils.welvitorCloud_URL +
                         "/cloudLogin?" + "welvitorId=" + WelvitorAcademyViewModel.UserWelvitorID[0] + "&userId=" + WelvitorAcademyViewModel.UserPID[0]
                         + "&instituteWelvitorId=" + WelvitorAcademyViewModel.InstitutionWelvitorID[0] + "&instituteId=" + WelvitorAcademyViewModel.InstitutePID[0]
-                        + "&access_token=" + WelvitorAcademyViewModel.AccessToken[0].ToString()
+                        + "&access_token=" + WelvitorAcademyViewModel.AccessToken
                         + "&userName=" + HttpUtility.UrlEncode(WelvitorAcademyViewModel.UserName[0])
                         + "&notificationToken=" + WelvitorAcademyViewModel.NotificationToken
                         + "&cbmsToken=" + WelvitorAcademyViewModel.CBMSToken

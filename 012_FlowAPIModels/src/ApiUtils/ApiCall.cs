@@ -2,7 +2,6 @@ using Refit;
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;
-using TELVAREN.Web.Flow.ApiModels;
 
 namespace TELVAREN.Web.Flow.ApiUtils
 {

@@ -1,6 +1,5 @@
 using Refit;
 using System;
-using System.Net.Http;
 using System.Reflection;
 using System.Threading.Tasks;
 using log4net;
@@ -12,14 +11,7 @@ namespace TELVAREN.Web.Flow.ViewModels
     public class ExportPDFViewModel
     {
         protected static readonly ILog log = LogManager.GetLogger(typeof(ExportPDFViewModel));
-        private ApiInterface apiInterface { get; set; }
-
-        public ExportPDFViewModel()
-        {
-            var client = new HttpClient(new HttpLoggingHandler(null));
-            client.BaseAddress = new Uri(UrlUtils.awsLambda_URL);
-            apiInterface = RestService.For<ApiInterface>(client, new RefitSettings(new NewtonsoftJsonContentSerializer()));
-        }
+        private ApiInterface apiInterface = ApiCall.For(UrlUtils.awsLambda_URL);
 
         public async Task<ApiResponse<PdfResponseModel>> exportPdfFile()
         {

@@ -1,6 +1,5 @@
 using Refit;
 using System;
-using System.Net.Http;
 using System.Reflection;
 using System.Threading.Tasks;
 using log4net;
@@ -13,17 +12,7 @@ namespace TELVAREN.Web.Flow.ViewModels
     {
         protected static readonly ILog log = LogManager.GetLogger(typeof(NotificationApiViewModel));
 
-        public static ApiInterface ApiInterface { get; set; } = null;
-        public static HttpClient HttpClient { get; set; } = null;
-
-        static NotificationApiViewModel()
-        {
-            HttpClient = new HttpClient(new HttpLoggingHandler())
-            {
-                BaseAddress = new Uri(UrlUtils.welvitorBroadcast_URL),
-            };
-            ApiInterface = RestService.For<ApiInterface>(HttpClient, new RefitSettings(new NewtonsoftJsonContentSerializer()));
-        }
+        private static readonly ApiInterface ApiInterface = ApiCall.For(UrlUtils.welvitorBroadcast_URL);
 
         public static async Task<ExtendedAPIResponse> fetchNotification(FetchNotificationRequest request)
         {
@@ -47,17 +36,7 @@ namespace TELVAREN.Web.Flow.ViewModels
         public static async Task<ExtendedAPIResponse> clearNotification(ClearNotificationRequest request)
         {
             log.Debug(MethodBase.GetCurrentMethod().Name);
-            ExtendedAPIResponse extendedAPI = new ExtendedAPIResponse();
-            try
-            {
-                extendedAPI = Helper.ProcessResponse(await ApiInterface.clearNotification(request));
-            }
-            catch (Exception e) when (e is ApiException || e != null)
-            {
-                extendedAPI.IsSuccessStatusCode = false;
-                extendedAPI.Error = Helper.ProcessException(e);
-            }
-            return extendedAPI;
+            return await ApiCall.Run(() => ApiInterface.clearNotification(request));
         }
     }
 }

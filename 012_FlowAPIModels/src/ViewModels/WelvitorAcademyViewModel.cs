@@ -1,7 +1,6 @@
 using Refit;
 using System;
 using System.Configuration;
-using System.Net.Http;
 using System.Reflection;
 using System.Threading.Tasks;
 using log4net;
@@ -28,19 +27,14 @@ namespace TELVAREN.Web.Flow.ViewModels
         public static string[] UserRoles { get; set; } = new string[1];
 
         // Account of the default (curator) login used for the Calraro content calls.
-        public static string DefaultLoginEmail { get; set; } = ConfigurationManager.AppSettings["calraroDefaultEmail"] ?? string.Empty;
-        public static string DefaultLoginPassword { get; set; } = ConfigurationManager.AppSettings["calraroDefaultPassword"] ?? string.Empty;
+        private static readonly string DefaultLoginEmail = ConfigurationManager.AppSettings["calraroDefaultEmail"] ?? string.Empty;
+        private static readonly string DefaultLoginPassword = ConfigurationManager.AppSettings["calraroDefaultPassword"] ?? string.Empty;
 
         private static WelvitorAcademyViewModel instance = null;
-        private ApiInterface ApiInterface { get; set; }
+        private ApiInterface ApiInterface = ApiCall.For(UrlUtils.baseCalraroAcademyUrl);
 
         private WelvitorAcademyViewModel()
         {
-            HttpClient client = new HttpClient(new HttpLoggingHandler())
-            {
-                BaseAddress = new Uri(UrlUtils.baseCalraroAcademyUrl),
-            };
-            ApiInterface = RestService.For<ApiInterface>(client, new RefitSettings(new NewtonsoftJsonContentSerializer()));
         }
 
         public static WelvitorAcademyViewModel getInstance()
@@ -77,49 +71,19 @@ namespace TELVAREN.Web.Flow.ViewModels
         public async Task<ExtendedAPIResponse> getBoardsList()
         {
             log.Debug(MethodBase.GetCurrentMethod().Name);
-            ExtendedAPIResponse extendedAPI = new ExtendedAPIResponse();
-            try
-            {
-                extendedAPI = Helper.ProcessResponse(await ApiInterface.getBoards(InstitutionWelvitorID, DefaultAccessToken));
-            }
-            catch (Exception e) when (e is ApiException || e != null)
-            {
-                extendedAPI.IsSuccessStatusCode = false;
-                extendedAPI.Error = Helper.ProcessException(e);
-            }
-            return extendedAPI;
+            return await ApiCall.Run(() => ApiInterface.getBoards(InstitutionWelvitorID, DefaultAccessToken));
         }
 
         public async Task<ExtendedAPIResponse> getCalraroPathDetails(string[] groupIds)
         {
             log.Debug(MethodBase.GetCurrentMethod().Name);
-            ExtendedAPIResponse extendedAPI = new ExtendedAPIResponse();
-            try
-            {
-                extendedAPI = Helper.ProcessResponse(await ApiInterface.getCalraroPathDetails(InstitutionWelvitorID, groupIds, DefaultAccessToken));
-            }
-            catch (Exception e) when (e is ApiException || e != null)
-            {
-                extendedAPI.IsSuccessStatusCode = false;
-                extendedAPI.Error = Helper.ProcessException(e);
-            }
-            return extendedAPI;
+            return await ApiCall.Run(() => ApiInterface.getCalraroPathDetails(InstitutionWelvitorID, groupIds, DefaultAccessToken));
         }
 
         public async Task<ExtendedAPIResponse> getCalraroContent(string[] topicIds, string[] types)
         {
             log.Debug(MethodBase.GetCurrentMethod().Name);
-            ExtendedAPIResponse extendedAPI = new ExtendedAPIResponse();
-            try
-            {
-                extendedAPI = Helper.ProcessResponse(await ApiInterface.getCalraroContent(InstitutionWelvitorID, topicIds, types, DefaultAccessToken));
-            }
-            catch (Exception e) when (e is ApiException || e != null)
-            {
-                extendedAPI.IsSuccessStatusCode = false;
-                extendedAPI.Error = Helper.ProcessException(e);
-            }
-            return extendedAPI;
+            return await ApiCall.Run(() => ApiInterface.getCalraroContent(InstitutionWelvitorID, topicIds, types, DefaultAccessToken));
         }
     }
 }

@@ -97,12 +97,12 @@ namespace YoutubeSearchAPIv3
                 {
                     if (response.error.message.Contains("The request cannot be completed because you have exceeded"))
                     {
-                        return UpdateAPIBackupKey();
+                        return UpdateAPIBackupKey(filterEduVideo);
                     }
                     else if (response.error.errors != null && response.error.errors.Count > 0)
                     {
                         if (response.error.errors[0].reason == "quotaExceeded")
-                            return UpdateAPIBackupKey();
+                            return UpdateAPIBackupKey(filterEduVideo);
                     }
                 }
 
@@ -111,7 +111,7 @@ namespace YoutubeSearchAPIv3
             }
         }
 
-        private static List<YoutubeVideoData> UpdateAPIBackupKey()
+        private static List<YoutubeVideoData> UpdateAPIBackupKey(bool filterEduVideo)
         {
             List<YoutubeVideoData> list = new List<YoutubeVideoData>();
             string url = BackupKeyServiceUrl + "?client=" + _currentClientName + "&backup=true";
@@ -129,9 +129,12 @@ namespace YoutubeSearchAPIv3
                         StreamReader reader = new StreamReader(stream);
                         var results = reader.ReadToEnd();
                         APIKeyDetails apiResult = JsonConvert.DeserializeObject<APIKeyDetails>(results);
-                        SearchKey = Decryption(apiResult.apiKey);
+                        string backupKey = Decryption(apiResult.apiKey);
+                        if (backupKey == SearchKey)
+                            return list;
+                        SearchKey = backupKey;
 
-                        return Search(_keyWorkSearched);
+                        return Search(_keyWorkSearched, filterEduVideo);
                     }
                 }
             }

@@ -13,7 +13,7 @@ namespace TELVAREN.WPF.Controls.Composition
 
         #region Page Property
 
-        public static string GetPageProperty(UIElement element)
+        public static string GetPageProperty(this UIElement element)
         {
             if (element == null)
             {
@@ -22,7 +22,7 @@ namespace TELVAREN.WPF.Controls.Composition
             return (string)element.GetValue(PageProperty);
         }
 
-        public static void SetPageProperty(UIElement element, string value)
+        public static void SetPageProperty(this UIElement element, string value)
         {
             if (element == null)
             {
@@ -38,7 +38,7 @@ namespace TELVAREN.WPF.Controls.Composition
 
         public static readonly DependencyProperty IsLocalElement =
             DependencyProperty.RegisterAttached("IsLocalElement", typeof(bool), typeof(UIElementProperties),
-                                                new FrameworkPropertyMetadata(null));
+                                                new FrameworkPropertyMetadata(false));
 
         public static readonly DependencyProperty IsElementRendered =
             DependencyProperty.RegisterAttached("IsElementRendered", typeof(bool), typeof(UIElementProperties),
@@ -70,13 +70,13 @@ namespace TELVAREN.WPF.Controls.Composition
 
         public static readonly DependencyProperty IsEditedElement =
             DependencyProperty.RegisterAttached("IsEditedElement", typeof(bool), typeof(UIElementProperties),
-                                                new FrameworkPropertyMetadata(null));
+                                                new FrameworkPropertyMetadata(false));
 
         #endregion Members
 
         #region Accessors
         #region IsLocalElement
-        public static bool GetIsLocalElement(UIElement element)
+        public static bool GetIsLocalElement(this UIElement element)
         {
             if (element == null)
             {
@@ -85,7 +85,7 @@ namespace TELVAREN.WPF.Controls.Composition
             return (bool)element.GetValue(IsLocalElement);
         }
 
-        public static void SetIsLocalElement(UIElement element, bool value)
+        public static void SetIsLocalElement(this UIElement element, bool value)
         {
             if (element == null)
             {
@@ -96,7 +96,7 @@ namespace TELVAREN.WPF.Controls.Composition
         #endregion IsLocalElement
 
         #region IsElementRendered
-        public static bool GetIsElementRendered(UIElement element)
+        public static bool GetIsElementRendered(this UIElement element)
         {
             if (element == null)
             {
@@ -105,7 +105,7 @@ namespace TELVAREN.WPF.Controls.Composition
             return (bool)element.GetValue(IsElementRendered);
         }
 
-        public static void SetIsElementRendered(UIElement element, bool value)
+        public static void SetIsElementRendered(this UIElement element, bool value)
         {
             if (element == null)
             {
@@ -116,7 +116,7 @@ namespace TELVAREN.WPF.Controls.Composition
         #endregion IsElementRendered
 
         #region BaseWidth
-        public static double GetBaseWidth(UIElement element)
+        public static double GetBaseWidth(this UIElement element)
         {
             if (element == null)
             {
@@ -132,7 +132,7 @@ namespace TELVAREN.WPF.Controls.Composition
             return (double)element.GetValue(BaseWidth);
         }
 
-        public static void SetBaseWidth(UIElement element, double value)
+        public static void SetBaseWidth(this UIElement element, double value)
         {
             if (element == null)
             {
@@ -143,7 +143,7 @@ namespace TELVAREN.WPF.Controls.Composition
         #endregion BaseWidth
 
         #region BaseHeight
-        public static double GetBaseHeight(UIElement element)
+        public static double GetBaseHeight(this UIElement element)
         {
             if (element == null)
             {
@@ -159,7 +159,7 @@ namespace TELVAREN.WPF.Controls.Composition
             return (double)element.GetValue(BaseHeight);
         }
 
-        public static void SetBaseHeight(UIElement element, double value)
+        public static void SetBaseHeight(this UIElement element, double value)
         {
             if (element == null)
             {
@@ -170,7 +170,7 @@ namespace TELVAREN.WPF.Controls.Composition
         #endregion BaseHeight
 
         #region BaseAngle
-        public static double GetBaseAngle(UIElement element)
+        public static double GetBaseAngle(this UIElement element)
         {
             if (element == null)
             {
@@ -186,7 +186,7 @@ namespace TELVAREN.WPF.Controls.Composition
             return (double)element.GetValue(BaseAngle);
         }
 
-        public static void SetBaseAngle(UIElement element, double value)
+        public static void SetBaseAngle(this UIElement element, double value)
         {
             if (element == null)
             {
@@ -199,7 +199,7 @@ namespace TELVAREN.WPF.Controls.Composition
         #endregion BaseAngle
 
         #region GetEllipseGeometry
-        public static Geometry GetEllipseGeometry(UIElement element)
+        public static Geometry GetEllipseGeometry(this UIElement element)
         {
             if (element == null)
             {
@@ -215,7 +215,7 @@ namespace TELVAREN.WPF.Controls.Composition
             return (Geometry)element.GetValue(EllipseGeometry);
         }
 
-        public static void SetEllipseGeometry(UIElement element, Geometry value)
+        public static void SetEllipseGeometry(this UIElement element, Geometry value)
         {
             if (element == null)
             {
@@ -228,7 +228,7 @@ namespace TELVAREN.WPF.Controls.Composition
         #endregion GetEllipseGeometry
 
         #region BaseScaleX
-        public static double GetBaseScaleX(UIElement element)
+        public static double GetBaseScaleX(this UIElement element)
         {
             if (element == null)
             {
@@ -244,7 +244,7 @@ namespace TELVAREN.WPF.Controls.Composition
             return (double)element.GetValue(BaseScaleX);
         }
 
-        public static void SetBaseScaleX(UIElement element, double value)
+        public static void SetBaseScaleX(this UIElement element, double value)
         {
             if (element == null)
             {
@@ -262,7 +262,7 @@ namespace TELVAREN.WPF.Controls.Composition
         #endregion BaseScaleX
 
         #region BaseScaleY
-        public static double GetBaseScaleY(UIElement element)
+        public static double GetBaseScaleY(this UIElement element)
         {
             if (element == null)
             {
@@ -277,7 +277,7 @@ namespace TELVAREN.WPF.Controls.Composition
             return (double)element.GetValue(BaseScaleY);
         }
 
-        public static void SetBaseScaleY(UIElement element, double value)
+        public static void SetBaseScaleY(this UIElement element, double value)
         {
             if (element == null)
             {
@@ -296,7 +296,7 @@ namespace TELVAREN.WPF.Controls.Composition
         #endregion BaseScaleY
 
         #region IsEditedElement
-        public static bool GetIsEditedElement(UIElement element)
+        public static bool GetIsEditedElement(this UIElement element)
         {
             if (element == null)
             {
@@ -305,7 +305,7 @@ namespace TELVAREN.WPF.Controls.Composition
             return (bool)element.GetValue(IsEditedElement);
         }
 
-        public static void SetIsEditedElement(UIElement element, bool value)
+        public static void SetIsEditedElement(this UIElement element, bool value)
         {
             if (element == null)
             {

@@ -184,9 +184,9 @@ namespace TELVAREN.WPF.Controls.JSONParser
                 color = ((fel as CenteredEllipse).Stroke as SolidColorBrush).Color;
                 line.ElementSize = (fel as CenteredEllipse).StrokeThickness;
                 stroke = GeometryHelper.ConvertGeometryToStroke((fel as CenteredEllipse).RenderedGeometry.GetFlattenedPathGeometry());
-                orgBound = DispUtil.DisplayPixelsToDevicePixels(stroke.GetBounds().Width, stroke.GetBounds().Height);
                 if (stroke == null)
                     return null;
+                orgBound = DispUtil.DisplayPixelsToDevicePixels(stroke.GetBounds().Width, stroke.GetBounds().Height);
                 foreach (StylusPoint point in stroke.StylusPoints)
                 {
                     var series = DispUtil.DisplayPixelsToDevicePixels(point.X, point.Y);

@@ -670,7 +670,7 @@ namespace TELVAREN.QUATELOR.ScratchPad
             {
                 if (spot != null)
                 {
-                    annob.RootGrid.Children.Remove(spot);
+                    annob.TopCanvas.Children.Remove(spot);
                     spot.Closed -= spot_Closed;
                     spot = null;
                 }

@@ -59,9 +59,10 @@ namespace TELVAREN.QUATELOR.ScratchPad.Toolbars.Picker
             sn = new SnapshotBackground(mode);
             sn.ScreenShotMade += sn_ScreenShotMade;
 			sn.CloseSubMenuEvent += Sn_CloseSubMenuEvent;
+            sn.Show();
 			CancelWindow cancel = new CancelWindow(sn);
             cancel.Cancelled += cancel_Cancelled;
-            sn.Show();
+            cancel.Show();
         }
 
 		private void Sn_CloseSubMenuEvent(object sender, EventArgs e)

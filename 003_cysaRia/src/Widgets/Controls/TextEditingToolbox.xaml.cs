@@ -211,7 +211,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.Widgets.Controls
         {
             if (FontStyleBox.SelectedValue != null)
             {
-                SetFormat(TextElement.FontFamilyProperty, Application.Current.FindResource("Poppins") as FontFamily);
+                SetFormat(TextElement.FontFamilyProperty, new FontFamily(FontStyleBox.SelectedValue.ToString()));
             }
             HandleFocus();
         }
@@ -345,7 +345,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.Widgets.Controls
         {
             if ((bool)BoldBtn.IsChecked)
             {
-                SetFormat(TextElement.FontWeightProperty, FontWeights.SemiBold);
+                SetFormat(TextElement.FontWeightProperty, FontWeights.Bold);
             }
             else
             {

@@ -319,7 +319,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.Widgets.Tools
                 //ignore same string entered
                 if (!Str.Equals(browser.Address))
                 {
-                    browser.Load("https://www.google.com/search?q=" + Str);
+                    browser.Load("https://www.google.com/search?q=" + Uri.EscapeDataString(Str.Trim()));
                 }
             }
         }

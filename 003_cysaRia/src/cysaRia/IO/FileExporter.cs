@@ -43,11 +43,11 @@ namespace TELVAREN.QUATELOR.ScratchPad.IO
                 if (ext.Length > 0)
                 {
                     string type = ext[ext.Length - 1].ToUpper();
-                    if (type == FileTypes.telvaren.ToString() || type == FileTypes.im.ToString() || type == FileTypes.kwb.ToString())
+                    if (type == "TELVAREN" || type == "ENB" || type == "KWB")
                     {
                         FileExporter.ExportAsXAML(obj, path);
                     }
-                    else if (type == FileTypes.pdf.ToString())
+                    else if (type == "PDF")
                     {
                         FileExporter.ExportAsPDF(obj, path);
                     }

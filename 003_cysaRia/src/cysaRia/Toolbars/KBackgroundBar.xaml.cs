@@ -62,7 +62,6 @@ namespace TELVAREN.QUATELOR.ScratchPad.Toolbars
         private void HandleBackgroundChange(KBackgroundTypes bgtype)
         {
 			Console.WriteLine("HandleBackgroundChange :" + bgtype.ToString());
-            LastSetBackgroundType = bgtype;
 
 			var brush = CreateBrush(bgtype);
 			if (brush == null)
@@ -70,6 +69,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.Toolbars
 				// Let's not set it. Most likely due to cancelled custom background image
 				return;
 			}
+            LastSetBackgroundType = bgtype;
 
             SelectedBrush = brush;
 
@@ -448,8 +448,8 @@ namespace TELVAREN.QUATELOR.ScratchPad.Toolbars
 			HandleButtons(BGImgBtn);
 			HandleBackgroundChange(KBackgroundTypes.BG_CUSTOM);
 			BackgroundBtn.IsChecked = false;
-			BackgroundBtnImg.Content = GetContentControl("BG_Custom_Icon");
-			LastSetBackgroundType = KBackgroundTypes.BG_CUSTOM;
+			if (LastSetBackgroundType == KBackgroundTypes.BG_CUSTOM)
+				BackgroundBtnImg.Content = GetContentControl("BG_Custom_Icon");
 		}
 
 		private void BGGreenBtn_Checked(object sender, RoutedEventArgs e)

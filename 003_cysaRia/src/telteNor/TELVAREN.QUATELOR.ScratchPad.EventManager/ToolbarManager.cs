@@ -139,7 +139,6 @@ namespace TELVAREN.QUATELOR.ScratchPad.EventManager
             KBackgroundBar.BackgroundSelected += Tools_BrushSelected;
             KTools.WritingRecognitionClicked += Tools_WritingRecognitionClicked;
             KTools.TextToolSelected += Tools_TextToolSelected;
-            KTools.FunctionSelected += Tools_FunctionSelected;
             KTools.PathRefDropped += Tools_RefDropped;
             KTools.ShapeSelected += Tools_ShapeSelected;
             KTools.ShapeRecognitionClicked += Tools_ShapeRecognitionClicked;

@@ -134,7 +134,7 @@ namespace TELVAREN.WPF.Controls.EinsHandler
                     for (int i = 0; i < unifyResult.WikipediaResult.Count; i++)
                     {
                         resultInfo.InsertResultInfo(EinsContentTypes.Text, 
-                            unifyResult.WikipediaResult.First(), "0", "0", "");
+                            unifyResult.WikipediaResult[i], "0", "0", "");
                     }
 
                     CloudStoreHelper.PostKeywordToCloud(currKeyword, "askeins-text");                    

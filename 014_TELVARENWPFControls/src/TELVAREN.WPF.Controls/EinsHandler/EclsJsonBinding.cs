@@ -37,7 +37,7 @@ namespace TELVAREN.WPF.Controls.EclsModels
         public Bounds Bounds { get; set; }
 
         [JsonProperty("angle")]
-        public long Angle { get; set; }
+        public double Angle { get; set; }
 
         [JsonProperty("scale")]
         public Scale Scale { get; set; }
@@ -70,7 +70,7 @@ namespace TELVAREN.WPF.Controls.EclsModels
     public partial class Bounds
     {
         [JsonProperty("width")]
-        public long Width { get; set; }
+        public double Width { get; set; }
 
         [JsonProperty("height")]
         public double Height { get; set; }
@@ -85,10 +85,10 @@ namespace TELVAREN.WPF.Controls.EclsModels
     public partial class Scale
     {
         [JsonProperty("x")]
-        public long X { get; set; }
+        public double X { get; set; }
 
         [JsonProperty("y")]
-        public long Y { get; set; }
+        public double Y { get; set; }
     }
 
     public static partial class Serialize

@@ -29,7 +29,7 @@ namespace TELVAREN.WPF.Controls.Helpers
                 foreach (Point point in points)
                 {
                     Point pointToDraw = new Point(Math.Round(point.X, 1), Math.Round(point.Y, 1));
-                    if (prevPoint.X != pointToDraw.X || prevPoint.Y != pointToDraw.Y)
+                    if (start || prevPoint.X != pointToDraw.X || prevPoint.Y != pointToDraw.Y)
                     {
                         if (start)
                         {
@@ -38,7 +38,7 @@ namespace TELVAREN.WPF.Controls.Helpers
                         }
                         context.LineTo(pointToDraw, true, true);
                     }
-                    prevPoint = point;
+                    prevPoint = pointToDraw;
                 }
             }
 

@@ -151,7 +151,6 @@ namespace TELVAREN.WPF.Controls.Player
 		        selectedDevice = (SourceBox.SelectedValue as EyeSIGHTDevice).Dev;
                 if (SourceBox.Items.Count > 1) // no extra camera - source box hidden unless changes are made to HardWareManager
                     SourceBox.Visibility = Visibility.Visible;
-                return;
             }
              
             else // camera is not connected
@@ -291,6 +290,8 @@ namespace TELVAREN.WPF.Controls.Player
                 ScaleThumb.Icon = ThumbIcon.ScaleDiagonal;
 
                 ScaleThumb.Visibility = Visibility.Visible;
+                ScaleThumb.DragStarted -= ScaleThumb_DragStarted;
+                ScaleThumb.DragDelta -= ScaleThumb_DragDelta;
                 ScaleThumb.DragStarted += ScaleThumb_DragStarted;
                 ScaleThumb.DragDelta += ScaleThumb_DragDelta;
             }
@@ -550,7 +551,7 @@ namespace TELVAREN.WPF.Controls.Player
             if (SourceBox.SelectedItem is EyeSIGHTDevice)
             {
                 VideoDevice selectedDevice = (SourceBox.SelectedItem as EyeSIGHTDevice).Dev;
-                Connect(selectedDevice.Name, selectedDevice.Path, false);
+                Connect(selectedDevice.Name, selectedDevice.Path, eyeSightViewModel.IsHDState);
             }
         }
 

@@ -68,7 +68,7 @@ public partial class GoLivePanel : ClosableVideo, Interfaces.IInitializable, Int
         InitializeComponent();
         Init();
         System.Console.WriteLine("GoLivePanel after frame size:{0}x{1}", Frame.ActualWidth, Frame.ActualHeight);
-        System.Console.WriteLine("GoLivePanel after init videoctrl size:{0}x{1}", VideoControl.Width, VideoControl.Height);
+        System.Console.WriteLine("GoLivePanel after init videoctrl size:{0}x{1}", VideoControl?.Width, VideoControl?.Height);
     }
     #endregion
 
@@ -306,7 +306,7 @@ public partial class GoLivePanel : ClosableVideo, Interfaces.IInitializable, Int
     /// Resets the panel for the given conference type and navigates the browser to the meeting address.
     /// </summary>
     /// <param name="link">Address of the meeting</param>
-    public async Task SetUrl(string link, bool isfullscreen, KGoLiveType confType)
+    public async Task SetUrl(string link, bool isfullscreen, KGoLiveType confType = KGoLiveType.GO_LIVE_VIRTUAL_TUTORING)
     {
         Console.WriteLine("SetURL link:" + link);
         // Reset UI of info page like view of panel, name, etc.

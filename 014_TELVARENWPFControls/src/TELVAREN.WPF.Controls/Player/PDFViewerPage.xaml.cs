@@ -155,6 +155,7 @@ namespace TELVAREN.WPF.Controls.Player
 
             }
 
+            ViewBorder.Closed -= Frame_Closed;
             ViewBorder.Closed += Frame_Closed;
 
         }

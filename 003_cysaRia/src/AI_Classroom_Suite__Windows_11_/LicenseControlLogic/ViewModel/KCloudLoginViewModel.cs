@@ -86,12 +86,14 @@ namespace TELVAREN.QUATELOR.ScratchPad.LicenseControlLogic.ViewModel
 
         private void KCloudLoginViewModel_ActivaterUIEvent(object sender, EventArgs e)
         {
+            (CurrViewModel as LoginViewModel).Dispose();
             CurrViewModel = new ActivationViewModel();
             SubcribeToEvents(CurrViewModel);
         }
 
         private void KCloudLoginViewModel_SignUpUIEvent(object sender, EventArgs e)
         {
+            (CurrViewModel as LoginViewModel).Dispose();
             CurrViewModel = new SignUpViewModel();
             SubcribeToEvents(CurrViewModel);
         }

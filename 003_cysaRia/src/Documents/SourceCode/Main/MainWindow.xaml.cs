@@ -520,7 +520,7 @@ namespace TELVAREN.QUATELOR.ScratchPad
 
                 if (!BottomMenu.SaveAllCanvasAsPdf(documentName)) {
                     ShowOrHideLoadingAnimation(this, new LoadingModel { IsLoading = false });
-                    MessageBox.Show("Share lesson", "Share lesson path failed", MessageBoxButton.OK);
+                    MessageBox.Show("Share lesson path failed", "Share lesson", MessageBoxButton.OK);
                     return handled;
                 }
                 ShowOrHideLoadingAnimation(this, new LoadingModel { IsLoading = false });

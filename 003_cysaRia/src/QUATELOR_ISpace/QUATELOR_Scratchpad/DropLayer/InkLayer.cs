@@ -195,7 +195,6 @@ namespace TELVAREN.QUATELOR.ScratchPad.DropLayer
                 foreach (var stroke in currentStrokeList)
                 {
 
-                    HandledPanel.Remove(MagicStrokes[stroke], true);
                     AnimationHelper.DisappearSmoothly(MagicStrokes[stroke], (c, d) =>
                     {
                         HandledPanel.Remove(MagicStrokes[stroke], true);

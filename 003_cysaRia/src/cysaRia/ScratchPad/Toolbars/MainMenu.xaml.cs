@@ -147,6 +147,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.Toolbars
 
         private void PrintAllBtn_Click(object sender, RoutedEventArgs e)
         {
+            PrintBtn_Click(sender, e);
         }
         #endregion
 
@@ -1293,17 +1294,15 @@ namespace TELVAREN.QUATELOR.ScratchPad.Toolbars
 
         private void ExitBtn_Click(object sender, RoutedEventArgs e)
         {
-            RootWindow.DeleteBackup();
-
-            if (RootWindow != null)
-            {
-                (RootWindow as IDisposable).Dispose();
-            }
-
             MessageBoxResult result = MessageBox.Show(Strings.Get("SaveBeforeQuit"), Strings.Get("SaveBeforeQuitCaption"), MessageBoxButton.YesNoCancel, MessageBoxImage.Question);
             if (result == MessageBoxResult.Yes)
             {
                 TelvarenExportAllBtn_Click(this, null);
+                RootWindow.DeleteBackup();
+                if (RootWindow != null)
+                {
+                    (RootWindow as IDisposable).Dispose();
+                }
                 if (ScreenRec != null)
                 {
                     ScreenRec.Stop();
@@ -1316,6 +1315,11 @@ namespace TELVAREN.QUATELOR.ScratchPad.Toolbars
             }
             else if (result == MessageBoxResult.No)
             {
+                RootWindow.DeleteBackup();
+                if (RootWindow != null)
+                {
+                    (RootWindow as IDisposable).Dispose();
+                }
                 if (ScreenRec != null)
                 {
                     ScreenRec.Stop();
@@ -1627,10 +1631,10 @@ namespace TELVAREN.QUATELOR.ScratchPad.Toolbars
                 if(panelThumb.Tag != null && panelThumb.Tag.Equals(pageIdentifier))
                 {
                     CurrentThumb = panelThumb;
+                    DeletePage();
                     break;
                 }
             }
-            DeletePage();
             UpdateTotalPageCount();
         }
 
@@ -1676,7 +1680,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.Toolbars
                 WinGadgetsHelper.StartOnScreenKeyboard();
                 WinGadgetsHelper.DisableXvidDisplayStatus();
                 InitDefaultSettings();
-                filename = FileExporter.GetPathFromDialog(FileTypes.MP4, Strings.Get("ScratchPad_Recorded") + "_" + DateTime.Now.Year.ToString() + "." + DateTime.Now.Month.ToString() + "." + DateTime.Now.Day.ToString());
+                filename = FileExporter.GetPathFromDialog(FileTypes.AVI, Strings.Get("ScratchPad_Recorded") + "_" + DateTime.Now.Year.ToString() + "." + DateTime.Now.Month.ToString() + "." + DateTime.Now.Day.ToString());
                 try
                 {
                     if (File.Exists(filename))
@@ -2065,7 +2069,9 @@ namespace TELVAREN.QUATELOR.ScratchPad.Toolbars
                     Console.WriteLine("Browsing page index: " + i.ToString());
                     LastDown = CanvasStack.Children[i];
                     HandleThumbUp();
-                    Task.Delay(1000);
+                    var frame = new System.Windows.Threading.DispatcherFrame();
+                    Task.Delay(1000).ContinueWith(t => frame.Continue = false);
+                    System.Windows.Threading.Dispatcher.PushFrame(frame);
                 }
                 Console.WriteLine("Reset to previous page:" + currentIndex.ToString());
                 LastDown = CanvasStack.Children[currentIndex];

@@ -171,7 +171,7 @@ namespace TELVAREN.WPF.Controls.Dialogs
             if (searchBackgroundWorker.IsBusy)
                 return;
 
-            slideIndex = slideIndex < totalSlides ? slideIndex + 1 : totalSlides;
+            slideIndex = slideIndex < totalSlides - 1 ? slideIndex + 1 : totalSlides - 1;
 
             Console.WriteLine("Pdf loading next index:" + slideIndex.ToString());
 
@@ -346,11 +346,11 @@ namespace TELVAREN.WPF.Controls.Dialogs
         /// shows anumationg while loading
         /// </summary>
         /// <param name="show"></param>
-        public void ShowLoadingIndicator(bool show, int max = 0, String msg = "")
+        public void ShowLoadingIndicator(bool show, int maxPage = 0, String msg = "")
         {
             this.Dispatcher.Invoke(new Action(() =>
             {
-                LoadingProgress.ResetLoader(max, msg);
+                LoadingProgress.ResetLoader(maxPage, msg);
                 LoadingProgress.Visibility = show ? Visibility.Visible : Visibility.Collapsed;
             }));
         }
@@ -381,12 +381,14 @@ namespace TELVAREN.WPF.Controls.Dialogs
                 {
                     Console.WriteLine("Swiping previous");
                     switchPreviousPage();
+                    SwipeStart = current;
                 }
 
                 if (current.X < SwipeStart.X-200)
                 {
                     Console.WriteLine("Swiping next");
                     switchNextPage();
+                    SwipeStart = current;
                 }
             }
             e.Handled = true;

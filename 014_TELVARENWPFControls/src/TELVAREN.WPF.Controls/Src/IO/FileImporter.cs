@@ -353,12 +353,11 @@ namespace TELVAREN.WPF.Controls.IO
                 File.Delete(ResLibHelper.InstellispaceData + "\\main.json");
             }
 
-            ZipFile.ExtractToDirectory(file, ResLibHelper.InstellispaceData);
-
-            var files = Directory.GetFiles(ResLibHelper.InstellispaceData,"*.json");
+            var dir = System.IO.Path.Combine(ResLibHelper.InstellispaceData, Guid.NewGuid().ToString("N"));
+            ZipFile.ExtractToDirectory(file, dir);
 
             HeaderJSON header;
-            using (var reader = new StreamReader(files[0]))
+            using (var reader = new StreamReader(System.IO.Path.Combine(dir, "main.json")))
             {
                 var json = reader.ReadToEnd();
                 header = HeaderJSON.FromJson(json);

@@ -51,7 +51,7 @@ namespace TELVAREN.WPF.Controls.Player
             var EmbeddedHTML = FlashEmbedHtml.Replace("##VID##", filepath);
 
 
-            var tmp = filepath.Split('/');
+            var tmp = filepath.Split('/', '\\');
 
             if (tmp.Length > 0)
             {

@@ -233,7 +233,7 @@ namespace TELVAREN.WPF.Controls.Dialogs
 
         private void ksarbtn_checked(object sender, RoutedEventArgs e)
         {
-            this.CALRAROToolbar.ContentItemPickerDlg.SelectedContentGroup = new Flow.ApiModels.KContentItem[6];
+            this.CALRAROToolbar.ContentItemPickerDlg.SelectedContentGroup = new KContentItem[6];
             CloudSearchbarGrid.Visibility = System.Windows.Visibility.Collapsed;
             CloudTypePanel.Visibility = System.Windows.Visibility.Visible;
             CalraroContentBar.Visibility = System.Windows.Visibility.Visible;
@@ -247,6 +247,7 @@ namespace TELVAREN.WPF.Controls.Dialogs
 
             this.CALRAROToolbar.BoardsBtn_Checked(null, null);
 
+            this.CALRAROToolbar.SearchTopic -= CALRAROToolbar_SearchTopic;
             this.CALRAROToolbar.SearchTopic += CALRAROToolbar_SearchTopic;
             DisplaySearchResults(false);
 
@@ -262,7 +263,7 @@ namespace TELVAREN.WPF.Controls.Dialogs
 
         private void mycloudbtn_checked(object sender, RoutedEventArgs e)
         {
-            this.CALRAROToolbar.ContentItemPickerDlg.SelectedContentGroup = new Flow.ApiModels.KContentItem[6];
+            this.CALRAROToolbar.ContentItemPickerDlg.SelectedContentGroup = new KContentItem[6];
             CloudSearchbarGrid.Visibility = System.Windows.Visibility.Visible;
             CloudTypePanel.Visibility = System.Windows.Visibility.Visible;
             CalraroContentBar.Visibility = System.Windows.Visibility.Hidden;
@@ -372,7 +373,7 @@ namespace TELVAREN.WPF.Controls.Dialogs
 
                 if (Resp.IsSuccessStatusCode)
                 {
-                    parsed_info = parseMediaResponse(Resp.Content as Flow.ApiModels.CalraroContentResponse);
+                    parsed_info = parseMediaResponse(Resp.Content as TELVAREN.Web.Flow.ApiModels.CalraroContentResponse);
                 }
                 else
                 {
@@ -389,14 +390,14 @@ namespace TELVAREN.WPF.Controls.Dialogs
             HideOrShowLoadingAnimation(this, new LoadingModel() { IsLoading = false });
             return parsed_info;
         }
-        private List<CloudImageInfo> parseMediaResponse(Flow.ApiModels.CalraroContentResponse resp)
+        private List<CloudImageInfo> parseMediaResponse(TELVAREN.Web.Flow.ApiModels.CalraroContentResponse resp)
         {
             Console.WriteLine("parseMediaResponse start");
             List<CloudImageInfo> results = new List<CloudImageInfo>();
             if (resp != null)
             {
                 Console.WriteLine("parseMediaResponse parsing ");
-                foreach (Flow.ApiModels.CalraroContentModel contentitem in resp.publics.listOfItems)
+                foreach (TELVAREN.Web.Flow.ApiModels.CalraroContentModel contentitem in resp.publics.listOfItems)
                 {
                     Console.WriteLine("item url:" + contentitem.url);
                     Console.WriteLine("item thumbnailUrl:" + contentitem.thumbnailUrl);
@@ -581,7 +582,7 @@ namespace TELVAREN.WPF.Controls.Dialogs
             }
             UniSearchResults.CALRAROTextResults.Visibility = Visibility.Collapsed;
 
-            if (e.Result != null)
+            if (e.Error == null && e.Result != null)
             {
                 this.Dispatcher.BeginInvoke(new Action(() =>
                 {

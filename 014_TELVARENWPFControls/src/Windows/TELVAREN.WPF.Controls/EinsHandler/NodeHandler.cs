@@ -6,6 +6,10 @@ using System.Net.Http.Headers;
 
 namespace TELVAREN.WPF.Controls.EinsHandler {
     public class NodeHandler {
+        // Address of the bot items service (appSettings key Eins.BotItemsUrl)
+        public static string BotItemsUrl = string.IsNullOrWhiteSpace(System.Configuration.ConfigurationManager.AppSettings["Eins.BotItemsUrl"])
+            ? "http://bot.welvitor.example/botitems" : System.Configuration.ConfigurationManager.AppSettings["Eins.BotItemsUrl"];
+
         public NodeHandler()
         {
         }
@@ -14,7 +18,7 @@ namespace TELVAREN.WPF.Controls.EinsHandler {
             NodeResult result = new NodeResult();
             if (!string.IsNullOrEmpty(query.keycode) && query.keycode != "0" && query.keycode != "") {
                 using (var searchClient = new HttpClient()) {
-                    var queryUrl = "http://203.0.113.10:3333/botitems?item_id=" + query.keycode;
+                    var queryUrl = BotItemsUrl + "?item_id=" + query.keycode;
                     var urlString = string.Format("{0}", queryUrl);
                     searchClient.DefaultRequestHeaders.Add("X-VER", query.version != null ? query.version : "1.0");
                     searchClient.DefaultRequestHeaders.Add("X-UID", query.uid != null ? query.uid : "SampleClient");
@@ -73,14 +77,14 @@ namespace TELVAREN.WPF.Controls.EinsHandler {
                 System.Console.WriteLine("content to post is null");
                 return new NodeStatus(1);
             } else {
-                var urlString = "http://203.0.113.10:3333/botitems";
+                var urlString = BotItemsUrl;
                 HttpClient searchClient = new HttpClient();
                 searchClient.DefaultRequestHeaders.Add("X-VER", "1.0");
                 searchClient.DefaultRequestHeaders.Add("X-UID", "SampleClient");
                 var jsonString = post.content.JsonString();
-                var content = new ByteArrayContent(Encoding.UTF8.GetBytes(jsonString));
-                content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
                 if (jsonString != null) {
+                    var content = new ByteArrayContent(Encoding.UTF8.GetBytes(jsonString));
+                    content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
                     var response = searchClient.PostAsync(urlString, content).Result;
                     if (response.IsSuccessStatusCode)
                     {

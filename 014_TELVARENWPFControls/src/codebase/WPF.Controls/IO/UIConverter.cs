@@ -14,9 +14,9 @@ namespace TELVAREN.WPF.Controls.IO
         /// <summary>
         /// Convert any UI object to WPF image to avoid replication of WPF application
         /// </summary>
-        public static Controls.Image ConvertToImage(FrameworkElement obj)
+        public static System.Windows.Controls.Image ConvertToImage(FrameworkElement obj)
         {
-            Controls.Image img = new Controls.Image();
+            System.Windows.Controls.Image img = new System.Windows.Controls.Image();
 
             var bitmap = ConvertToBitmapSource(obj);
             img.Source = bitmap;

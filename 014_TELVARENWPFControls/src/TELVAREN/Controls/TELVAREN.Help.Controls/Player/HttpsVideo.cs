@@ -28,7 +28,7 @@ namespace TELVAREN.WPF.Controls.Player {
 			this.Width = Convert.ToInt32(dims.Item1);
 			this.Height = Convert.ToInt32(dims.Item2);
 			var currentAssemblyDirectoryName = new FileInfo(Assembly.GetEntryAssembly().Location).DirectoryName;
-			vlcLibDirectory = new DirectoryInfo(Path.Combine(currentAssemblyDirectoryName, "libvlc", IntPtr.Size == 4 ? "win-x86" : "win-x64"));
+			vlcLibDirectory = new DirectoryInfo(System.IO.Path.Combine(currentAssemblyDirectoryName, "libvlc", IntPtr.Size == 4 ? "win-x86" : "win-x64"));
 			videoControl = new VlcControl();
 			mediaControl.Content = videoControl;
 			this.MouseEnter += HttpsVideo_MouseEnter;
@@ -54,9 +54,9 @@ namespace TELVAREN.WPF.Controls.Player {
 			{
 				VlcVideoPosition.Text = TimeSpan.FromSeconds(0).ToString(@"hh\:mm\:ss");
 				MediaPosition.Value = 0;
-				(PlayPauseBtn.Content as System.Windows.Controls.ContentControl).ContentTemplate = Application.Current.FindResource("RoundedPlayIcon") as DataTemplate;
+				((PlayPauseBtn.Content as System.Windows.Controls.Border).Child as System.Windows.Controls.ContentControl).ContentTemplate = Application.Current.FindResource("RoundedPlayIcon") as DataTemplate;
 			});
-			Init();
+			System.Threading.ThreadPool.QueueUserWorkItem(_ => Stop());
 		}
 		private void MediaPlayer_PositionChanged(object sender, VlcMediaPlayerPositionChangedEventArgs e) {
 			long length = videoControl.SourceProvider.MediaPlayer.Length / 1000;
@@ -95,16 +95,16 @@ namespace TELVAREN.WPF.Controls.Player {
 			if (Path == null) return;
 			if (!videoControl.SourceProvider.MediaPlayer.IsPlaying()) {
 				videoControl.SourceProvider.MediaPlayer.Play();
-				(PlayPauseBtn.Content as System.Windows.Controls.ContentControl).ContentTemplate = Application.Current.FindResource("RoundPauseIcon") as DataTemplate;
+				((PlayPauseBtn.Content as System.Windows.Controls.Border).Child as System.Windows.Controls.ContentControl).ContentTemplate = Application.Current.FindResource("RoundPauseIcon") as DataTemplate;
 			} else {
 				videoControl.SourceProvider.MediaPlayer.Pause();
-				(PlayPauseBtn.Content as System.Windows.Controls.ContentControl).ContentTemplate = Application.Current.FindResource("RoundedPlayIcon") as DataTemplate;
+				((PlayPauseBtn.Content as System.Windows.Controls.Border).Child as System.Windows.Controls.ContentControl).ContentTemplate = Application.Current.FindResource("RoundedPlayIcon") as DataTemplate;
 			}
 		}
 		public void Pause() {
 			if (videoControl.SourceProvider.MediaPlayer.IsPlaying()) {
 				videoControl.SourceProvider.MediaPlayer.Pause();
-				(PlayPauseBtn.Content as System.Windows.Controls.ContentControl).ContentTemplate = Application.Current.FindResource("RoundedPlayIcon") as DataTemplate;
+				((PlayPauseBtn.Content as System.Windows.Controls.Border).Child as System.Windows.Controls.ContentControl).ContentTemplate = Application.Current.FindResource("RoundedPlayIcon") as DataTemplate;
 			}
 		}
 		private void Stop() {

@@ -51,6 +51,7 @@ namespace TELVAREN.WPF.Controls.Dialogs
         public new void Close()
         {
             var board = (System.Windows.Media.Animation.Storyboard)FindResource("CloseBoard");
+            board.Completed -= CloseBoard_Completed;
             board.Completed += CloseBoard_Completed;
             board.Begin();
         }

@@ -374,7 +374,7 @@ namespace TELVAREN.WPF.Controls.Dialogs
                 o.ICloudResult = new List<CloudImageInfo>();
                 if (type == MediaType.Image)
                 {
-                    List<string> images = ResLibHelper.GetImagesByPath(baseOfflineFolder);
+                    var images = ResLibHelper.GetImagesByPath(baseOfflineFolder);
                     foreach (string img in images)
                     {
                         CloudImageInfo ci = new CloudImageInfo();

@@ -1,5 +1,6 @@
 using TELVAREN.Web.Flow.ApiModels;
 using TELVAREN.Web.Flow.ViewModels;
+using TELVAREN.Web.Flow.ApiUtils;
 using System;
 using System.Reflection;
 using System.Windows;

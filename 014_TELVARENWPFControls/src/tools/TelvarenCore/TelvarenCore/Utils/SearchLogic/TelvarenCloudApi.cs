@@ -22,6 +22,18 @@ using TELVAREN.Utils.IO;
             private static TelvarenCloudApi _Instance;
             public bool isSearching;
 
+            // Search service addresses: appSettings keys CloudApi.DuckDuckGoUrl, CloudApi.QwantUrl, CloudApi.EinsSearchUrl, CloudApi.CloudSearchUrl
+            public static string DuckDuckGoUrl = Setting("CloudApi.DuckDuckGoUrl", "https://duckduckgo.com");
+            public static string QwantUrl = Setting("CloudApi.QwantUrl", "https://api.qwant.com");
+            public static string EinsSearchUrl = Setting("CloudApi.EinsSearchUrl", "https://images.portal.example/search/getResults");
+            public static string CloudSearchUrl = Setting("CloudApi.CloudSearchUrl", "http://cloud-search.example/mycloud");
+
+            private static string Setting(string key, string defaultValue)
+            {
+                string value = System.Configuration.ConfigurationManager.AppSettings[key];
+                return string.IsNullOrWhiteSpace(value) ? defaultValue : value;
+            }
+
             public static TelvarenCloudApi Instance
             {
                 get
@@ -51,7 +63,7 @@ using TELVAREN.Utils.IO;
 
                 using (HttpClient httpClient = new HttpClient())
                 {
-                    string requestUrl = "https://duckduckgo.com/?q=" +
+                    string requestUrl = DuckDuckGoUrl + "/?q=" +
                        HttpUtility.UrlEncode(keyword.Trim()).Replace("%2520", "%20");
                     string url = string.Format("{0}", requestUrl);
                     HttpResponseMessage res = httpClient.GetAsync(url).Result;
@@ -65,7 +77,7 @@ using TELVAREN.Utils.IO;
                             Console.WriteLine(result.Value);
                         }
                         string vqd = result.Value;
-                        requestUrl = "https://duckduckgo.com/i.js?q=" +
+                        requestUrl = DuckDuckGoUrl + "/i.js?q=" +
                         HttpUtility.UrlEncode(keyword.Trim()).Replace("%2520", "%20") + "&" + vqd + "i=wt-wt&o=json&f=,,,&p=2";
                         url = string.Format("{0}", requestUrl);
                         res = httpClient.GetAsync(url).Result;
@@ -93,7 +105,7 @@ using TELVAREN.Utils.IO;
                                 }
                             });
                             }
-                            return SearchResults; 
+                            return new List<CloudImageInfo>(SearchResults); 
                         }
                     }
                 }
@@ -107,7 +119,7 @@ using TELVAREN.Utils.IO;
                 using (HttpClient httpClient = new HttpClient())
                 {
                     int iMaxResults = 40;
-                    string requestUrl = "https://api.qwant.com/api/search/images?count=" +
+                    string requestUrl = QwantUrl + "/api/search/images?count=" +
                                         iMaxResults +
                                         "&device=desktop&extensionDisabled=true&safesearch=1&locale=en_us&q=" +
                                         HttpUtility.UrlEncode(System.Uri.EscapeDataString(keyword)) +
@@ -130,7 +142,7 @@ using TELVAREN.Utils.IO;
                         Console.WriteLine("qwant response status:" + joJsonBing.status);
                         if (joJsonBing.status == "success")
                         {
-                            int items = joJsonBing.data.result.total;
+                            int items = joJsonBing.data.result.items.Count;
                             
                             for (int i = 0; i < items; i++)
                             {
@@ -145,7 +157,7 @@ using TELVAREN.Utils.IO;
                                 Width=joJsonBing.data.result.items[i].thumb_width
                                 }});
                             }
-                            return SearchResults; 
+                            return new List<CloudImageInfo>(SearchResults); 
                         }
                     }
                 }
@@ -155,7 +167,7 @@ using TELVAREN.Utils.IO;
             private List<CloudImageInfo> SearchSyncEins(string keyword)
             {
                 SearchResults.Clear();
-                var baseUri = "https://images.portal.example/search/getResults";
+                var baseUri = EinsSearchUrl;
                 System.Version versionInfo = Assembly.GetExecutingAssembly().GetName().Version;
                 string macAddr = TELVAREN.Utils.IO.NetworkHelper.GetMacAddress();
                 var jObject = "{\"searchTerm\":\"" + HttpUtility.JavaScriptStringEncode(keyword) + "\",\"app\":\"SampleApp\",\"appID\":\"SampleApp\",\"appVersion\":\"" + versionInfo +
@@ -197,7 +209,7 @@ using TELVAREN.Utils.IO;
                                     }
                                 });
                             }
-                            return SearchResults;
+                            return new List<CloudImageInfo>(SearchResults);
                         }
                         return null;
                     }
@@ -224,7 +236,7 @@ using TELVAREN.Utils.IO;
                 using (HttpClient httpClient = new HttpClient())
                 {
                     int iMaxResults = 40;
-                    string requestUrl = "http://cloud-search.example/mycloud?q=" + HttpUtility.UrlEncode(System.Uri.EscapeDataString(keyword)) + "&count=" + iMaxResults;
+                    string requestUrl = CloudSearchUrl + "?q=" + HttpUtility.UrlEncode(System.Uri.EscapeDataString(keyword)) + "&count=" + iMaxResults;
                     string url = string.Format("{0}", requestUrl);
                     System.Version versionInfo = Assembly.GetExecutingAssembly().GetName().Version;
                     httpClient.DefaultRequestHeaders.Add("X-VER", versionInfo.ToString());
@@ -236,7 +248,7 @@ using TELVAREN.Utils.IO;
                         dynamic joJsonBing = JObject.Parse(htmlString);
 
                         Console.WriteLine("telvaren response status:" + joJsonBing.status);
-                        for (int i = 0; i < iMaxResults; i++)
+                        for (int i = 0; i < joJsonBing.result.Count; i++)
                         {
 
                             SearchResults.Add(new CloudImageInfo
@@ -252,7 +264,7 @@ using TELVAREN.Utils.IO;
                                 }
                             });
                         }
-                        return SearchResults;
+                        return new List<CloudImageInfo>(SearchResults);
                     }
                     return null;
                 }

@@ -201,7 +201,6 @@ namespace TELVAREN.QUATELOR.ScratchPad
 
         private PageBackgroundElements LastPageBackgroundElement;
 
-        private KSelectDocImportType docImportTypeSelector;
 
         #endregion
 

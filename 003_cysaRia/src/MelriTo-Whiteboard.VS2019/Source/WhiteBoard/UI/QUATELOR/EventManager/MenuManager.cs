@@ -208,11 +208,11 @@ namespace TELVAREN.QUATELOR.ScratchPad.EventManager
                     case CommandTypes.Remove:
                         {
                             System.Console.WriteLine("Add command redo:" + isUndo.ToString());
-                            var ADDCommand = command as AddCommand;
+                            var ADDCommand = command as RemoveCommand;
                             if (ADDCommand != null)
                             {
                                 var element = ADDCommand.Element;
-                            Main.BroadcastUndo(element, isUndo, false);
+                            Main.BroadcastUndo(element as FrameworkElement, isUndo, false);
                             }
                             break;
                         }

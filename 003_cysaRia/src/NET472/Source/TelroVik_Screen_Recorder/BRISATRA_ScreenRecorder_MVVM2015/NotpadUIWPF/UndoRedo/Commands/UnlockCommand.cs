@@ -4,7 +4,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.UndoRedo.Commands
 {
     public class UnlockCommand : INCommand
     {
-        public CommandTypes Type { get { return CommandTypes.Lock; } }
+        public CommandTypes Type { get { return CommandTypes.Unlock; } }
 
         public ILockable LockedItem { get; set; }
 

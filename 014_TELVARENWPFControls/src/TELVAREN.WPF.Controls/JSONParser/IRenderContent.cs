@@ -1,0 +1,9 @@
+using System.Windows;
+
+namespace TELVAREN.WPF.Controls.JSONParser
+{
+    public interface IRenderContent
+    {
+        FrameworkElement RenderContent();
+    }
+}

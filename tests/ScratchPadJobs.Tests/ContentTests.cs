@@ -1,0 +1,126 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using TELVAREN.QUATELOR.ScratchPad.ViewModels;
+using TELVAREN.Utils.IO;
+using TELVAREN.Web.Flow;
+using TELVAREN.Web.Flow.ViewModels;
+using Xunit;
+
+namespace ScratchPadJobs.Tests
+{
+    public class ContentTests
+    {
+        private const string MyFiles = "{\"myFiles\":[" +
+            "{\"name\":\"beta.pdf\",\"createdAt\":\"2024-01-02\",\"updatedAt\":\"2024-03-01\"}," +
+            "{\"name\":\"alpha.png\",\"createdAt\":\"2024-01-03\",\"updatedAt\":\"2024-02-01\"}," +
+            "{\"name\":\"gamma.pdf\",\"createdAt\":\"2024-01-01\",\"updatedAt\":\"2024-04-01\"}]}";
+
+        // Answers every HTTP request on 127.0.0.1 with one JSON body.
+        private static HttpListener Serve(string body, out int port)
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            new Thread(() =>
+            {
+                while (listener.IsListening)
+                {
+                    try
+                    {
+                        HttpListenerContext ctx = listener.GetContext();
+                        byte[] data = Encoding.UTF8.GetBytes(body);
+                        ctx.Response.ContentType = "application/json";
+                        ctx.Response.OutputStream.Write(data, 0, data.Length);
+                        ctx.Response.Close();
+                    }
+                    catch (Exception) { return; }
+                }
+            }) { IsBackground = true }.Start();
+            return listener;
+        }
+
+        private static string[] Names(KMyFilesViewModel vm)
+        {
+            return vm.ContentCollection.Select(f => f.Name).ToArray();
+        }
+
+        [Fact]
+        public void OwnContent_IsListedFromTheService_ThenFilteredAndSorted()
+        {
+            int port;
+            using (HttpListener server = Serve(MyFiles, out port))
+            {
+                UrlUtils.welvitorLogin_URL = "http://127.0.0.1:" + port + "/";
+                WelvitorLoginViewModel.changeHttpClient(false);
+                NetworkHelper.ProbeHost = "127.0.0.1:" + port;
+                WelvitorAcademyViewModel.UserWelvitorID[0] = "teacher";
+
+                var vm = new KMyFilesViewModel();
+                SpinWait.SpinUntil(() => vm.ContentCollection.Count == 3, 10000);
+                Assert.Equal(new[] { "alpha.png", "beta.pdf", "gamma.pdf" }, Names(vm));
+
+                vm.Filter = "pdf";
+                Assert.Equal(new[] { "beta.pdf", "gamma.pdf" }, Names(vm));
+
+                vm.OnSortTypeChanged = eSortType.BY_CREATED_DATE;
+                Assert.Equal(new[] { "alpha.png", "beta.pdf", "gamma.pdf" }, Names(vm));
+                vm.OnSortTypeChanged = eSortType.BY_MODIFIED_DATE;
+                Assert.Equal(new[] { "gamma.pdf", "beta.pdf", "alpha.png" }, Names(vm));
+            }
+        }
+
+        [Fact]
+        public void OwnContent_WithoutLogin_ShowsNoContents()
+        {
+            int port;
+            using (HttpListener server = Serve(MyFiles, out port))
+            {
+                NetworkHelper.ProbeHost = "127.0.0.1:" + port;
+                WelvitorAcademyViewModel.UserWelvitorID[0] = "";
+
+                var vm = new KMyFilesViewModel();
+                vm.MyFilesSelected = true;
+                Assert.True(vm.NoContents);
+                Assert.Empty(vm.ContentCollection);
+            }
+        }
+
+        [Fact]
+        public void OnDeviceLessons_AreTheEnbAndKwbFilesOfTheDocumentsFolder()
+        {
+            string docs = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+            Directory.CreateDirectory(docs);
+            foreach (string name in new[] { "Fractions.enb", "Atoms.kwb", "notes.txt" })
+                File.WriteAllText(Path.Combine(docs, name), "");
+
+            var vm = new KContentViewModel();
+
+            string[] boards = vm.ContentCollection.Select(b => b.BoardName).OrderBy(n => n).ToArray();
+            Assert.Equal(new[] { "Atoms", "Fractions" }, boards);
+            Assert.All(vm.ContentCollection, b => Assert.True(b.IsLocal));
+        }
+
+        [Fact]
+        public void Notification_TimeAgo_TakesTheLargestUnit()
+        {
+            var vm = new KNotificationItemViewModel();
+            Func<TimeSpan, string> ago = t => vm.GetTimeFromNow(DateTime.UtcNow.Subtract(t).ToString("yyyy-MM-ddTHH:mm:ss.fffZ"));
+
+            Assert.Equal("2D", ago(TimeSpan.FromHours(50)));
+            Assert.Equal("3h", ago(TimeSpan.FromMinutes(200)));
+            Assert.Equal("5m", ago(TimeSpan.FromSeconds(330)));
+            Assert.Equal("1s", ago(TimeSpan.FromSeconds(-60)));
+            Assert.Equal("", vm.GetTimeFromNow(""));
+            Assert.Throws<FormatException>(() => vm.GetTimeFromNow("15 June 2020"));
+        }
+    }
+}

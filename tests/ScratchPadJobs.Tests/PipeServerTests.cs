@@ -1,0 +1,55 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.IO.Pipes;
+using System.Threading;
+using TELVAREN.QUATELOR.ScratchPad.IO;
+using Xunit;
+
+namespace ScratchPadJobs.Tests
+{
+    // The remote control: another program sends one number per connection over the pipe "TELVARENCysaRia".
+    public class PipeServerTests
+    {
+        private static readonly BlockingCollection<object> Received = new BlockingCollection<object>();
+        private static readonly NamedPipeClient Server = Start();
+
+        private static NamedPipeClient Start()
+        {
+            var server = new NamedPipeClient();
+            server.PipeMessageReceived += (s, e) => Received.Add(s);
+            return server;
+        }
+
+        private static string Send(string line)
+        {
+            using (var client = new NamedPipeClientStream(".", "TELVARENCysaRia", PipeDirection.InOut))
+            {
+                client.Connect(5000);
+                var writer = new StreamWriter(client) { AutoFlush = true };
+                writer.WriteLine(line);
+                return new StreamReader(client).ReadLine();
+            }
+        }
+
+        [Fact]
+        public void Command_IsRaisedAsItsNumber_AndExitIsAnsweredOK()
+        {
+            Assert.NotNull(Server);
+            Assert.Null(Send("3"));
+            Assert.Equal(3, Received.Take(new CancellationTokenSource(5000).Token));
+
+            Assert.Equal("OK", Send("9"));
+            Assert.Equal(9, Received.Take(new CancellationTokenSource(5000).Token));
+        }
+
+        [Fact]
+        public void NonNumber_RaisesNothing_AndTheServerKeepsListening()
+        {
+            Assert.NotNull(Server);
+            Assert.Null(Send("draw"));
+            Assert.Null(Send("1"));
+            Assert.Equal(1, Received.Take(new CancellationTokenSource(5000).Token));
+        }
+    }
+}
