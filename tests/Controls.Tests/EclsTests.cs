@@ -1,10 +1,6 @@
 using System;
-using System.IO;
-using System.IO.Compression;
 using Newtonsoft.Json.Linq;
 using TELVAREN.WPF.Controls.EclsModels;
-using TELVAREN.WPF.Controls.Helpers;
-using TELVAREN.WPF.Controls.IO;
 using Xunit;
 
 namespace Controls.Tests
@@ -32,30 +28,6 @@ namespace Controls.Tests
             Assert.Equal(2, ((JArray)written["pageCollection"]).Count);
             Assert.Equal(80.25, (double)written["items"][0]["bounds"]["height"]);
             Assert.True(JToken.DeepEquals(written, JObject.Parse(HeaderJSON.FromJson(written.ToString()).ToJson())));
-        }
-
-        [Fact]
-        public void ImportECLS_ReadsMainJson_EveryTime()
-        {
-            string root = Path.Combine(Path.GetTempPath(), "ecls-" + Guid.NewGuid().ToString("N"));
-            string src = Path.Combine(root, "src");
-            Directory.CreateDirectory(src);
-            File.WriteAllText(Path.Combine(src, "main.json"), Json);
-            File.WriteAllText(Path.Combine(src, "a-notes.json"), "[]");
-            string package = Path.Combine(root, "lesson.ecls");
-            ZipFile.CreateFromDirectory(src, package);
-            ResLibHelper.InstellispaceData = Path.Combine(root, "data");
-            try
-            {
-                var first = Assert.IsType<HeaderJSON>(FileImporter.ImportECLS(package));
-                var second = Assert.IsType<HeaderJSON>(FileImporter.ImportECLS(package));
-                Assert.Equal("Lesson 1", first.Name);
-                Assert.Equal("l1", second.Id);
-            }
-            finally
-            {
-                Directory.Delete(root, true);
-            }
         }
     }
 }

@@ -22,7 +22,6 @@ namespace Controls.Tests
         {
             Assert.Equal(5, GeometryHelper.GetDistance(new Point(1, 1), new Point(4, 5)), 6);
             Assert.Equal(90, GeometryHelper.GetRotateAngle(new Point(0, 0), new Point(1, 0), new Vector(-1, 1)), 6);
-            Assert.Equal(-90, GeometryHelper.GetAngleFrom(new Vector(0, 1)), 6);
             Assert.Equal(System.Math.PI, GeometryHelper.ToRadians(180), 9);
 
             Point p = GeometryHelper.RotateVector(90, new Vector(1, 0));

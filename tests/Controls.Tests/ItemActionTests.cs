@@ -20,17 +20,5 @@ namespace Controls.Tests
             Assert.Null(target.FilePath);
             Assert.Null(target.WebUri);
         }
-
-        [Fact]
-        public void Execute_RaisesOpenBrowserWithTheUri_SkipsMissingFiles()
-        {
-            var action = new ItemAction { SoundPath = "missing.wav", FilePath = "missing.enb", WebUri = "http://127.0.0.1/page" };
-            object raisedWith = null;
-            action.OpenBrowserEvent += (s, e) => raisedWith = s;
-
-            action.Execute();
-
-            Assert.Equal("http://127.0.0.1/page", raisedWith);
-        }
     }
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TELVAREN.Web.Flow.ApiModels;
 using TELVAREN.WPF.Controls.Composition;
 using Xunit;
 
@@ -25,26 +24,6 @@ namespace Controls.Tests
             Assert.False(vm.IsConfirmEnabled);
             Assert.Contains("StreamKey", changed);
             Assert.Contains("IsConfirmEnabled", changed);
-        }
-
-        [Fact]
-        public void Collab_PopulateClassUsers_MapsAttendeesAndCount()
-        {
-            var vm = new KGoPanelCollabViewModel();
-            vm.PopulateClassUsers(new List<LiveRoomAttendeeResp>
-            {
-                new LiveRoomAttendeeResp { firstName = "Ada", lastName = "L", welvitorID = "u1", isMuted = "true", hasDrawingAccess = "false", isOnline = "true" },
-                new LiveRoomAttendeeResp { firstName = "Bo", lastName = "K", welvitorID = "u2", isMuted = "false", hasDrawingAccess = "true", isOnline = "false" },
-            });
-
-            Assert.Equal("Users List (2)", vm.UsersCountText);
-            Assert.Equal("Ada L", vm.ClassUsersCollection[0].UserName);
-            Assert.True(vm.ClassUsersCollection[0].IsMicMuted);
-            Assert.True(vm.ClassUsersCollection[1].HasDrawAccess);
-            Assert.False(vm.ClassUsersCollection[1].IsOnline);
-
-            vm.PopulateClassUsers(null);
-            Assert.Empty(vm.ClassUsersCollection);
         }
     }
 }

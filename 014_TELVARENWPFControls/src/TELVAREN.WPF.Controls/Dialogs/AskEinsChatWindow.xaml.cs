@@ -253,6 +253,7 @@ namespace TELVAREN.WPF.Controls.Dialogs
                         PostPinEventHandler(this, new AskEinsPostPinEventArgs(einsCode));
                     }
                     CloseUI();
+                    return;
                 }
                 else if (txt.ToUpper().Equals("SKIP"))
                 {

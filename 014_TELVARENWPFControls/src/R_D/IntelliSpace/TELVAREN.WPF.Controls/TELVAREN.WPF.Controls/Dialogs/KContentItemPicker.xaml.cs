@@ -95,7 +95,6 @@ namespace TELVAREN.WPF.Controls.Dialogs
 
         internal void HandleClicked(EItem eITEM_BOARD)
         {
-            ShowOrHideLoadingEvent(this, new LoadingModel { IsLoading = true });
                 switch (eITEM_BOARD)
                 {
                     case EItem.EITEM_BOARD:
@@ -126,11 +125,11 @@ namespace TELVAREN.WPF.Controls.Dialogs
                         }
                         break;
                 }
-                ShowOrHideLoadingEvent(this, new LoadingModel { IsLoading = false });
         }
 
         private async void FetchContent(KContentItem args)
         {
+            ShowOrHideLoadingEvent(this, new LoadingModel { IsLoading = true });
             System.Console.WriteLine(System.Reflection.MethodBase.GetCurrentMethod().Name);
             System.Console.WriteLine("Item Type :" + args.ItemType.ToString());
             try
@@ -211,6 +210,7 @@ namespace TELVAREN.WPF.Controls.Dialogs
                 System.Console.WriteLine("FetchContent exception!!" + ex.Message);
                 System.Console.WriteLine(ex.StackTrace);
             }
+            ShowOrHideLoadingEvent(this, new LoadingModel { IsLoading = false });
         }
 
         private void InitObservableCollection()
@@ -276,7 +276,7 @@ namespace TELVAREN.WPF.Controls.Dialogs
                     TopicSelected(this, (int)EItem.EITEM_CLASS);
                 }
 
-                if (SelectedIndex[(int)EItem.EITEM_CLASS] != -1)
+                if (classes.listOfStandards.Count > 0 && SelectedIndex[(int)EItem.EITEM_CLASS] != -1)
                 {
                     ListContentItems[SelectedIndex[(int)EItem.EITEM_CLASS]].IsChosen = true;
                 }
@@ -307,7 +307,7 @@ namespace TELVAREN.WPF.Controls.Dialogs
                     TopicSelected(this, (int)EItem.EITEM_SUBJECT);
                 }
 
-                if (SelectedIndex[(int)EItem.EITEM_SUBJECT] != -1)
+                if (subjects.listOfStandards.Count > 0 && SelectedIndex[(int)EItem.EITEM_SUBJECT] != -1)
                 {
                     ListContentItems[SelectedIndex[(int)EItem.EITEM_SUBJECT]].IsChosen = true;
                 }
@@ -336,7 +336,7 @@ namespace TELVAREN.WPF.Controls.Dialogs
                     TopicSelected(this, (int)EItem.EITEM_UNIT);
                 }
 
-                if (SelectedIndex[(int)EItem.EITEM_UNIT] != -1)
+                if (units.listOfStandards.Count > 0 && SelectedIndex[(int)EItem.EITEM_UNIT] != -1)
                 {
                     ListContentItems[SelectedIndex[(int)EItem.EITEM_UNIT]].IsChosen = true;
                 }
