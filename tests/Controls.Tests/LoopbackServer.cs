@@ -16,6 +16,7 @@ namespace Controls.Tests
         public string Body { get; set; } = "{}";
         public string Method { get; private set; }
         public string Path { get; private set; }
+        public string Query { get; private set; }
         public WebHeaderCollection Headers { get; } = new WebHeaderCollection();
         public string RequestBody { get; private set; }
 
@@ -40,6 +41,7 @@ namespace Controls.Tests
                 catch { return; }
                 Method = ctx.Request.HttpMethod;
                 Path = ctx.Request.Url.AbsolutePath;
+                Query = ctx.Request.Url.Query;
                 Headers.Clear();
                 Headers.Add(ctx.Request.Headers);
                 using (var reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8))

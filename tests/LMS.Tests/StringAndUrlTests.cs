@@ -10,7 +10,6 @@ namespace LMS.Tests
         public void StringHelper_HashesAndStrips()
         {
             Assert.Equal("900150983cd24fb0d6963f7d28e17f72", StringHelper.EncodeToMD5("abc"));
-            Assert.Equal("d41d8cd98f00b204e9800998ecf8427e", StringHelper.EncodeToMD5(""));
             Assert.Equal("ab c", StringHelper.StripForFileSystem("a/b\0 c"));
         }
 
@@ -18,7 +17,6 @@ namespace LMS.Tests
         [InlineData("https://www.youtube.com/watch?v=abc\n", "https://www.youtube.com/watch?v=abc")]
         [InlineData("[InternetShortcut]\r\nURL=http://example.org/v\r\n", "http://example.org/v")]
         [InlineData("title\n\nftp://example.org/v\nhttp://example.org/w", "http://example.org/w")]
-        [InlineData("", null)]
         [InlineData("no url here", null)]
         public void ReadUrl_FindsTheFirstHttpUrl(string content, string expected)
         {

@@ -661,12 +661,17 @@ namespace TELVAREN.QUATELOR.ScratchPad.EventManager
                     }
                     break;
                 case LiveRoomDeviceType.Drawing:
-                    if (LiveRoomConnHandler != null)
-                    {
-                        await LiveRoomConnHandler.SendLiveDeviceStatus(KGoLive.LiveRoomEvtDict[LiveRoomDeviceType.Drawing],
-                        isEnabled ? KGoLive.LiveRoomEmitArgDict[LiveRoomEmitArg.TurnOnDrawing] :
-                                       KGoLive.LiveRoomEmitArgDict[LiveRoomEmitArg.TurnOffDrawing]);
-                    }
+                case LiveRoomDeviceType.GlobalCollab:
+                    await LiveRoomConnHandler.SendLiveDeviceStatus(KGoLive.LiveRoomEvtDict[LiveRoomDeviceType.GlobalCollab],
+                        KGoLive.LiveRoomEmitArgDict[isEnabled ? LiveRoomEmitArg.ENABLE_COLLABORATION : LiveRoomEmitArg.DISABLE_COLLABORATION]);
+                    break;
+                case LiveRoomDeviceType.ScreenShare:
+                    await LiveRoomConnHandler.SendLiveDeviceStatus(KGoLive.LiveRoomEvtDict[deviceType],
+                        KGoLive.LiveRoomEmitArgDict[isEnabled ? LiveRoomEmitArg.ENABLE_SCREENSHARE : LiveRoomEmitArg.DISABLE_SCREENSHARE]);
+                    break;
+                case LiveRoomDeviceType.GlobalMic:
+                    await LiveRoomConnHandler.SendLiveDeviceStatus(KGoLive.LiveRoomEvtDict[deviceType],
+                        KGoLive.LiveRoomEmitArgDict[isEnabled ? LiveRoomEmitArg.ENABLE_GLOBAL_MICROPHONE : LiveRoomEmitArg.DISABLE_GLOBAL_MICROPHONE]);
                     break;
                 case LiveRoomDeviceType.Whiteboard:
                     if (LiveRoomConnHandler != null)
@@ -688,8 +693,8 @@ namespace TELVAREN.QUATELOR.ScratchPad.EventManager
                      if (LiveRoomConnHandler != null)
                      {
                          await LiveRoomConnHandler.SendLiveDeviceStatus(KGoLive.LiveRoomEvtDict[LiveRoomDeviceType.Microphone],
-                         isEnabled ? KGoLive.LiveRoomEmitArgDict[LiveRoomEmitArg.MuteSpeaker] :
-                                        KGoLive.LiveRoomEmitArgDict[LiveRoomEmitArg.UnMuteSpeaker]);
+                         isEnabled ? KGoLive.LiveRoomEmitArgDict[LiveRoomEmitArg.ENABLE_MICROPHONE] :
+                                        KGoLive.LiveRoomEmitArgDict[LiveRoomEmitArg.DISABLE_MICROPHONE]);
                      }
                      break;
                  case LiveRoomDeviceType.GrantDrawingAccess:
@@ -722,16 +727,16 @@ namespace TELVAREN.QUATELOR.ScratchPad.EventManager
             switch(sessionTabType)
             {
                 case LiveSessionTabType.Whiteboard:
-                    await LiveRoomConnHandler.SendLiveDeviceStatus(KGoLive.LiveRoomEvtDict[LiveRoomDeviceType.BBBChat],
-                        KGoLive.LiveRoomEmitArgDict[LiveRoomEmitArg.ChatClosed]);
+                    await LiveRoomConnHandler.SendLiveDeviceStatus(KGoLive.LiveRoomEvtDict[LiveRoomDeviceType.TABCHANGE],
+                        KGoLive.LiveRoomEmitArgDict[LiveRoomEmitArg.VIDEO_TABCHANGE]);
                     break;
                 case LiveSessionTabType.KChat:
-                    await LiveRoomConnHandler.SendLiveDeviceStatus(KGoLive.LiveRoomEvtDict[LiveRoomDeviceType.BBBChat],
-                        KGoLive.LiveRoomEmitArgDict[LiveRoomEmitArg.ChatOpened]);
+                    await LiveRoomConnHandler.SendLiveDeviceStatus(KGoLive.LiveRoomEvtDict[LiveRoomDeviceType.TABCHANGE],
+                        KGoLive.LiveRoomEmitArgDict[LiveRoomEmitArg.CHAT_TABCHANGE]);
                     break;
                 case LiveSessionTabType.Students:
-                    await LiveRoomConnHandler.SendLiveDeviceStatus(KGoLive.LiveRoomEvtDict[LiveRoomDeviceType.BBBChat],
-                        KGoLive.LiveRoomEmitArgDict[LiveRoomEmitArg.UsersOpened]);
+                    await LiveRoomConnHandler.SendLiveDeviceStatus(KGoLive.LiveRoomEvtDict[LiveRoomDeviceType.TABCHANGE],
+                        KGoLive.LiveRoomEmitArgDict[LiveRoomEmitArg.USERS_TABCHANGE]);
                     break;
                 case LiveSessionTabType.KGoLive:
                     break;
@@ -889,6 +894,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.EventManager
 
             switch (status)
             {
+                case KGoLiveRoomStatus.CONFERENCE_READY:
                 case KGoLiveRoomStatus.InitEndRoomSession:
                     Console.WriteLine("LiveSession: initialized");
                     if(this.CurrConfType == KGoLiveType.AudioOn_CameraOn)
@@ -901,6 +907,16 @@ namespace TELVAREN.QUATELOR.ScratchPad.EventManager
                 case KGoLiveRoomStatus.CameraDisabled:
                     if (LiveRoomDeviceStatusEvt != null)
                         LiveRoomDeviceStatusEvt(this, new LiveRoomDeviceStatus() { IsEnabled = false, DeviceType = LiveRoomDeviceType.Camera });
+                    break;
+                case KGoLiveRoomStatus.MIC_ENABLED:
+                case KGoLiveRoomStatus.MIC_DISABLED:
+                    if (LiveRoomDeviceStatusEvt != null)
+                        LiveRoomDeviceStatusEvt(this, new LiveRoomDeviceStatus() { IsEnabled = status == KGoLiveRoomStatus.MIC_ENABLED, DeviceType = LiveRoomDeviceType.Microphone });
+                    break;
+                case KGoLiveRoomStatus.SCREENSHARE_ENABLED:
+                case KGoLiveRoomStatus.SCREENSHARE_DISABLED:
+                    if (LiveRoomDeviceStatusEvt != null)
+                        LiveRoomDeviceStatusEvt(this, new LiveRoomDeviceStatus() { IsEnabled = status == KGoLiveRoomStatus.SCREENSHARE_ENABLED, DeviceType = LiveRoomDeviceType.ScreenShare });
                     break;
                 case KGoLiveRoomStatus.DrawingEnabled:
                     if (LiveRoomDeviceStatusEvt != null)
@@ -918,18 +934,22 @@ namespace TELVAREN.QUATELOR.ScratchPad.EventManager
                     if (LiveRoomDeviceStatusEvt != null)
                         LiveRoomDeviceStatusEvt(this, new LiveRoomDeviceStatus() { IsEnabled = false, DeviceType = LiveRoomDeviceType.Whiteboard });
                     break;
+                case KGoLiveRoomStatus.TAB_SWITCHED_VIDEO:
                 case KGoLiveRoomStatus.ChatPanelOpened:
                     if (LiveRoomPanelOpenedEvt != null)
                         LiveRoomPanelOpenedEvt(this, LiveSessionTabType.Whiteboard);
                     break;
+                case KGoLiveRoomStatus.TAB_SWITCHED_CHAT:
                 case KGoLiveRoomStatus.KChatPanelOpened:
                     if (LiveRoomPanelOpenedEvt != null)
                         LiveRoomPanelOpenedEvt(this, LiveSessionTabType.KChat);
                     break;
+                case KGoLiveRoomStatus.TAB_SWITCHED_USERS:
                 case KGoLiveRoomStatus.UsersPanelOpened:
                     if (LiveRoomPanelOpenedEvt != null)
                         LiveRoomPanelOpenedEvt(this, LiveSessionTabType.Students);
                     break;
+                case KGoLiveRoomStatus.GOT_NEW_MESSAGE:
                 case KGoLiveRoomStatus.NotifyRoom:
                     if (LiveRoomNewMsgEvt != null)
                         LiveRoomNewMsgEvt(this, EventArgs.Empty);

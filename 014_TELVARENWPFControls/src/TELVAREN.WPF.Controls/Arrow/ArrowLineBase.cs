@@ -18,25 +18,8 @@ namespace TELVAREN.WPF.Controls.Arrow
         private PathFigure pathfigHead2;
         private PolyLineSegment polysegHead2;
 
-        public static readonly DependencyProperty ArrowAngleProperty =
-            DependencyProperty.Register("ArrowAngle", typeof(double), typeof(ArrowLineBase),
-                new FrameworkPropertyMetadata(45.0, FrameworkPropertyMetadataOptions.AffectsMeasure));
-
-        public double ArrowAngle
-        {
-            set { SetValue(ArrowAngleProperty, value); }
-            get { return (double)GetValue(ArrowAngleProperty); }
-        }
-
-        public static readonly DependencyProperty ArrowLengthProperty =
-            DependencyProperty.Register("ArrowLength", typeof(double), typeof(ArrowLineBase),
-                new FrameworkPropertyMetadata(12.0, FrameworkPropertyMetadataOptions.AffectsMeasure));
-
-        public double ArrowLength
-        {
-            set { SetValue(ArrowLengthProperty, value); }
-            get { return (double)GetValue(ArrowLengthProperty); }
-        }
+        private const double ArrowAngle = 45;
+        private const double ArrowLength = 12;
 
         public static readonly DependencyProperty ArrowEndsProperty =
             DependencyProperty.Register("ArrowEnds", typeof(ArrowEnds), typeof(ArrowLineBase),
@@ -46,16 +29,6 @@ namespace TELVAREN.WPF.Controls.Arrow
         {
             set { SetValue(ArrowEndsProperty, value); }
             get { return (ArrowEnds)GetValue(ArrowEndsProperty); }
-        }
-
-        public static readonly DependencyProperty IsArrowClosedProperty =
-            DependencyProperty.Register("IsArrowClosed", typeof(bool), typeof(ArrowLineBase),
-                new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.AffectsMeasure));
-
-        public bool IsArrowClosed
-        {
-            set { SetValue(IsArrowClosedProperty, value); }
-            get { return (bool)GetValue(IsArrowClosedProperty); }
         }
 
         public ArrowLineBase()
@@ -115,7 +88,6 @@ namespace TELVAREN.WPF.Controls.Arrow
 
             matx.Rotate(-ArrowAngle);
             polyseg.Points.Add(pt2 + vect * matx);
-            pathfig.IsClosed = IsArrowClosed;
 
             return pathfig;
         }

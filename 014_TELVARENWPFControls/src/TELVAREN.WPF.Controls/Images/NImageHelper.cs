@@ -45,11 +45,9 @@ namespace TELVAREN.WPF.Controls.Images
 
         public static string GetStringFromBitmapSource(BitmapSource src)
         {
-            PngBitmapEncoder encoder = new PngBitmapEncoder();
-            encoder.Frames.Add(BitmapFrame.Create(src));
             using (MemoryStream ms = new MemoryStream())
             {
-                encoder.Save(ms);
+                SavePng(src, ms);
                 return Convert.ToBase64String(ms.ToArray());
             }
         }
@@ -61,11 +59,8 @@ namespace TELVAREN.WPF.Controls.Images
 
         public static Stream GetVisualStreamAsPng(Visual visual)
         {
-            BitmapSource src = UIConverter.ConvertToBitmapSource(visual as FrameworkElement);
-            PngBitmapEncoder encoder = new PngBitmapEncoder();
-            encoder.Frames.Add(BitmapFrame.Create(src));
             MemoryStream ms = new MemoryStream();
-            encoder.Save(ms);
+            SavePng(UIConverter.ConvertToBitmapSource(visual as FrameworkElement), ms);
             ms.Position = 0;
             return ms;
         }
@@ -78,15 +73,19 @@ namespace TELVAREN.WPF.Controls.Images
             {
                 return;
             }
-            BitmapSource src = UIConverter.ConvertToBitmapSource(el);
             string dir = Path.Combine(Path.GetDirectoryName(path), ".thumbs");
             Directory.CreateDirectory(dir);
-            PngBitmapEncoder encoder = new PngBitmapEncoder();
-            encoder.Frames.Add(BitmapFrame.Create(src));
             using (FileStream fs = new FileStream(Path.Combine(dir, Path.GetFileNameWithoutExtension(path) + ".png"), FileMode.Create))
             {
-                encoder.Save(fs);
+                SavePng(UIConverter.ConvertToBitmapSource(el), fs);
             }
+        }
+
+        private static void SavePng(BitmapSource src, Stream stream)
+        {
+            PngBitmapEncoder encoder = new PngBitmapEncoder();
+            encoder.Frames.Add(BitmapFrame.Create(src));
+            encoder.Save(stream);
         }
     }
 }

@@ -23,6 +23,7 @@ namespace TELVAREN.WPF.Controls.Player
             Frame.Width = 800;
             Frame.Height = 600;
             Content = Frame;
+            Frame.Closed += Frame_Closed;
 
             Init();
         }
@@ -42,8 +43,6 @@ namespace TELVAREN.WPF.Controls.Player
             {
                 log.Debug("Cef not initialized!");
             }
-
-            Frame.Closed += Frame_Closed;
         }
 
         private void Frame_Closed(object sender, EventArgs e)

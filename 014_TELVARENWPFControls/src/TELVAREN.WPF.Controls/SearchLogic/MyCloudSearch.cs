@@ -1,7 +1,5 @@
-using System;
 using System.Collections.Generic;
 using System.Windows;
-using log4net;
 using TELVAREN.WPF.Controls.Images;
 
 namespace TELVAREN.WPF.Controls.SearchLogic
@@ -11,8 +9,6 @@ namespace TELVAREN.WPF.Controls.SearchLogic
     /// </summary>
     public class MyCloudSearch
     {
-        protected static readonly ILog log = LogManager.GetLogger(typeof(MyCloudSearch));
-
         private string Keyword;
 
         public MyCloudSearch(string keyword)
@@ -32,23 +28,7 @@ namespace TELVAREN.WPF.Controls.SearchLogic
 
         public static IList<FrameworkElement> GetKThumbnails(List<CloudImageInfo> rawresult)
         {
-            IList<FrameworkElement> returnResult = new List<FrameworkElement>();
-
-            foreach (var info in rawresult)
-            {
-                try
-                {
-                    string thumb = info.Thumbnail != null ? info.Thumbnail.Url : info.Url;
-                    returnResult.Add(new KThumbnailImage(thumb, info.Url, info.Title, ImageType.Media, info.MetaData));
-                }
-                catch (Exception ex)
-                {
-                    log.Debug(ex.Message);
-                    log.Debug(ex.StackTrace);
-                }
-            }
-
-            return returnResult;
+            return KThumbnailImage.CreateTiles(rawresult, info => new KThumbnailImage(info.Thumbnail != null ? info.Thumbnail.Url : info.Url, info.Url, info.Title, ImageType.Media, info.MetaData));
         }
     }
 }

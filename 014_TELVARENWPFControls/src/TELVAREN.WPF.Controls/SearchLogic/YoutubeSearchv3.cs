@@ -1,7 +1,5 @@
-using System;
 using System.Collections.Generic;
 using System.Windows;
-using log4net;
 using TELVAREN.WPF.Controls.Images;
 using YoutubeSearchAPIv3;
 
@@ -12,8 +10,6 @@ namespace TELVAREN.WPF.Controls.SearchLogic
     /// </summary>
     public static class YoutubeSearchv3
     {
-        private static readonly ILog log = LogManager.GetLogger(typeof(YoutubeSearchv3));
-
         public static List<YoutubeVideoData> SearchRawResult(string keyword)
         {
             return Youtube.Search(keyword);
@@ -26,22 +22,7 @@ namespace TELVAREN.WPF.Controls.SearchLogic
 
         public static IList<FrameworkElement> GetKThumbnails(List<YoutubeVideoData> rawresult)
         {
-            IList<FrameworkElement> returnResult = new List<FrameworkElement>();
-
-            foreach (var video in rawresult)
-            {
-                try
-                {
-                    returnResult.Add(new KThumbnailImage(video.Snippet.Thumbnails.Default.Url, "https://www.youtube.com/watch?v=" + video.Id.VideoId, video.Snippet.Title, ImageType.CloudVideo, null));
-                }
-                catch (Exception ex)
-                {
-                    log.Debug(ex.Message);
-                    log.Debug(ex.StackTrace);
-                }
-            }
-
-            return returnResult;
+            return KThumbnailImage.CreateTiles(rawresult, video => new KThumbnailImage(video.Snippet.Thumbnails.Default.Url, "https://www.youtube.com/watch?v=" + video.Id.VideoId, video.Snippet.Title, ImageType.CloudVideo, null));
         }
     }
 }
