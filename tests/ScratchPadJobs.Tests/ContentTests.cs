@@ -65,16 +65,19 @@ namespace ScratchPadJobs.Tests
                 WelvitorAcademyViewModel.UserWelvitorID[0] = "teacher";
 
                 var vm = new KMyFilesViewModel();
-                SpinWait.SpinUntil(() => vm.ContentCollection.Count == 3, 10000);
-                Assert.Equal(new[] { "alpha.png", "beta.pdf", "gamma.pdf" }, Names(vm));
-
-                vm.Filter = "pdf";
-                Assert.Equal(new[] { "beta.pdf", "gamma.pdf" }, Names(vm));
+                string[] byName = { "alpha.png", "beta.pdf", "gamma.pdf" };
+                SpinWait.SpinUntil(() => Names(vm).SequenceEqual(byName), 10000);
+                Assert.Equal(byName, Names(vm));
 
                 vm.OnSortTypeChanged = eSortType.BY_CREATED_DATE;
                 Assert.Equal(new[] { "alpha.png", "beta.pdf", "gamma.pdf" }, Names(vm));
                 vm.OnSortTypeChanged = eSortType.BY_MODIFIED_DATE;
                 Assert.Equal(new[] { "gamma.pdf", "beta.pdf", "alpha.png" }, Names(vm));
+
+                vm.Filter = "pdf";
+                Assert.Equal(new[] { "beta.pdf", "gamma.pdf" }, Names(vm));
+                vm.Filter = "PDF";
+                Assert.Empty(vm.ContentCollection);
             }
         }
 

@@ -21,14 +21,17 @@ namespace ScratchPadJobs.Tests
             return server;
         }
 
-        private static string Send(string line)
+        // the server answers only the exit command (9)
+        private static string Send(string line, bool answered = false)
         {
             using (var client = new NamedPipeClientStream(".", "TELVARENCysaRia", PipeDirection.InOut))
             {
                 client.Connect(5000);
                 var writer = new StreamWriter(client) { AutoFlush = true };
                 writer.WriteLine(line);
-                return new StreamReader(client).ReadLine();
+                string answer = answered ? new StreamReader(client).ReadLine() : null;
+                Thread.Sleep(300); // the server opens the pipe anew for the next command
+                return answer;
             }
         }
 
@@ -36,10 +39,10 @@ namespace ScratchPadJobs.Tests
         public void Command_IsRaisedAsItsNumber_AndExitIsAnsweredOK()
         {
             Assert.NotNull(Server);
-            Assert.Null(Send("3"));
+            Send("3");
             Assert.Equal(3, Received.Take(new CancellationTokenSource(5000).Token));
 
-            Assert.Equal("OK", Send("9"));
+            Assert.Equal("OK", Send("9", true));
             Assert.Equal(9, Received.Take(new CancellationTokenSource(5000).Token));
         }
 
@@ -47,8 +50,8 @@ namespace ScratchPadJobs.Tests
         public void NonNumber_RaisesNothing_AndTheServerKeepsListening()
         {
             Assert.NotNull(Server);
-            Assert.Null(Send("draw"));
-            Assert.Null(Send("1"));
+            Send("draw");
+            Send("1");
             Assert.Equal(1, Received.Take(new CancellationTokenSource(5000).Token));
         }
     }

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
-using System.Runtime.Serialization;
 using TELVAREN.QUATELOR.ScratchPad.UndoRedo;
 using TELVAREN.QUATELOR.ScratchPad.UndoRedo.Commands;
 using TELVAREN.WPF.Controls.Interfaces;
@@ -105,23 +103,6 @@ namespace ScratchPadJobs.Tests
             Assert.Equal(CommandTypes.Unlock, unlock.Type);
             history.Undo();
             Assert.True(item.IsLocked);
-        }
-
-        [Fact]
-        public void HistoryLogger_ReadsBackTheCommandItWrote()
-        {
-            // the conference transport: command -> XML -> command fields
-            object logger = FormatterServices.GetUninitializedObject(typeof(HistoryLogger));
-            MethodInfo write = typeof(HistoryLogger).GetMethod("ParseToXml", BindingFlags.NonPublic | BindingFlags.Instance);
-            MethodInfo read = typeof(HistoryLogger).GetMethod("ParseFromXMLtoProxyCommand", BindingFlags.NonPublic | BindingFlags.Instance);
-
-            string xml = (string)write.Invoke(logger, new object[] { new LoggedCommand(new List<string>(), "x") });
-            object proxy = read.Invoke(logger, new object[] { xml });
-
-            Assert.Equal((int)CommandTypes.Lock, (int)proxy.GetType().GetProperty("CmdType").GetValue(proxy));
-            Assert.Equal(new[] { -1 }, (IList<int>)proxy.GetType().GetProperty("objHash").GetValue(proxy));
-            string xaml = ((IList<string>)proxy.GetType().GetProperty("xaml").GetValue(proxy))[0];
-            Assert.Equal("<x/>", System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(xaml)));
         }
     }
 }

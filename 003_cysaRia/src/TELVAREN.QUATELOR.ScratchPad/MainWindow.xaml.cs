@@ -1,5 +1,6 @@
 using TELVAREN.QUATELOR.ScratchPad.EventManager;
 using TELVAREN.QUATELOR.ScratchPad.Language;
+using LangSource = TELVAREN.QUATELOR.ScratchPad.Language.LangSource;
 using TELVAREN.QUATELOR.ScratchPad.Widgets.Controls;
 using TELVAREN.QUATELOR.ScratchPad.Widgets.Controls.EventArguments;
 using TELVAREN.Utils.IO;

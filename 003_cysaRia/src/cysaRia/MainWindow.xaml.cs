@@ -13,6 +13,7 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using TELVAREN.QUATELOR.ScratchPad.DropLayer;
 using TELVAREN.QUATELOR.ScratchPad.Language;
+using LangSource = TELVAREN.QUATELOR.ScratchPad.Language.LangSource;
 using TELVAREN.QUATELOR.ScratchPad.UndoRedo;
 using TELVAREN.QUATELOR.ScratchPad.ViewModels;
 using TELVAREN.QUATELOR.ScratchPad.Widgets.Controls;

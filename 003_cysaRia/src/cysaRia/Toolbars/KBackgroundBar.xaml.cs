@@ -10,6 +10,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using TELVAREN.QUATELOR.ScratchPad.Language;
+using LangSource = TELVAREN.QUATELOR.ScratchPad.Language.LangSource;
 using TELVAREN.QUATELOR.ScratchPad.Toolbars.Picker.EventArguments;
 using TELVAREN.QUATELOR.ScratchPad.IO;
 using TELVAREN.Utils.IO;

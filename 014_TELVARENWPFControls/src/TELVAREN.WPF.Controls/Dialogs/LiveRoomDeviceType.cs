@@ -13,7 +13,6 @@ namespace TELVAREN.WPF.Controls.Dialogs
         Drawing,
         Whiteboard,
         SpeakingStatus,
-        BBBChat,
         Mic = MICROPHONE,
         Microphone = MICROPHONE,
         ScreenShare = SCREENSHARE,

@@ -15,17 +15,10 @@ namespace TELVAREN.WPF.Controls.Dialogs
         VIDEO_TABCHANGE,
         USERS_TABCHANGE,
         CHAT_TABCHANGE,
-        TurnOnDrawing,
-        TurnOffDrawing,
         TurnOnWhiteboard,
         TurnOffWhiteboard,
         UserIdle,
         UserSpeaking,
-        MuteSpeaker,
-        UnMuteSpeaker,
-        ChatOpened,
-        ChatClosed,
-        UsersOpened,
         TurnOnCamera = ENABLE_WEBCAM,
         TurnOffCamera = DISABLE_WEBCAM
     }

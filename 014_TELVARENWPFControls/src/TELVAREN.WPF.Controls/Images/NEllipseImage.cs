@@ -16,12 +16,6 @@ namespace TELVAREN.WPF.Controls.Images
             this.SizeChanged += NEllipseImage_SizeChanged;
         }
 
-        public NEllipseImage(string path) : this()
-        {
-            ImageData = NImageHelper.GetImageStringFromFile(path);
-            Source = NImageHelper.GetBitmapImageFromString(ImageData);
-        }
-
         void NEllipseImage_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             Clip = new EllipseGeometry(new Rect(e.NewSize));

@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using System.Windows.Media;
 
 namespace TELVAREN.WPF.Controls.Images
 {
@@ -9,16 +8,5 @@ namespace TELVAREN.WPF.Controls.Images
     public class NFreeFormImage : Image, INImage
     {
         public string ImageData { get; set; }
-
-        public NFreeFormImage()
-        {
-        }
-
-        public NFreeFormImage(string path, Geometry form)
-        {
-            ImageData = NImageHelper.GetImageStringFromFile(path);
-            Source = NImageHelper.GetBitmapImageFromString(ImageData);
-            Clip = form;
-        }
     }
 }

@@ -1,4 +1,4 @@
-namespace TELVAREN.QUATELOR.ScratchPad.EventManager
+namespace TELVAREN.QUATELOR.ScratchPad
 {
     public enum eMediaUploadResult
     {

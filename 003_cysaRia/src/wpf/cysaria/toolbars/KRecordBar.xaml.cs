@@ -15,6 +15,7 @@ using TELVAREN.IntelliSpace.Res;
 using TELVAREN.QUATELOR.ScratchPad.Helpers;
 using TELVAREN.QUATELOR.ScratchPad.IO;
 using TELVAREN.QUATELOR.ScratchPad.Language;
+using LangSource = TELVAREN.QUATELOR.ScratchPad.Language.LangSource;
 using TELVAREN.Utils.Helpers;
 using TELVAREN.Utils.IO;
 using TELVAREN.WPF.Controls;
