@@ -29,11 +29,9 @@ namespace TELVAREN.QUATELOR.ScratchPad
             };
             proc.EnableRaisingEvents = true;
             proc.Exited += (s, e) => ProcStarted?.Invoke(this, false);
-            // started once the caller has subscribed
-            Dispatcher.CurrentDispatcher.BeginInvoke(new Action(() =>
-            {
-                ProcStarted?.Invoke(this, proc.Start());
-            }));
+            proc.Start();
+            // reported once the caller has subscribed
+            Dispatcher.CurrentDispatcher.BeginInvoke(new Action(() => ProcStarted?.Invoke(this, true)));
         }
     }
 }

@@ -67,12 +67,19 @@ namespace TELVAREN.QUATELOR.ScratchPad.EventManager
 
         public Task SendLiveDeviceStatus(string evt, string arg)
         {
-            return Client.EmitAsync(evt, arg);
+            return Emit(evt, arg);
         }
 
         public Task SendCursorUpdate(string evt, string json)
         {
-            return Client.EmitAsync(evt, json);
+            return Emit(evt, json);
+        }
+
+        private Task Emit(string evt, string data)
+        {
+            if (State != SocketIOState.Connected)
+                return Task.FromResult(0);
+            return Client.EmitAsync(evt, data);
         }
     }
 }

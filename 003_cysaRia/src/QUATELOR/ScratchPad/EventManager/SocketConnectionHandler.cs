@@ -55,6 +55,8 @@ namespace TELVAREN.QUATELOR.ScratchPad.EventManager
 
         public async void LoginToSocket(string classId, string flowId, string clientType, string userId, string name)
         {
+            if (State != SocketIOState.Connected)
+                return;
             JObject login = new JObject
             {
                 ["classId"] = classId,
@@ -68,6 +70,8 @@ namespace TELVAREN.QUATELOR.ScratchPad.EventManager
 
         public async void LogoutFromSocket(string classId, string flowId)
         {
+            if (State != SocketIOState.Connected)
+                return;
             JObject logout = new JObject
             {
                 ["classId"] = classId,
@@ -78,6 +82,8 @@ namespace TELVAREN.QUATELOR.ScratchPad.EventManager
 
         public async void Send(JObject message)
         {
+            if (State != SocketIOState.Connected)
+                return;
             await Client.EmitAsync("message", message);
         }
     }

@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Media;
 using TELVAREN.WPF.Controls.DropLayer;
 
 namespace TELVAREN.QUATELOR.ScratchPad.DropLayer
@@ -13,6 +14,9 @@ namespace TELVAREN.QUATELOR.ScratchPad.DropLayer
 
         protected AbstractDropLayer()
         {
+            // inactive until Activate; transparent, so that the whole layer takes the input while active
+            Visibility = Visibility.Hidden;
+            Background = Brushes.Transparent;
         }
 
         public virtual void Activate()
