@@ -17,7 +17,10 @@ namespace ScratchPadJobs.Tests
         private static NamedPipeClient Start()
         {
             var server = new NamedPipeClient();
-            server.PipeMessageReceived += (s, e) => Received.Add(s);
+            BlockingCollection<object> received = Received;
+            server.PipeMessageReceived += (s, e) => received.Add(s);
+            Send("0"); // wait until the server listens
+            received.Take(new CancellationTokenSource(10000).Token);
             return server;
         }
 
