@@ -113,6 +113,18 @@ namespace ScratchPadJobs.Tests
         }
 
         [Fact]
+        public void OpeningNoLesson_ShowsNoSpinner()
+        {
+            var vm = new KContentViewModel();
+            int shown = 0;
+            vm.ShowOrHideLoadingEvent += (s, e) => shown++;
+
+            vm.GetClassContents(null);
+
+            Assert.Equal(0, shown);
+        }
+
+        [Fact]
         public void Notification_TimeAgo_TakesTheLargestUnit()
         {
             var vm = new KNotificationItemViewModel();
