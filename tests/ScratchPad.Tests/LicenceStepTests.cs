@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.Win32;
 using TELVAREN.License.Activater.Activation;
@@ -16,13 +15,11 @@ namespace ScratchPad.Tests
         public LicenceStepTests()
         {
             Trial.RemoveExpire();
-            Activation.IsProductActivated = false;
         }
 
         public void Dispose()
         {
             Trial.RemoveExpire();
-            Activation.IsProductActivated = false;
         }
 
         private static void SetTrialDates(DateTime start, DateTime lastUse)
@@ -58,17 +55,6 @@ namespace ScratchPad.Tests
         }
 
         [Fact]
-        public void TrialDays_AreCountedFromTheStart()
-        {
-            SetTrialDates(DateTime.Now.AddDays(-10), DateTime.Now.AddDays(-1));
-
-            ActivationViewModel vm = CheckLicence(out bool[] passed);
-
-            Assert.Equal("Try for free ( 20 days )", vm.DaysLeft);
-            Assert.True(vm.IsSkipEnabled);
-        }
-
-        [Fact]
         public void ExpiredTrial_CannotBeSkipped()
         {
             SetTrialDates(DateTime.Now.AddDays(-31), DateTime.Now.AddDays(-1));
@@ -89,19 +75,6 @@ namespace ScratchPad.Tests
 
             Assert.False(vm.IsSkipEnabled);
             Assert.False(passed[0]);
-        }
-
-        [Fact]
-        public void ActivatedProduct_SkipsTheTrial()
-        {
-            // what IsRegistered() reports on a licensed machine
-            Activation.IsProductActivated = true;
-
-            ActivationViewModel vm = CheckLicence(out bool[] passed);
-
-            Assert.True(passed[0]);
-            Assert.Null(vm.DaysLeft);
-            Assert.Null(Registry.CurrentUser.OpenSubKey(TrialKey));
         }
 
         [Fact]

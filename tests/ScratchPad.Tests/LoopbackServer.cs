@@ -8,7 +8,7 @@ using System.Text;
 namespace ScratchPad.Tests
 {
     // HTTP server on 127.0.0.1 answering every request with the reply the test chooses.
-    public sealed class LoopbackServer : IDisposable
+    public sealed class LoopbackServer
     {
         private readonly HttpListener listener = new HttpListener();
         private readonly Func<string, string, Tuple<int, string>> reply;
@@ -51,11 +51,6 @@ namespace ScratchPad.Tests
             context.Response.ContentType = answer.Item2.StartsWith("{") ? "application/json" : "text/plain";
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
             context.Response.Close();
-        }
-
-        public void Dispose()
-        {
-            listener.Close();
         }
     }
 }

@@ -5,16 +5,6 @@ namespace TELVAREN.QUATELOR.ScratchPad.Extensions
 {
     public static class UIElementExtensions
     {
-        public static double BaseWidth(this UIElement element)
-        {
-            return UIElementProperties.GetBaseWidth(element);
-        }
-
-        public static double BaseHeight(this UIElement element)
-        {
-            return UIElementProperties.GetBaseHeight(element);
-        }
-
         public static double BaseAngle(this UIElement element)
         {
             return UIElementProperties.GetBaseAngle(element);

@@ -8,16 +8,8 @@ namespace TELVAREN.QUATELOR.ScratchPad.EventManager
     /// <summary>
     /// Socket.io connection of a live room: device status, tabs, cursors, users, hands.
     /// </summary>
-    public class LiveRoomSIOConnHandler
+    public class LiveRoomSIOConnHandler : SocketIOConnHandler
     {
-        private SocketIO Client;
-        private string SocketPath;
-
-        public SocketIOState State { get { return Client != null ? Client.State : SocketIOState.None; } }
-
-        public event System.EventHandler StartedEvt;
-        public event Action<ResponseArgs> StoppedEvt;
-        public event Action<ResponseArgs> ErrEvt;
         public event Action<ResponseArgs> ChannelRecvdEvt;
         public event Action<ResponseArgs> RoomUpdatedEvt;
         public event Action<ResponseArgs> CursorUpdatedEvt;
@@ -30,13 +22,10 @@ namespace TELVAREN.QUATELOR.ScratchPad.EventManager
 
         public async void Start(string url, string path, string token, string flowId)
         {
-            SocketPath = path;
-            Client = new SocketIO(url);
+            Open(url);
             Client.Parameters["token"] = token;
             Client.Parameters["flowId"] = flowId;
 
-            Client.OnConnected += () => StartedEvt?.Invoke(this, EventArgs.Empty);
-            Client.OnClosed += reason => StoppedEvt?.Invoke(new ResponseArgs { Text = reason.ToString() });
             Client.On("CHANNEL", args => ChannelRecvdEvt?.Invoke(args));
             Client.On("ROOM_UPDATED", args => RoomUpdatedEvt?.Invoke(args));
             Client.On("UPDATE_CURSOR", args => CursorUpdatedEvt?.Invoke(args));
@@ -47,22 +36,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.EventManager
             Client.On("HAND_RAISED", args => UserHandRaisedEvt?.Invoke(args));
             Client.On("HAND_UNRAISED", args => UserHandUnRaisedEvt?.Invoke(args));
 
-            try
-            {
-                await Client.ConnectAsync();
-                if (Client.State != SocketIOState.Connected)
-                    ErrEvt?.Invoke(new ResponseArgs { Text = "Could not connect to " + url + SocketPath });
-            }
-            catch (Exception ex)
-            {
-                ErrEvt?.Invoke(new ResponseArgs { Text = ex.Message });
-            }
-        }
-
-        public async void Stop()
-        {
-            if (Client != null)
-                await Client.CloseAsync();
+            await Connect(url + path);
         }
 
         public Task SendLiveDeviceStatus(string evt, string arg)
