@@ -1,6 +1,7 @@
 using Newtonsoft.Json.Linq;
 using TELVAREN.WPF.Controls.EinsHandler;
 using TELVAREN.WPF.Controls.SearchLogic;
+using TestSupport;
 using Xunit;
 
 namespace Controls.Tests
@@ -13,7 +14,7 @@ namespace Controls.Tests
         {
             using (var server = new LoopbackServer())
             {
-                TelvarenCloudApi.EinsSearchUrl = server.Url + "/search/getResults";
+                TelvarenCloudApi.EinsSearchUrl = server.Url + "search/getResults";
                 server.Body = "{\"result\":[{\"title\":\"Cat\",\"contentUrl\":\"http://127.0.0.1/cat.png\",\"width\":\"640\",\"height\":\"480\"," +
                               "\"thumbnail\":{\"width\":\"64\",\"height\":\"48\",\"thumbnailUrl\":\"http://127.0.0.1/cat-t.png\"}}]}";
 
@@ -40,7 +41,7 @@ namespace Controls.Tests
         {
             using (var server = new LoopbackServer())
             {
-                NodeHandler.BotItemsUrl = server.Url + "/botitems";
+                NodeHandler.BotItemsUrl = server.Url + "botitems";
                 server.Body = "[{\"item_images\":[{\"url\":\"http://127.0.0.1/a.png\",\"width\":\"10\",\"height\":\"20\"}]," +
                               "\"item_videos\":[{\"url\":\"http://127.0.0.1/v.mp4\",\"width\":\"30\",\"height\":\"40\"}]," +
                               "\"item_text\":[{\"text\":\"hello\"},{\"text\":\"world\"}]}]";

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using TELVAREN.Web.Flow;
 using TELVAREN.Web.Flow.ApiModels;
 using TELVAREN.WPF.Controls.JSONParser;
+using TestSupport;
 using Xunit;
 
 namespace Controls.Tests
@@ -16,7 +17,7 @@ namespace Controls.Tests
         {
             using (var server = new LoopbackServer())
             {
-                UrlUtils.MediaUploadURL = server.Url;
+                UrlUtils.MediaUploadURL = server.Url.TrimEnd('/');
                 server.Body = "{\"success\":true,\"errorMsg\":\"\"}";
                 var data = new MemoryStream(Encoding.UTF8.GetBytes("PNGDATA"));
 
@@ -44,7 +45,7 @@ namespace Controls.Tests
 
             using (var server = new LoopbackServer())
             {
-                UrlUtils.MediaUploadURL = server.Url;
+                UrlUtils.MediaUploadURL = server.Url.TrimEnd('/');
                 server.Status = 406;
                 server.Body = "{\"success\":false,\"errorMsg\":\"Storage limit\"}";
                 var resp = await MediaUploader.UploadStream("image", new MemoryStream(new byte[] { 1 }), null, "c", "k", "f", "e", "p", "i");
@@ -65,12 +66,12 @@ namespace Controls.Tests
             {
                 using (var server = new LoopbackServer())
                 {
-                    var ok = await MediaAsyncUploader.UploadPDFFileStream(server.Url + "/pdf", pdf);
+                    var ok = await MediaAsyncUploader.UploadPDFFileStream(server.Url + "pdf", pdf);
                     Assert.True(ok.success);
                     Assert.Equal("PUT", server.Method);
 
                     server.Status = 406;
-                    var full = await MediaAsyncUploader.UploadPDFFileStream(server.Url + "/pdf", pdf);
+                    var full = await MediaAsyncUploader.UploadPDFFileStream(server.Url + "pdf", pdf);
                     Assert.False(full.success);
                     Assert.Equal("Storage limit exhausted or upload failed", full.errorMsg);
                 }
@@ -91,7 +92,7 @@ namespace Controls.Tests
             {
                 using (var server = new LoopbackServer())
                 {
-                    UrlUtils.MyContentUploadURL = server.Url;
+                    UrlUtils.MyContentUploadURL = server.Url.TrimEnd('/');
                     server.Body = "{\"message\":\"uploaded\",\"id\":\"f-9\"}";
                     var details = new ContentUploadRequestDetails { accessToken = "tok", classId = "k1", instituteId = "i1", teacherId = "t1" };
 

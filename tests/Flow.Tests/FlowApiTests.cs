@@ -7,6 +7,7 @@ using TELVAREN.Web.Flow;
 using TELVAREN.Web.Flow.ApiModels;
 using TELVAREN.Web.Flow.ApiUtils;
 using TELVAREN.Web.Flow.ViewModels;
+using TestSupport;
 using Xunit;
 
 namespace Flow.Tests

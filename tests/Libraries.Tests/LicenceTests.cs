@@ -1,33 +1,13 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using Microsoft.Win32;
 using TELVAREN.License.Activater.Activation;
 using TELVAREN.License.Activater.Utils;
+using TestSupport;
 using Xunit;
 
 namespace Libraries.Tests
 {
-    // Mono keeps HKCU in files under $HOME/.mono/registry: the licence tests point it at a temp folder
-    public sealed class IsolatedRegistry : IDisposable
-    {
-        public readonly string Store = Path.Combine(Path.GetTempPath(), "reg-" + Guid.NewGuid().ToString("N"));
-
-        public IsolatedRegistry()
-        {
-            FieldInfo userStore = typeof(object).Assembly.GetType("Microsoft.Win32.KeyHandler", true)
-                .GetField("user_store", BindingFlags.Static | BindingFlags.NonPublic);
-            userStore.SetValue(null, Store);
-        }
-
-        public void Dispose()
-        {
-            if (Directory.Exists(Store))
-                Directory.Delete(Store, true);
-        }
-    }
-
     public class LicenceTests : IClassFixture<IsolatedRegistry>
     {
         const string TrialKey = "Software\\ENB\\PR\\GR\\Ex";
@@ -106,7 +86,7 @@ namespace Libraries.Tests
                 Assert.False(Activation.IsProductActivated);
                 using (RegistryKey key = Registry.CurrentUser.OpenSubKey(RegKey))
                     Assert.Null(key.GetValue("SET"));
-                string sent = Assert.Single(server.Bodies);
+                string sent = Assert.Single(server.Requests).Item2;
                 Assert.StartsWith("v=", sent);
                 string[] fields = CEncryption.Decode(sent.Substring(2), Activation.KEY).Split(new[] { Activation.DELIMITER }, StringSplitOptions.None);
                 Assert.Equal(new[] { "ABCD-EFGH-IJKL-MNOP-QRST", "undefined", "Northside School", "Northside School" }, fields.Skip(2).Take(4));

@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using TestSupport;
 using WikipediaApi;
 using Xunit;
 
@@ -18,7 +20,7 @@ namespace Libraries.Tests
 
                 Assert.Equal(new[] { "Albert Einstein was a physicist." }, result);
                 Assert.Equal("/w/api.php?format=json&action=query&redirects&prop=extracts&explaintext=1&titles=Albert_Einstein",
-                             server.Requests[0]);
+                             server.Requests.First().Item1);
             }
         }
 

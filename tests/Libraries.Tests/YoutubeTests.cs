@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using TestSupport;
 using YoutubeSearchAPIv3;
 using Xunit;
 
@@ -32,7 +33,7 @@ namespace Libraries.Tests
                 Assert.Equal("Science", video.Snippet.ChannelTitle);
                 Assert.Equal("http://img/m.jpg", video.Snippet.Thumbnails.Medium.Url);
                 Assert.Equal("/youtube/v3/search?part=snippet&q=plant%20cells&maxResults=30&order=viewCount&safeSearch=strict" +
-                             "&type=video&videoCategoryId=27&videoEmbeddable=true&key=K1", server.Requests[0]);
+                             "&type=video&videoCategoryId=27&videoEmbeddable=true&key=K1", server.Requests.First().Item1);
             }
         }
 
@@ -44,7 +45,7 @@ namespace Libraries.Tests
                 Youtube.SearchUrl = server.Url + "search";
 
                 Assert.Null(Youtube.Search("x", false));
-                Assert.DoesNotContain("videoCategoryId", server.Requests[0]);
+                Assert.DoesNotContain("videoCategoryId", server.Requests.First().Item1);
             }
         }
 
@@ -65,8 +66,8 @@ namespace Libraries.Tests
                 // the key cannot be decrypted without the product's private key: the search key stays, no results
                 Assert.Empty(list);
                 Assert.Equal("K1", Youtube.SearchKey);
-                Assert.Equal("/key?client=KN-Win-Prod-Teach", server.Requests[0]);
-                Assert.Equal("/backupkey?client=KN-Win-Prod-Teach&backup=true", server.Requests.Last());
+                Assert.Equal("/key?client=KN-Win-Prod-Teach", server.Requests.First().Item1);
+                Assert.Equal("/backupkey?client=KN-Win-Prod-Teach&backup=true", server.Requests.Last().Item1);
             }
         }
     }

@@ -2,6 +2,7 @@ using System;
 using TELVAREN.License.Activater.Utils;
 using TELVAREN.Utils.IO;
 using TELVAREN.Web.Flow;
+using TestSupport;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]

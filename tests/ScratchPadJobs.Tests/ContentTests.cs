@@ -1,14 +1,12 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using System.Threading;
 using TELVAREN.QUATELOR.ScratchPad.ViewModels;
 using TELVAREN.Utils.IO;
 using TELVAREN.Web.Flow;
 using TELVAREN.Web.Flow.ViewModels;
+using TestSupport;
 using Xunit;
 
 namespace ScratchPadJobs.Tests
@@ -20,34 +18,6 @@ namespace ScratchPadJobs.Tests
             "{\"name\":\"alpha.png\",\"createdAt\":\"2024-01-03\",\"updatedAt\":\"2024-02-01\"}," +
             "{\"name\":\"gamma.pdf\",\"createdAt\":\"2024-01-01\",\"updatedAt\":\"2024-04-01\"}]}";
 
-        // Answers every HTTP request on 127.0.0.1 with one JSON body.
-        private static HttpListener Serve(string body, out int port)
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            var listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            listener.Start();
-            new Thread(() =>
-            {
-                while (listener.IsListening)
-                {
-                    try
-                    {
-                        HttpListenerContext ctx = listener.GetContext();
-                        byte[] data = Encoding.UTF8.GetBytes(body);
-                        ctx.Response.ContentType = "application/json";
-                        ctx.Response.OutputStream.Write(data, 0, data.Length);
-                        ctx.Response.Close();
-                    }
-                    catch (Exception) { return; }
-                }
-            }) { IsBackground = true }.Start();
-            return listener;
-        }
-
         private static string[] Names(KMyFilesViewModel vm)
         {
             return vm.ContentCollection.Select(f => f.Name).ToArray();
@@ -56,12 +26,11 @@ namespace ScratchPadJobs.Tests
         [Fact]
         public void OwnContent_IsListedFromTheService_ThenFilteredAndSorted()
         {
-            int port;
-            using (HttpListener server = Serve(MyFiles, out port))
+            using (var server = new LoopbackServer { Body = MyFiles })
             {
-                UrlUtils.welvitorLogin_URL = "http://127.0.0.1:" + port + "/";
+                UrlUtils.welvitorLogin_URL = server.Url;
                 WelvitorLoginViewModel.changeHttpClient(false);
-                NetworkHelper.ProbeHost = "127.0.0.1:" + port;
+                NetworkHelper.ProbeHost = "127.0.0.1:" + server.Port;
                 WelvitorAcademyViewModel.UserWelvitorID[0] = "teacher";
 
                 var vm = new KMyFilesViewModel();
@@ -84,10 +53,9 @@ namespace ScratchPadJobs.Tests
         [Fact]
         public void OwnContent_WithoutLogin_ShowsNoContents()
         {
-            int port;
-            using (HttpListener server = Serve(MyFiles, out port))
+            using (var server = new LoopbackServer { Body = MyFiles })
             {
-                NetworkHelper.ProbeHost = "127.0.0.1:" + port;
+                NetworkHelper.ProbeHost = "127.0.0.1:" + server.Port;
                 WelvitorAcademyViewModel.UserWelvitorID[0] = "";
 
                 var vm = new KMyFilesViewModel();

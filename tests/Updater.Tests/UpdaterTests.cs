@@ -7,6 +7,7 @@ using System.Text;
 using System.Threading;
 using ICSharpCode.SharpZipLib.Zip;
 using TELVAREN.APP.Updater;
+using TestSupport;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]

@@ -1,32 +1,11 @@
-using System;
-using System.IO;
-using System.Reflection;
 using Microsoft.Win32;
 using TELVAREN.Utils.Helpers;
+using TestSupport;
 using Xunit;
 
 namespace Utils.Tests
 {
-    // Mono keeps HKCU in files under $HOME/.mono/registry: point its store at a temp folder.
-    public sealed class TempRegistry : IDisposable
-    {
-        readonly string Store = Path.Combine(Path.GetTempPath(), "reg-" + Guid.NewGuid().ToString("N"));
-
-        public TempRegistry()
-        {
-            typeof(object).Assembly.GetType("Microsoft.Win32.KeyHandler", true)
-                .GetField("user_store", BindingFlags.Static | BindingFlags.NonPublic)
-                .SetValue(null, Store);
-        }
-
-        public void Dispose()
-        {
-            if (Directory.Exists(Store))
-                Directory.Delete(Store, true);
-        }
-    }
-
-    public class RegistryHelperTests : IClassFixture<TempRegistry>
+    public class RegistryHelperTests : IClassFixture<IsolatedRegistry>
     {
         const string KeyPath = "Software\\WelvitorTeach\\TutorPlus\\Ex";
 

@@ -200,7 +200,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.ViewModels
             var sad = sender as BoardDetails;
 
             LessonPlanDeleteEvent(this, sad);
-            IsPopupOpen = false;
+            isPopupOpen = false;
         }
 
         private void TakeAttendance()

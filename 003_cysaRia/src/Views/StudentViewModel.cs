@@ -267,7 +267,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.ViewModels
             }
             else
             {
-                NoContents = true;
+                noContents = true;
                 log.Debug("GetUserStudents: {0}" + ExtendedApiResponse.Error);  
             }
             ShowOrHideLoadingEvent(this, new LoadingModel() { IsLoading = false });

@@ -178,7 +178,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.ViewModels
             ShowOrHideLoadingEvent?.Invoke(this, new LoadingModel() { IsLoading = false });
 
 
-            IsPopupOpen = false;
+            isPopupOpen = false;
         }
         #endregion
 
