@@ -131,7 +131,7 @@ namespace TELVAREN.WPF.Controls.Player
         }
         private void Frame_Closed(object sender, EventArgs e)
         {
-            VideoControl?.Dispose();
+            VideoControl.Dispose();
             Close();
             UnCheckEvent?.Invoke(this, null);
         }

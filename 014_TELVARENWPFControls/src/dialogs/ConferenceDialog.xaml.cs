@@ -29,7 +29,7 @@ namespace TELVAREN.WPF.Controls.Dialogs
             this.SessionID = SessionID;
             this.UserID = r.Next(10000, 99999);
 
-            this.SessionLabel.Text = SessionID;
+            this.SessionLabel.Text = SessionID.ToString();
 
             if (ConferenceStarted != null)
             {

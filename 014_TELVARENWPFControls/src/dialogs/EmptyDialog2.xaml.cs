@@ -70,8 +70,6 @@ namespace TELVAREN.WPF.Controls.Dialogs
             {
                 (this.Parent as Panel).Children.Remove(this);
             }
-            if (Closed != null)
-                Closed(this, EventArgs.Empty);
         }
 
         private void NButton_Click(object sender, RoutedEventArgs e)

@@ -38,7 +38,7 @@ namespace TELVAREN.WPF.Controls.Helpers
                         }
                         context.LineTo(pointToDraw, true, true);
                     }
-                    prevPoint = pointToDraw;
+                    prevPoint = point;
                 }
             }
 

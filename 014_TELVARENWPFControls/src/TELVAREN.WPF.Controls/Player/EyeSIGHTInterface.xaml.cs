@@ -290,8 +290,6 @@ namespace TELVAREN.WPF.Controls.Player
                 ScaleThumb.Icon = ThumbIcon.ScaleDiagonal;
 
                 ScaleThumb.Visibility = Visibility.Visible;
-                ScaleThumb.DragStarted -= ScaleThumb_DragStarted;
-                ScaleThumb.DragDelta -= ScaleThumb_DragDelta;
                 ScaleThumb.DragStarted += ScaleThumb_DragStarted;
                 ScaleThumb.DragDelta += ScaleThumb_DragDelta;
             }

@@ -98,7 +98,7 @@ namespace TELVAREN.WPF.Controls.Player
                     fileType.ToString().Length - (fileType.ToString().IndexOf(@"/") + 1));
                 try
                 {
-                    currentfile = ResLibHelper.TempDocPath + @"\" + Guid.NewGuid().ToString("N") + "." + filetype;
+                    currentfile = ResLibHelper.TempDocPath + @"\dummy." + filetype;
                     var imageBytes = driveService.HttpClient.GetByteArrayAsync(uri).Result;
                     File.WriteAllBytes(currentfile, imageBytes);
                     OpenFile(this, null);

@@ -437,7 +437,7 @@ namespace TELVAREN.WPF.Controls.Dialogs
         private void ImageAsyncWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
 
-            if (string.IsNullOrEmpty(NextSelection) && e.Error == null && e.Result!=null)
+            if (string.IsNullOrEmpty(NextSelection) && e.Result!=null)
             {
                 ThumbnailImageHelperObject o = e.Result as ThumbnailImageHelperObject;
                 if (o.Img != null)
@@ -567,7 +567,7 @@ namespace TELVAREN.WPF.Controls.Dialogs
 
         private void CategoryAsyncWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (string.IsNullOrEmpty(NextSelection) && e.Error == null && e.Result != null)
+            if (string.IsNullOrEmpty(NextSelection) && e.Result != null)
             {
                 CategoryBrowserHelperObject o = e.Result as CategoryBrowserHelperObject;
                 o.ImageInd = o.ImageInd + 1;

@@ -353,11 +353,19 @@ namespace TELVAREN.WPF.Controls.IO
                 File.Delete(ResLibHelper.InstellispaceData + "\\main.json");
             }
 
-            var dir = System.IO.Path.Combine(ResLibHelper.InstellispaceData, Guid.NewGuid().ToString("N"));
-            ZipFile.ExtractToDirectory(file, dir);
+            // overwrite what an earlier import of the lesson left there
+            using (ZipArchive archive = ZipFile.OpenRead(file))
+            {
+                foreach (ZipArchiveEntry entry in archive.Entries.Where(en => en.Name != ""))
+                {
+                    string target = Path.Combine(ResLibHelper.InstellispaceData, entry.FullName);
+                    Directory.CreateDirectory(Path.GetDirectoryName(target));
+                    entry.ExtractToFile(target, true);
+                }
+            }
 
             HeaderJSON header;
-            using (var reader = new StreamReader(System.IO.Path.Combine(dir, "main.json")))
+            using (var reader = new StreamReader(ResLibHelper.InstellispaceData + "\\main.json"))
             {
                 var json = reader.ReadToEnd();
                 header = HeaderJSON.FromJson(json);

@@ -433,7 +433,7 @@ namespace TELVAREN.WPF.Controls.Dialogs
         private void ImageAsyncWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             //Test if we canceled do stuff else regular procedure.
-            if (String.IsNullOrEmpty(NextSelection) && e.Error == null && e.Result != null)
+            if (String.IsNullOrEmpty(NextSelection) && e.Result != null)
             {
                 var o = e.Result as ThumbnailImageHelperObject;
                 if (o.Img != null)
@@ -561,7 +561,7 @@ namespace TELVAREN.WPF.Controls.Dialogs
         private void CategoryAsyncWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             //Test if we canceled do stuff else regular procedure.
-            if (String.IsNullOrEmpty(NextSelection) && e.Error == null && e.Result != null)
+            if (String.IsNullOrEmpty(NextSelection) && e.Result != null)
             {
                 var o = e.Result as CategoryBrowserHelperObject;
                 o.ImageInd++;

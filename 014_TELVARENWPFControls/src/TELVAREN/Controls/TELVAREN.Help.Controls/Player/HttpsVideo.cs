@@ -56,7 +56,7 @@ namespace TELVAREN.WPF.Controls.Player {
 				MediaPosition.Value = 0;
 				((PlayPauseBtn.Content as System.Windows.Controls.Border).Child as System.Windows.Controls.ContentControl).ContentTemplate = Application.Current.FindResource("RoundedPlayIcon") as DataTemplate;
 			});
-			System.Threading.ThreadPool.QueueUserWorkItem(_ => Stop());
+			Init();
 		}
 		private void MediaPlayer_PositionChanged(object sender, VlcMediaPlayerPositionChangedEventArgs e) {
 			long length = videoControl.SourceProvider.MediaPlayer.Length / 1000;

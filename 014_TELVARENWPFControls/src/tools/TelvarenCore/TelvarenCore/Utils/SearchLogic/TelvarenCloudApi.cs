@@ -105,7 +105,7 @@ using TELVAREN.Utils.IO;
                                 }
                             });
                             }
-                            return new List<CloudImageInfo>(SearchResults); 
+                            return SearchResults; 
                         }
                     }
                 }
@@ -142,7 +142,7 @@ using TELVAREN.Utils.IO;
                         Console.WriteLine("qwant response status:" + joJsonBing.status);
                         if (joJsonBing.status == "success")
                         {
-                            int items = joJsonBing.data.result.items.Count;
+                            int items = joJsonBing.data.result.total;
                             
                             for (int i = 0; i < items; i++)
                             {
@@ -157,7 +157,7 @@ using TELVAREN.Utils.IO;
                                 Width=joJsonBing.data.result.items[i].thumb_width
                                 }});
                             }
-                            return new List<CloudImageInfo>(SearchResults); 
+                            return SearchResults; 
                         }
                     }
                 }
@@ -248,7 +248,7 @@ using TELVAREN.Utils.IO;
                         dynamic joJsonBing = JObject.Parse(htmlString);
 
                         Console.WriteLine("telvaren response status:" + joJsonBing.status);
-                        for (int i = 0; i < joJsonBing.result.Count; i++)
+                        for (int i = 0; i < iMaxResults; i++)
                         {
 
                             SearchResults.Add(new CloudImageInfo
@@ -264,7 +264,7 @@ using TELVAREN.Utils.IO;
                                 }
                             });
                         }
-                        return new List<CloudImageInfo>(SearchResults);
+                        return SearchResults;
                     }
                     return null;
                 }

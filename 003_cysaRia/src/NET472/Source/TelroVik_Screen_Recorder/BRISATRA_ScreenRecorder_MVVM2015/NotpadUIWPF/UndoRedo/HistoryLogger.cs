@@ -195,12 +195,12 @@ namespace TELVAREN.QUATELOR.ScratchPad.UndoRedo
                     throw new Exception("no command");
             }
             xmlcmd += "<cmd>";
-            xmlcmd += "<type>";
-            xmlcmd += command.Type.ToString();
-            xmlcmd += "</type>";
-            xmlcmd += "<obj>";
+            xmlcmd += "<cmdType>";
+            xmlcmd += ((int)command.Type).ToString();
+            xmlcmd += "</cmdType>";
+            xmlcmd += "<objHash>";
             xmlcmd += hashCode;
-            xmlcmd += "</obj><xaml>";
+            xmlcmd += "</objHash><xaml>";
             xmlcmdEnd += "</xaml></cmd>";
             return xmlheader + xmlcmd + base64Encode(objCode) + xmlcmdEnd;
         }
