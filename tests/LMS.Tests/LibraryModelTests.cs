@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using TELVAREN.LMS;
 using TELVAREN.LMS.Logic;
 using Xunit;
 
@@ -39,6 +40,11 @@ namespace LMS.Tests
             Assert.Equal("https://www.youtube.com/watch?v=abc", video.VideoUrl);
             Assert.Equal(Path.Combine(maths, ".th-lesson.png"), video.ThumbPath);
             Assert.Null(video.LocalPath);
+
+            Global.Instance.CacheFolder = Root;
+            File.WriteAllText(Path.Combine(Root, StringHelper.EncodeToMD5("lesson") + ".dl"), "x");
+            video = (LMSOnlineVideo)LMSFolderParser.ParseDirectory(maths, "*", factory, FileType.Video, 10).Single();
+            Assert.Equal(Path.Combine(Root, StringHelper.EncodeToMD5("lesson") + ".dl"), video.LocalPath);
 
             Assert.Equal(new[] { "circle" }, LMSFolderParser.ParseDirectory(maths, "*", factory, FileType.Image, 10).Select(f => f.Name));
             Assert.Equal(new[] { "lesson" }, LMSFolderParser.ParseDirectory(maths, "*", factory, FileType.Video, 10).Select(f => f.Name));
@@ -95,6 +101,10 @@ namespace LMS.Tests
             Assert.Equal("disc", circle.Name);
             Assert.True(File.Exists(Path.Combine(Root, "Maths", "disc.png")));
             Assert.False(File.Exists(Path.Combine(Root, "Maths", "circle.png")));
+            var lesson = maths.Single(f => f.Name == "lesson");
+            lesson.Rename("intro");
+            Assert.Equal(Path.Combine(Root, "Maths", ".th-intro.png"), lesson.ThumbPath);
+            Assert.True(File.Exists(lesson.ThumbPath));
             Assert.Throws<ApplicationException>(() => maths.SubFolders.Single().Rename("notes.txt"));
 
             var geometry = maths.SubFolders.Single();
@@ -113,13 +123,16 @@ namespace LMS.Tests
             physics.ToList();
 
             circle.Move(physics);
+            var lesson = maths.Single(f => f.Name == "lesson");
+            lesson.Move(physics);
+            Assert.True(File.Exists(Path.Combine(Root, "Physics", ".th-lesson.png")));
             maths.SubFolders.Single().Move(physics);
 
             Assert.True(File.Exists(Path.Combine(Root, "Physics", "circle.png")));
             Assert.True(File.Exists(Path.Combine(Root, "Physics", "Geometry", "square.jpg")));
             Assert.Same(physics, circle.Parent);
             Assert.DoesNotContain(circle, maths);
-            Assert.Equal(new[] { "circle", "Geometry" }, physics.Select(f => f.Name).OrderBy(n => n));
+            Assert.Equal(new[] { "circle", "Geometry", "lesson" }, physics.Select(f => f.Name).OrderBy(n => n));
             Assert.Equal(Path.Combine(Root, "Physics", "circle.png"), circle.Path);
         }
 

@@ -93,6 +93,12 @@ namespace TELVAREN.LMS.Logic
             else
             {
                 System.IO.File.Move(Path, target);
+                string thumb = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(target), ".th-" + System.IO.Path.GetFileNameWithoutExtension(target) + ".png");
+                if (ThumbPath != null && System.IO.File.Exists(ThumbPath))
+                {
+                    System.IO.File.Move(ThumbPath, thumb);
+                    ThumbPath = thumb;
+                }
             }
             Path = target;
         }

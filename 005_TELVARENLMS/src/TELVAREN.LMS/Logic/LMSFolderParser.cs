@@ -12,7 +12,7 @@ namespace TELVAREN.LMS.Logic
 
         /// <summary>
         /// Reads at most max files of the given type from a folder (hidden files, e.g. thumbnails, are skipped).
-        /// Videos: a .url info file is an online video, a video file a cached one.
+        /// Videos: a .url info file is an online video (its local copy the cache tool's MD5-named .dl file, when there), a video file a cached one.
         /// </summary>
         public static IList<LMSFile> ParseDirectory(string path, string pattern, ILMSFactory factory, FileType type, int max)
         {
@@ -42,6 +42,11 @@ namespace TELVAREN.LMS.Logic
                     if (ext != ".url" && video is LMSOnlineVideo)
                     {
                         (video as LMSOnlineVideo).LocalPath = file;
+                    }
+                    string cached = System.IO.Path.Combine(Global.Instance.CacheFolder, StringHelper.EncodeToMD5(name) + ".dl");
+                    if (ext == ".url" && video is LMSOnlineVideo && System.IO.File.Exists(cached))
+                    {
+                        (video as LMSOnlineVideo).LocalPath = cached;
                     }
                     files.Add(video);
                 }
