@@ -604,6 +604,7 @@ namespace TELVAREN.QUATELOR.ScratchPad
             LoginToolbar.NotificationBtn.Visibility = Visibility.Collapsed;
             LoginToolbar.StudentsBtn.Visibility = Visibility.Collapsed;
             LoginToolbar.KTvBtn.Visibility = Visibility.Collapsed;
+            LoginToolbar.UserLoggedOutEvt?.Invoke(this, EventArgs.Empty);
             LoginToolbar.TestsBtn.Visibility = Visibility.Collapsed;
             LoginToolbar.CalendarBtn.Visibility = Visibility.Collapsed;
             LoginToolbar.InstituteBtn.Visibility = Visibility.Collapsed;

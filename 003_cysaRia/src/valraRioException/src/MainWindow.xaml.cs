@@ -215,6 +215,7 @@ namespace TELVAREN.QUATELOR.ScratchPad
 
         private void ShareWidget_Loaded(object sender, RoutedEventArgs e)
         {
+            ShareWidget.InitializeWidget();
             TransformHelper.Transform(ShareWidget, 0, 5);
             ShareWidget.Click += ShareWidget_Clicked;
         }

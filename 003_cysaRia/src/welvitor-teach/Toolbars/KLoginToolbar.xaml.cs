@@ -115,6 +115,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.Toolbars
             StudentsBtn.Visibility = System.Windows.Visibility.Visible;
             KTvBtn.Visibility = System.Windows.Visibility.Visible;
             TestsBtn.Visibility = System.Windows.Visibility.Visible;
+            CalendarBtn.Visibility = System.Windows.Visibility.Visible;
             LoginBtn.Visibility = System.Windows.Visibility.Collapsed;
             if (!string.IsNullOrEmpty(loginModel.user_photo))
             {

@@ -63,10 +63,10 @@ namespace TELVAREN.WPF.Controls.Player
 
         private void Tab_Click(object sender, RoutedEventArgs e)
         {
-            LiveSessionTabType tab = LiveSessionTabType.KGoLive;
+            LiveSessionTabType tab = LiveSessionTabType.Whiteboard;
             if (sender == UsersTabBtn)
             {
-                tab = LiveSessionTabType.USERS_TAB_EVT;
+                tab = LiveSessionTabType.Students;
             }
             else if (sender == ChatTabBtn)
             {
@@ -80,7 +80,7 @@ namespace TELVAREN.WPF.Controls.Player
         // Users tab shows the users list, every other tab the conference view
         public void SwitchTab(LiveSessionTabType tab)
         {
-            UsersPanel.Visibility = tab == LiveSessionTabType.USERS_TAB_EVT ? Visibility.Visible : Visibility.Collapsed;
+            UsersPanel.Visibility = tab == LiveSessionTabType.USERS_TAB_EVT || tab == LiveSessionTabType.Students ? Visibility.Visible : Visibility.Collapsed;
         }
 
         // Shows the state of a device or room switch without raising its event

@@ -63,6 +63,8 @@ namespace TELVAREN.QUATELOR.ScratchPad
             WelvitorAcademyViewModel.UserPID[0] = resp.userId;
             WelvitorAcademyViewModel.InstitutePID[0] = resp.instituteId;
             WelvitorAcademyViewModel.UserRoles[0] = resp.userRoles != null ? string.Join(",", resp.userRoles) : string.Empty;
+            WelvitorAcademyViewModel.UserWelvitorType = WelvitorAcademyViewModel.UserRoles[0];
+            WelvitorAcademyViewModel.CBMSToken = resp.cbmsToken;
         }
 
         private void ViewModel_LoadingEvt(object sender, bool isLoading)

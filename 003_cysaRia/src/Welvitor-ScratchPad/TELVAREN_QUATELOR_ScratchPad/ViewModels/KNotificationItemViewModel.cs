@@ -74,7 +74,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.ViewModels
                 NotificationResp responseModel = resp.Content as NotificationResp;
                 if(responseModel != null)
                 {
-
+                    NotificationCollection.Clear();
                     foreach(Notification notif in responseModel.notifications)
                     {
                         KNotificationItem item = CreateNotificationItem(notif);
@@ -86,7 +86,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.ViewModels
                     }
 
                     KNotificationCount = Convert.ToString(NotificationCollection.Count);
-
+                    HideNotificationsEvt.Invoke(this, NotificationCollection.Count == 0);
                 }
 
             }
