@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using SocketIOClient;
 using SocketIOClient.Arguments;
@@ -22,21 +23,19 @@ namespace TELVAREN.QUATELOR.ScratchPad.EventManager
 
         public async void Start(string url, string path, string token, string flowId)
         {
-            Open(url);
-            Client.Parameters["token"] = token;
-            Client.Parameters["flowId"] = flowId;
+            Open(url, new Dictionary<string, string> { ["token"] = token, ["flowId"] = flowId }, path);
 
-            Client.On("CHANNEL", args => ChannelRecvdEvt?.Invoke(args));
-            Client.On("ROOM_UPDATED", args => RoomUpdatedEvt?.Invoke(args));
-            Client.On("UPDATE_CURSOR", args => CursorUpdatedEvt?.Invoke(args));
-            Client.On("USER_LEFT", args => UserLeftEvt?.Invoke(args));
-            Client.On("SPEAKING_STATUS", args => SpeakingStatusUpdatedEvt?.Invoke(args));
-            Client.On("JOINING_STATUS", args => JoiningStatusUpdatedEvt?.Invoke(args));
-            Client.On("MIC_CONNECTED", args => MicConnectedEvt?.Invoke(args));
-            Client.On("HAND_RAISED", args => UserHandRaisedEvt?.Invoke(args));
-            Client.On("HAND_UNRAISED", args => UserHandUnRaisedEvt?.Invoke(args));
+            Client.On("CHANNEL", res => ChannelRecvdEvt?.Invoke(Args(res)));
+            Client.On("ROOM_UPDATED", res => RoomUpdatedEvt?.Invoke(Args(res)));
+            Client.On("UPDATE_CURSOR", res => CursorUpdatedEvt?.Invoke(Args(res)));
+            Client.On("USER_LEFT", res => UserLeftEvt?.Invoke(Args(res)));
+            Client.On("SPEAKING_STATUS", res => SpeakingStatusUpdatedEvt?.Invoke(Args(res)));
+            Client.On("JOINING_STATUS", res => JoiningStatusUpdatedEvt?.Invoke(Args(res)));
+            Client.On("MIC_CONNECTED", res => MicConnectedEvt?.Invoke(Args(res)));
+            Client.On("HAND_RAISED", res => UserHandRaisedEvt?.Invoke(Args(res)));
+            Client.On("HAND_UNRAISED", res => UserHandUnRaisedEvt?.Invoke(Args(res)));
 
-            await Connect(url + path);
+            await Connect(url.TrimEnd('/') + "/" + path.TrimStart('/'));
         }
 
         public Task SendLiveDeviceStatus(string evt, string arg)

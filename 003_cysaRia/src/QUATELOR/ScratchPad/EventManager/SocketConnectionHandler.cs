@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Text.Json;
 using Newtonsoft.Json.Linq;
 using SocketIOClient;
 using SocketIOClient.Arguments;
@@ -16,15 +18,16 @@ namespace TELVAREN.QUATELOR.ScratchPad.EventManager
 
         public async void Start(string url, string token, string userId)
         {
-            Open(url);
+            Dictionary<string, string> query = new Dictionary<string, string>();
             if (!string.IsNullOrEmpty(token))
-                Client.Parameters["token"] = token;
+                query["token"] = token;
             if (!string.IsNullOrEmpty(userId))
-                Client.Parameters["userId"] = userId;
+                query["userId"] = userId;
+            Open(url, query);
 
-            Client.On("message", args => MessageRecvdEvt?.Invoke(args));
-            Client.On("alert", args => AlertRecvdEvt?.Invoke(args));
-            Client.On("notification", args => NotificationRecvdEvt?.Invoke(args));
+            Client.On("message", res => MessageRecvdEvt?.Invoke(Args(res)));
+            Client.On("alert", res => AlertRecvdEvt?.Invoke(Args(res)));
+            Client.On("notification", res => NotificationRecvdEvt?.Invoke(Args(res)));
 
             await Connect(url);
         }
@@ -39,7 +42,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.EventManager
                 ["userId"] = userId,
                 ["name"] = name
             };
-            await Client.EmitAsync("joinBoard", login);
+            await Client.EmitAsync("joinBoard", Json(login));
         }
 
         public async void LogoutFromSocket(string classId, string flowId)
@@ -51,12 +54,18 @@ namespace TELVAREN.QUATELOR.ScratchPad.EventManager
                 ["classId"] = classId,
                 ["flowId"] = flowId
             };
-            await Client.EmitAsync("leaveBoard", logout);
+            await Client.EmitAsync("leaveBoard", Json(logout));
         }
 
         public async void Send(JObject message)
         {
-            await Client.EmitAsync("message", message);
+            await Client.EmitAsync("message", Json(message));
+        }
+
+        // The client serializes with System.Text.Json: a JObject goes as its JSON element.
+        private static JsonElement Json(JObject obj)
+        {
+            return JsonDocument.Parse(obj.ToString()).RootElement;
         }
     }
 }

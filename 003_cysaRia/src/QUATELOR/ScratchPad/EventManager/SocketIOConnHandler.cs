@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using SocketIOClient;
 using SocketIOClient.Arguments;
@@ -12,26 +13,32 @@ namespace TELVAREN.QUATELOR.ScratchPad.EventManager
     {
         protected SocketIO Client;
 
-        public SocketIOState State { get { return Client != null ? Client.State : SocketIOState.None; } }
+        public SocketIOState State { get { return Client == null ? SocketIOState.None : Client.Connected ? SocketIOState.Connected : SocketIOState.Closed; } }
 
         public event System.EventHandler StartedEvt;
         public event Action<ResponseArgs> StoppedEvt;
         public event Action<ResponseArgs> ErrEvt;
 
-        protected void Open(string url)
+        protected void Open(string url, Dictionary<string, string> query, string path = "/socket.io")
         {
-            Client = new SocketIO(url);
-            Client.OnConnected += () => StartedEvt?.Invoke(this, EventArgs.Empty);
-            Client.OnClosed += reason => StoppedEvt?.Invoke(new ResponseArgs { Text = reason.ToString() });
+            Client = new SocketIO(url, new SocketIOOptions { Query = query, Path = path });
+            Client.OnConnected += (s, e) => StartedEvt?.Invoke(this, EventArgs.Empty);
+            Client.OnDisconnected += (s, reason) => StoppedEvt?.Invoke(new ResponseArgs { Text = reason });
+        }
+
+        // The event's first argument as raw JSON text.
+        protected static ResponseArgs Args(SocketIOResponse response)
+        {
+            return new ResponseArgs { Text = response.GetValue(0).GetRawText() };
         }
 
         protected async Task Connect(string address)
         {
+            Client.OnError += (s, e) => ErrEvt?.Invoke(new ResponseArgs { Text = e });
+            Client.OnReconnectError += (s, e) => ErrEvt?.Invoke(new ResponseArgs { Text = "Could not connect to " + address + ": " + e.Message });
             try
             {
                 await Client.ConnectAsync();
-                if (Client.State != SocketIOState.Connected)
-                    ErrEvt?.Invoke(new ResponseArgs { Text = "Could not connect to " + address });
             }
             catch (Exception ex)
             {
@@ -42,7 +49,10 @@ namespace TELVAREN.QUATELOR.ScratchPad.EventManager
         public async void Stop()
         {
             if (Client != null)
-                await Client.CloseAsync();
+            {
+                await Client.DisconnectAsync();
+                Client.Dispose();
+            }
         }
     }
 }
