@@ -224,13 +224,7 @@ namespace TELVAREN.QUATELOR.ScratchPad
 
         internal void OpenOfficeFileCtrl(string filename)
         {
-            EmptyDialog dialogHolder = new EmptyDialog();
-            OfficeFileControl fileCtrl = new OfficeFileControl(dialogHolder, (Window)this, filename);
-            fileCtrl.Dropped += Item_Dropped;
-            dialogHolder.Closed += (sender, e) => { fileCtrl = null; };
-            dialogHolder.SetMainAreaChild(fileCtrl);
-            TopGrid.Children.Add(dialogHolder);
-            dialogHolder.Show();
+            BottomMenu.Import(new OfficeFileControl(null, (Window)this, filename), FileTypes.PDF);
         }
 
         private void UpdateLiveBoardFromPath(string path, FileTypes filetype, bool isLocalBoard)
@@ -604,13 +598,13 @@ namespace TELVAREN.QUATELOR.ScratchPad
             LoginToolbar.NotificationBtn.Visibility = Visibility.Collapsed;
             LoginToolbar.StudentsBtn.Visibility = Visibility.Collapsed;
             LoginToolbar.KTvBtn.Visibility = Visibility.Collapsed;
-            LoginToolbar.UserLoggedOutEvt?.Invoke(this, EventArgs.Empty);
             LoginToolbar.TestsBtn.Visibility = Visibility.Collapsed;
             LoginToolbar.CalendarBtn.Visibility = Visibility.Collapsed;
             LoginToolbar.InstituteBtn.Visibility = Visibility.Collapsed;
             LoginToolbar.LoginBtn.Visibility = Visibility.Visible;
             LoginToolbar.WhiteboardBtn.IsChecked = true;
             FlowMan.FlowId = String.Empty;
+            LoginToolbar.UserLoggedOutEvt?.Invoke(this, EventArgs.Empty);
 
             this.Dispatcher.Invoke(() =>
             {

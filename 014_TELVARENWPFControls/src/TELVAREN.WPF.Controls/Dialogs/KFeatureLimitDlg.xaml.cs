@@ -21,9 +21,8 @@ namespace TELVAREN.WPF.Controls.Dialogs
             ParentDialogHolder = (EmptyDialog)parent;
             ParentDialogHolder.DialogWidth = 668;
             ParentDialogHolder.DialogHeight = 375;
-            this.DataContext = this;
-
             FeatureName = featurename;
+            this.DataContext = this;
         }
 
         private void Confirmbtn_Click(object sender, System.Windows.RoutedEventArgs e)

@@ -1232,7 +1232,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.Toolbars
 
                             nrectImage.Source = new BitmapImage(new Uri(
                                 localImagePath,
-                                UriKind.Relative
+                                UriKind.Absolute
                             ));
 
                             ItemImported(this, new DropLayerEventArgs(nrectImage));

@@ -393,11 +393,12 @@ namespace TELVAREN.WPF.Controls.IO
         {
             string path = Path.GetTempPath() + @"/sppowerpexport";
             string fn = path + @"\" + Guid.NewGuid().ToString() + ".pdf";
-            PP.Application app = new PP.Application();
-            app.WindowState = PP.PpWindowState.ppWindowMinimized;
+            PP.Application app = null;
             PP.Presentation presentation = null;
             try
             {
+                app = new PP.Application();
+                app.WindowState = PP.PpWindowState.ppWindowMinimized;
 
                 Directory.CreateDirectory(path);
                 string[] strArray = localFileName.Split('.');
@@ -437,10 +438,11 @@ namespace TELVAREN.WPF.Controls.IO
             string path = Path.GetTempPath() + @"/spwordexport";
             string destFileName = path + @"\" + Guid.NewGuid().ToString() + ".pdf";
           
-            Word.Application app = new Word.Application();
+            Word.Application app = null;
             Word.Document doc = null;
             try
             {
+                app = new Word.Application();
 
                 doc = new Word.Document();
                 Directory.CreateDirectory(path);
@@ -483,11 +485,12 @@ namespace TELVAREN.WPF.Controls.IO
             string path = Path.GetTempPath() + @"/spexcelexport";
             string finalFileName = path + @"\" + Guid.NewGuid().ToString() + ".pdf";
 
-            Excel.Application app = new Excel.Application();
+            Excel.Application app = null;
 
             Excel.Workbook wb = null;
             try
             {
+                app = new Excel.Application();
                 Directory.CreateDirectory(path);
                 wb = app.Workbooks.Open(localFileName.ToString(), false, false, Type.Missing, "", "", true, Excel.XlPlatform.xlWindows, "", false, false, 0, false, true, 0);
               
