@@ -21,10 +21,6 @@ namespace TELVAREN.QUATELOR.ScratchPad.Toolbars
         private async void YesBtn_Click(object sender, RoutedEventArgs e)
         {
             await WelvitorLoginViewModel.logOutCurrentUser(Access_Token);
-            WelvitorAcademyViewModel.InstitutionWelvitorID[0] = string.Empty;
-            WelvitorAcademyViewModel.UserWelvitorID[0] = string.Empty;
-            WelvitorAcademyViewModel.ClassID[0] = string.Empty;
-            WelvitorFlowViewModel.IsBoardOpened = false;
             UserLogOutEvent?.Invoke(this, null);
             Close();
         }

@@ -78,8 +78,18 @@ namespace TELVAREN.QUATELOR.ScratchPad.Toolbars
 
         private void KUserLogOut_UserLogOutEvent(object sender, EventArgs e)
         {
+            ClearSession();
             CloseUserInfoEvent(sender, new LogOutModel { IsLogoutAndExit = false });
             _isLoggedIn = false;
+        }
+
+        // the session values a log out leaves empty
+        private static void ClearSession()
+        {
+            WelvitorAcademyViewModel.InstitutionWelvitorID[0] = string.Empty;
+            WelvitorAcademyViewModel.UserWelvitorID[0] = string.Empty;
+            WelvitorAcademyViewModel.ClassID[0] = string.Empty;
+            WelvitorFlowViewModel.IsBoardOpened = false;
         }
 
         private async void LogOutAndExitWelvitorTeach(object sender, RoutedEventArgs e)
@@ -95,10 +105,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.Toolbars
             var response = await WelvitorLoginViewModel.logOutCurrentUser(LoginModel.accessToken);
             if (response.IsSuccessStatusCode)
             {
-                WelvitorAcademyViewModel.InstitutionWelvitorID[0] = string.Empty;
-                WelvitorAcademyViewModel.UserWelvitorID[0] = string.Empty;
-                WelvitorAcademyViewModel.ClassID[0] = string.Empty;
-                WelvitorFlowViewModel.IsBoardOpened = false;
+                ClearSession();
                 CloseUserInfoEvent(sender, new LogOutModel { IsLogoutAndExit = true });
                 _isLoggedIn = false;
             }
