@@ -74,6 +74,17 @@ namespace Libraries.Tests
         }
 
         [Fact]
+        public void Conference_ServerClosingBeforeTheHandshakeRaisesClosed()
+        {
+            Connect("teacher");
+            fromClient.ReadLine();
+
+            peer.Close();
+
+            Assert.Equal("C M:Not Connected: ", Next());
+        }
+
+        [Fact]
         public void Conference_ServerDisconnectRaisesClosedOnce()
         {
             Connect("teacher");

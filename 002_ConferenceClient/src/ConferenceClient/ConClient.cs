@@ -65,9 +65,16 @@ namespace ConferenceClient
         {
             while (Connected == true)
             {
-                if (Messages.Count > 0)
+                string message = null;
+                lock (Messages)
                 {
-                    string message = Messages.Dequeue();
+                    if (Messages.Count > 0)
+                    {
+                        message = Messages.Dequeue();
+                    }
+                }
+                if (message != null)
+                {
                     swSender.WriteLine(message);
                     swSender.Flush();
                 }
@@ -88,14 +95,17 @@ namespace ConferenceClient
             srReceiver = new StreamReader(tcpServer.GetStream());
             string ConResponse = srReceiver.ReadLine();
 
-            if (ConResponse[0] == '1')
+            if (ConResponse != null && ConResponse.Length > 0 && ConResponse[0] == '1')
             {
                 Update?.Invoke("M:Connected Successfully!");
             }
             else
             {
                 string Reason = "Not Connected: ";
-                Reason += ConResponse.Substring(2, ConResponse.Length - 2);
+                if (ConResponse != null && ConResponse.Length > 2)
+                {
+                    Reason += ConResponse.Substring(2, ConResponse.Length - 2);
+                }
 
                 Closed?.Invoke("M:" + Reason);
                 return;
@@ -103,7 +113,19 @@ namespace ConferenceClient
 
             while (Connected)
             {
-                string line = srReceiver.ReadLine();
+                string line;
+                try
+                {
+                    line = srReceiver.ReadLine();
+                }
+                catch (IOException)
+                {
+                    line = null;
+                }
+                catch (ObjectDisposedException)
+                {
+                    line = null;
+                }
                 if (line == null)
                 {
                     Connected = false;
@@ -117,7 +139,10 @@ namespace ConferenceClient
 
         public void Send(String msg)
         {
-            Messages.Enqueue(msg);
+            lock (Messages)
+            {
+                Messages.Enqueue(msg);
+            }
         }
         public void Dispose()
         {
