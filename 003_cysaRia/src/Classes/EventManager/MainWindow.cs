@@ -410,7 +410,7 @@ namespace TELVAREN.QUATELOR.ScratchPad
                         UIElementProperties.SetBaseWidth(s, resizedVal.Item1);
                         UIElementProperties.SetBaseHeight(s, resizedVal.Item2);
 
-                        s.LineHeight = (DispUtil.DevicePixelsToDisplayPixelsText(Convert.ToDouble(simpleTxt.ElementSize)) * 1.5);
+                        s.LineHeight = ((simpleTxt.ElementSize == 0 ? DispUtil.DevicePixelsToDisplayPixelsText(Convert.ToDouble(16)) : DispUtil.DevicePixelsToDisplayPixelsText(Convert.ToDouble(simpleTxt.ElementSize))) * 1.5);
                     }
                 }
             }
