@@ -251,9 +251,9 @@ namespace TELVAREN.QUATELOR.ScratchPad.EventManager
                 }
                 Application.Current.Dispatcher.Invoke(new System.Action(() =>
                 {
-                    this.ActivityReplaySteps = History[QUATELORCanvas.ItemCanvas].GetRedoSteps();
                     if (History.ContainsKey(QUATELORCanvas.ItemCanvas))
                     {
+                        this.ActivityReplaySteps = History[QUATELORCanvas.ItemCanvas].GetRedoSteps();
                         History[QUATELORCanvas.ItemCanvas].Redo(this.ActivityReplaySteps);
                     }
                 }));
@@ -266,7 +266,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.EventManager
             {
                 History[QUATELORCanvas.ItemCanvas].Redo();
             }
-            ActivityReplaySteps = History[QUATELORCanvas.ItemCanvas].GetRedoSteps();
+            ActivityReplaySteps = History.ContainsKey(QUATELORCanvas.ItemCanvas) ? History[QUATELORCanvas.ItemCanvas].GetRedoSteps() : 0;
             if (ActivityReplaySteps <= 0 && dispatcherTimer.IsEnabled)
             {
                 dispatcherTimer.Stop();
