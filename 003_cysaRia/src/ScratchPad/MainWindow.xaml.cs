@@ -284,7 +284,7 @@ namespace TELVAREN.QUATELOR.ScratchPad
 									{
 										var filePath = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\" + exportFileInput.ExportFilename + ".enb";
 										BottomMenu.SaveAllPages(filePath);
-										if (File.Exists(TopMenuClassToolbar.LocalBoardPath))
+										if (File.Exists(TopMenuClassToolbar.LocalBoardPath) && !string.Equals(TopMenuClassToolbar.LocalBoardPath, filePath, StringComparison.OrdinalIgnoreCase))
 										{
 											File.Delete(TopMenuClassToolbar.LocalBoardPath);
 										}
