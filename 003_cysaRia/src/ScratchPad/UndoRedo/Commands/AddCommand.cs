@@ -131,7 +131,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.UndoRedo.Commands
 
         public INCommand getINCommadFromObjCodeString(String objCode)
         {
-            return XamlReader.Parse(objCode) as AddCommand;
+            return new AddCommand(XamlReader.Parse(objCode) as FrameworkElement, this.BackFallParent);
         }
     }
 }
