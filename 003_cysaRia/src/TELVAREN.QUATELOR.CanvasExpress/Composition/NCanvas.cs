@@ -186,7 +186,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.Composition
 							{
 
 								//Copy original transform , in order to has it restored when undo is called.
-								MultiTransform.Add(o,
+								MultiTransform.Add(e.Source as FrameworkElement,
 												new List<TransformBeforeAfter>()
                                                      {
                                                          new TransformBeforeAfter(
