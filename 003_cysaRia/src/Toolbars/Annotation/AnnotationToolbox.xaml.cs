@@ -11,6 +11,7 @@ using TELVAREN.WPF.Controls.Images;
 using TELVAREN.WPF.Controls.IO;
 using System;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Ink;
 using System.Windows.Interop;
@@ -762,9 +763,12 @@ namespace TELVAREN.QUATELOR.ScratchPad
 
             int WS_EX_NOACTIVATE = 0x08000000;
             int index = -20; // GWL_EXSTYLE
-            int newValue = WS_EX_NOACTIVATE;
+            int newValue = GetWindowLong(hwnd, index) | WS_EX_NOACTIVATE;
             NativeWin32.SetWindowLong(hwnd, index, new IntPtr(newValue));
         }
+
+        [DllImport("user32.dll")]
+        private static extern int GetWindowLong(IntPtr hWnd, int nIndex);
 
         private void MaxAnnotationBtn_Click(object sender, RoutedEventArgs e)
         {
