@@ -52,7 +52,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.Widgets.Tools
 
         public void ShowNext()
         {
-            if (Thumbs != null && Thumbs.Count / 12 > _PageNum)
+            if (Thumbs != null && (_PageNum + 1) * 12 < Thumbs.Count)
             {
                 _PageNum++;
                 ThumbGrid.Children.Clear();
