@@ -45,6 +45,8 @@ namespace ScratchPadJobs.Tests
 
                 vm.Filter = "pdf";
                 Assert.Equal(new[] { "beta.pdf", "gamma.pdf" }, Names(vm));
+                vm.OnSortTypeChanged = eSortType.BY_NAME;
+                Assert.Equal(new[] { "beta.pdf", "gamma.pdf" }, Names(vm));
                 vm.Filter = "PDF";
                 Assert.Empty(vm.ContentCollection);
             }

@@ -15,6 +15,7 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Threading.Tasks;
 using System.Windows.Input;
 
 namespace TELVAREN.QUATELOR.ScratchPad.ViewModels
@@ -50,7 +51,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.ViewModels
 
         #region ICommand
         public ICommand OpenFileCommand { get { return new RelayCommand(OnOpenFileCommand); } }
-        private void OnOpenFileCommand(object sender)
+        private async void OnOpenFileCommand(object sender)
         {
             MyFileDetails MyFileDetails = sender as MyFileDetails;
             Console.WriteLine("OpenFile :" + MyFileDetails.Url);
@@ -62,7 +63,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.ViewModels
             }
 
             ShowOrHideLoadingEvent?.Invoke(this, new LoadingModel() { IsLoading = true });
-            Tuple<bool, string> fileDownloadStatus = DownloadFile(MyFileDetails.Name, MyFileDetails.Url);
+            Tuple<bool, string> fileDownloadStatus = await Task.Run(() => DownloadFile(MyFileDetails.Name, MyFileDetails.Url));
 
             OpenContentFileEvent?.Invoke(this, fileDownloadStatus);
             ShowOrHideLoadingEvent?.Invoke(this, new LoadingModel() { IsLoading = false });
@@ -348,16 +349,17 @@ namespace TELVAREN.QUATELOR.ScratchPad.ViewModels
         {
             if (intermediateCollection != null && intermediateCollection.Count > 0)
             {
+                var source = string.IsNullOrEmpty(filter) ? intermediateCollection.AsEnumerable() : intermediateCollection.Where(t => ((t.Name).Contains(filter)));
                 switch (_onSortTypeChanged)
                 {
                     case eSortType.BY_NAME:
-                        ContentCollection = new ObservableCollection<MyFileDetails>(intermediateCollection.OrderBy(t => (t.Name)));
+                        ContentCollection = new ObservableCollection<MyFileDetails>(source.OrderBy(t => (t.Name)));
                         break;
                     case eSortType.BY_CREATED_DATE:
-                        ContentCollection = new ObservableCollection<MyFileDetails>(intermediateCollection.OrderByDescending(t => (t.CreatedAt)));
+                        ContentCollection = new ObservableCollection<MyFileDetails>(source.OrderByDescending(t => (t.CreatedAt)));
                         break;
                     case eSortType.BY_MODIFIED_DATE:
-                        ContentCollection = new ObservableCollection<MyFileDetails>(intermediateCollection.OrderByDescending(t => (t.UpdatedAt)));
+                        ContentCollection = new ObservableCollection<MyFileDetails>(source.OrderByDescending(t => (t.UpdatedAt)));
                         break;
                 }
             }
