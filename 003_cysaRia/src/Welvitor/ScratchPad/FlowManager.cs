@@ -245,7 +245,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.EventManager
             {
                 FlowLessonConnHandler = new SocketConnectionHandler();
             }
-            if (FlowLessonConnHandler.State == SocketIOState.Connected)
+            if (FlowLessonConnHandler.State != SocketIOState.None)
             {
                 return;
             }
@@ -330,6 +330,8 @@ namespace TELVAREN.QUATELOR.ScratchPad.EventManager
         private void ConnectionHandler_StoppedEvt(ResponseArgs args)
         {
             Console.WriteLine("ConnectionHandler_StoppedEvt text:" + args.Text);
+            if (args.Text == DisconnectReason.IOServerDisconnect)
+                FlowLessonConnHandler = null;
         }
 
         private void DoFlowLogin()
