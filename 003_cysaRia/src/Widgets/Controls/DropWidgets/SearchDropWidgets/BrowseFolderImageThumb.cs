@@ -80,11 +80,13 @@ namespace TELVAREN.QUATELOR.ScratchPad.Widgets.Controls
                 		BitmapImage bitmap = new BitmapImage();
                 		bitmap.BeginInit();
                         bitmap.DecodePixelWidth = 80;
-                		bitmap.CacheOption = BitmapCacheOption.Default;
-                		FileStream fs = 
-							new FileStream(Path, FileMode.Open, FileAccess.Read, FileShare.Read);
-                		bitmap.StreamSource = fs;
-                		bitmap.EndInit();
+                		bitmap.CacheOption = BitmapCacheOption.OnLoad;
+                		using (FileStream fs = 
+							new FileStream(Path, FileMode.Open, FileAccess.Read, FileShare.Read))
+                		{
+                			bitmap.StreamSource = fs;
+                			bitmap.EndInit();
+                		}
                 		bitmap.Freeze();
                 		Img.Source = bitmap;
                         Img.Width = 80;
