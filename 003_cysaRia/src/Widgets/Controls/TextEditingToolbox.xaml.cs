@@ -398,7 +398,6 @@ namespace TELVAREN.QUATELOR.ScratchPad.Widgets.Controls
             else
             {
                 SetFormat(Inline.BaselineAlignmentProperty, BaselineAlignment.Baseline);
-                SetFormat(TextElement.FontSizeProperty, double.Parse(EditBlock.Selection.GetPropertyValue(TextElement.FontSizeProperty).ToString()) + 4);
                 BiggerFontBtn_Click(null, null);
             }
             HandleFocus();
@@ -471,6 +470,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.Widgets.Controls
 
         private void DoneBtn_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
+            Done?.Invoke(this, EventArgs.Empty);
             Close();
         }
 
