@@ -210,6 +210,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.Widgets.Tools
 				delta.X = (503 - futureDistance) * multiplier;
 			if (futureDistance + delta.X * multiplier <= 7)
 				delta.X = (7 - futureDistance) * multiplier;
+			futureAngle = Vector.AngleBetween(new Vector(fmRight.X - delta.X / 2 - t.X, fmRight.Y - delta.Y - t.Y), new Vector(fmLeft.X + delta.X / 2 - t.X, fmLeft.Y + delta.Y - t.Y));
 
 
 			double delta1Angle = futureAngle - currentAngle;
