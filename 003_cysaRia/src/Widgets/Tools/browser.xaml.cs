@@ -100,10 +100,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.Widgets.Tools
                         EndTime = DateTime.Now;
                         LastSavedPoint = null;
                         IsTouchDown = false;
-                        if ((EndTime - StartTime).TotalSeconds <= 0.18)
-                        {
-                            host?.SendMouseClickEvent((int)e.GetTouchPoint(browser).Position.X, (int)e.GetTouchPoint(browser).Position.Y, MouseButtonType.Left, true, 1, CefEventFlags.None);
-                        }
+                        host?.SendMouseClickEvent((int)e.GetTouchPoint(browser).Position.X, (int)e.GetTouchPoint(browser).Position.Y, MouseButtonType.Left, true, 1, CefEventFlags.None);
                     };
                     
                     browser.PreviewStylusUp += (s, e) =>
@@ -111,10 +108,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.Widgets.Tools
                         EndTime = DateTime.Now;
                         LastSavedPoint = null;
                         IsTouchDown = false;
-                        if ((EndTime - StartTime).TotalSeconds <= 0.18)
-                        {
-                            host?.SendMouseClickEvent((int)e.GetPosition(browser).X, (int)e.GetPosition(browser).Y, MouseButtonType.Left, true, 1, CefEventFlags.None);
-                        }
+                        host?.SendMouseClickEvent((int)e.GetPosition(browser).X, (int)e.GetPosition(browser).Y, MouseButtonType.Left, true, 1, CefEventFlags.None);
                     };
 
                     this.browser.VirtualKeyboardRequested += Browser_VirtualKeyboardRequested;
