@@ -118,7 +118,6 @@ namespace TELVAREN.QUATELOR.ScratchPad.IO
 
                 pp.Start();
 
-                using (FileStream myStream = new FileStream(path, FileMode.Create))
                 {
                     StringBuilder sb = new StringBuilder();
 
@@ -134,14 +133,17 @@ namespace TELVAREN.QUATELOR.ScratchPad.IO
                     XmlDocument doc = new XmlDocument();
                     doc.LoadXml(sb.ToString());
 
-                    StreamWriter stWr = new StreamWriter(myStream);
                     string data = doc.InnerXml;
                     if (encode)
                     {
                         data = StringHelper.EncodeTo64(data);
                     }
-                    stWr.Write(data);
-                    stWr.Close();
+                    using (FileStream myStream = new FileStream(path, FileMode.Create))
+                    {
+                        StreamWriter stWr = new StreamWriter(myStream);
+                        stWr.Write(data);
+                        stWr.Close();
+                    }
                 }
 
             }
