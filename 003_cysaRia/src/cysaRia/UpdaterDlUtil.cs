@@ -27,8 +27,9 @@ namespace TELVAREN.QUATELOR.ScratchPad
                 UseShellExecute = false,
                 CreateNoWindow = true
             };
+            Dispatcher dispatcher = Dispatcher.CurrentDispatcher;
             proc.EnableRaisingEvents = true;
-            proc.Exited += (s, e) => ProcStarted?.Invoke(this, false);
+            proc.Exited += (s, e) => dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() => ProcStarted?.Invoke(this, false)));
             proc.Start();
             // reported once the caller has subscribed
             Dispatcher.CurrentDispatcher.BeginInvoke(new Action(() => ProcStarted?.Invoke(this, true)));
