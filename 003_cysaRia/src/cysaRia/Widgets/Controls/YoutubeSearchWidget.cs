@@ -21,7 +21,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.Widgets.Controls
         {
             InitializeImageSearch(canvas, transframe);
 
-            ThumbImage.Content = new BitmapImage(new Uri(@"pack://application:,,,/" + System.Reflection.Assembly.GetExecutingAssembly().FullName + ";component/Images/cloud-video.png", UriKind.RelativeOrAbsolute));
+            ThumbImage.Content = new BitmapImage(new Uri(@"pack://application:,,,/" + System.Reflection.Assembly.GetExecutingAssembly().GetName().Name + ";component/Images/cloud-video.png", UriKind.RelativeOrAbsolute));
             ImageResult = new List<FrameworkElement>();
         }
 
