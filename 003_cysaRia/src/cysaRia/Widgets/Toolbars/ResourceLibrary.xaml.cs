@@ -123,7 +123,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.Toolbars
 
                 if (QUATELORCanvas != null)
                 {
-                    TransformHelper.Transform(video, e.GetPosition(this).X, e.GetPosition(this).Y);
+                    TransformHelper.Transform(video, e.GetPosition(QUATELORCanvas.BaseGrid).X, e.GetPosition(QUATELORCanvas.BaseGrid).Y);
                     QUATELORCanvas.Add(video);
                 }
             }
@@ -159,8 +159,9 @@ namespace TELVAREN.QUATELOR.ScratchPad.Toolbars
             ScrollHeight += e.VerticalChange;
 
             //to minimize the number of updates
-            if (ScrollHeight % 3 == 0)
+            if (ScrollHeight >= 3 || ScrollHeight <= -3)
             {
+                ScrollHeight = 0;
                 DisplayThumbnails();
             }
         }
