@@ -281,7 +281,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.Widgets.Tools
             }
             else
             {
-                for (double i = num; i < cm; i++)
+                for (double i = num, n = cm; i < n; i++)
                 {
                     if (cm - 1 > 0)
                     {
@@ -302,7 +302,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.Widgets.Tools
             }
             else
             {
-                for (double i = num; i < mm; i++)
+                for (double i = num, n = mm; i < n; i++)
                 {
                     if (mm - 1 > 0)
                     {
@@ -323,7 +323,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.Widgets.Tools
             }
             else
             {
-                for (double i = num; i < inch; i++)
+                for (double i = num, n = inch; i < n; i++)
                 {
                     if (inch - 1 > 0)
                     {
