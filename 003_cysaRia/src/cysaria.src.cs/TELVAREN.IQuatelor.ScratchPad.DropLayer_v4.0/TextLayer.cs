@@ -79,10 +79,8 @@ namespace TELVAREN.QUATELOR.ScratchPad.DropLayer
                             if (src is System.Windows.Documents.Inline && (src as System.Windows.Documents.Inline).Parent != null)
                             {
                                 src = (src as System.Windows.Documents.Inline).Parent;
-                                if (!(src is System.Windows.Documents.Span))
+                                if (src != null)
                                 {
-                                    ElementTag = (src as TextBlock).Tag.ToString();
-                                    PageId = UIElementProperties.GetPageProperty(src as TextBlock);
                                     int counter = 0;
                                     while (!(src is TextBlock))
                                     {
@@ -95,6 +93,8 @@ namespace TELVAREN.QUATELOR.ScratchPad.DropLayer
 
                                         counter++;
                                     }
+                                    ElementTag = (src as TextBlock).Tag.ToString();
+                                    PageId = UIElementProperties.GetPageProperty(src as TextBlock);
                                 }
                             }
                             else
