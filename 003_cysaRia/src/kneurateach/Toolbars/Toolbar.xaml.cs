@@ -700,7 +700,8 @@ namespace TELVAREN.QUATELOR.ScratchPad.Toolbars
 
         public void SwitchPosition()
         {
-            this.RenderTransform = System.Windows.Media.Transform.Identity;
+            this.AnimTranslate = new TranslateTransform();
+            this.RenderTransform = this.AnimTranslate;
             this.SideSwitcher.SwitchPosition();
             this.PickerDirection *= -1;
             if (this.SelectedPicker != null && this.SelectedPicker is AnimationPicker)
