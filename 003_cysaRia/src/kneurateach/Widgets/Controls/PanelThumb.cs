@@ -167,6 +167,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.Widgets.Controls
 
                     MemoryStream ms = new MemoryStream();
                     encoder.Save(ms);
+                    ms.Position = 0;
                    
                     BitmapImage bmpImg = new BitmapImage();
                     bmpImg.BeginInit();
