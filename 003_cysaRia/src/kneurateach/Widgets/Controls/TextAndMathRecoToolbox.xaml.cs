@@ -153,6 +153,8 @@ namespace TELVAREN.QUATELOR.ScratchPad.Widgets.Controls
 
             loadingScreen.Start();
 
+            try
+            {
             var msg = await CloudRecoViewModel.getMathRecoData(new CloudRecoRequestModel("Math", "DIGITAL_EDIT", listStrokegroups, 96, 96));
             if (msg.IsSuccessStatusCode)
             {
@@ -167,8 +169,18 @@ namespace TELVAREN.QUATELOR.ScratchPad.Widgets.Controls
             }
 
 
+            }
+            catch (Exception ex)
+            {
+                log.Debug("TextAndMathRecoToolbox::RecognizeMath: Error while recognizing math");
+                log.Debug(ex.Message);
+                log.Debug(ex.StackTrace);
+            }
+            finally
+            {
             loadingScreen.Stop();
             IsRecognizing = false;
+            }
 
 
         }
