@@ -69,7 +69,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.Toolbars
 
         private void ContentViewModel_Dropped(object sender, DropLayerEventArgs args)
         {
-            Dropped(this, args);
+            Dropped?.Invoke(this, args);
         }
 
         #region EventHandling
