@@ -410,9 +410,10 @@ namespace TELVAREN.QUATELOR.ScratchPad.EventManager
                     for (int i = 0; i < ((GroupCanvas)x).Children.Count; i++)
                     { //adjusting position for each enclosed sketch or web object
                         elementIds[i] = ((GroupCanvas)x).Get(i).Tag.ToString();
-                        elementAngles[i] = ((GroupCanvas)((GroupCanvas)x).Get(i)).Get(0).BaseAngle();
+                        FrameworkElement movedElement = ((GroupCanvas)x).Get(i) is GroupCanvas ? ((GroupCanvas)((GroupCanvas)x).Get(i)).Get(0) : ((GroupCanvas)x).Get(i);
+                        elementAngles[i] = movedElement.BaseAngle();
                         elementScales[i] = new Scale()
-                        { X = ((GroupCanvas)((GroupCanvas)x).Get(i)).Get(0).BaseScaleX(), Y = ((GroupCanvas)((GroupCanvas)x).Get(i)).Get(0).BaseScaleY() };
+                        { X = movedElement.BaseScaleX(), Y = movedElement.BaseScaleY() };
                         if (((GroupCanvas)x).Get(i) is GroupCanvas)
                         {
                             absoluteValue = DispUtil.DisplayPixelsToDevicePixels(((GroupCanvas)((GroupCanvas)x).Get(i)).BasePosition.X, ((GroupCanvas)((GroupCanvas)x).Get(i)).BasePosition.Y);
