@@ -17,16 +17,16 @@ namespace TELVAREN.Utils
 
             public static bool operator ==(Prop<T> self, T other)
             {
-                return self._value.Equals(other);
+                return Equals(self._value, other);
             }
             public static bool operator !=(Prop<T> self, T other)
             {
-                return !self._value.Equals(other);
+                return !Equals(self._value, other);
             }
 
             public void NotifyPropertyChanged()
             {
-                NotifyPropertyChanged("_value");
+                NotifyPropertyChanged("Value");
             }
         }
 
@@ -42,8 +42,8 @@ namespace TELVAREN.Utils
 
             public void NotifyPropertyChanged()
             {
-                NotifyPropertyChanged("_value");
-                NotifyPropertyChanged("_value2");
+                NotifyPropertyChanged("Value");
+                NotifyPropertyChanged("Value2");
             }
         }
 
