@@ -76,8 +76,8 @@ namespace TELVAREN.LMS.Controls
             if (SearchBox.Text.Length > 0 && SearchBox.Text != Watermark)
             {
                 SearchBox.SelectionBrush = BrushBuffer;
-                var str = SearchBox.Text.Replace(Watermark, "");
-                if (LastSelected != null && 
+                var str = Watermark.Length > 0 ? SearchBox.Text.Replace(Watermark, "") : SearchBox.Text;
+                if (Watermark.Length > 0 && LastSelected != null && 
                     LastSelected != _Watermark && LastSelected.Length > 0)
                 {
                     str = str.Replace(Watermark.Replace(LastSelected, ""), "");
