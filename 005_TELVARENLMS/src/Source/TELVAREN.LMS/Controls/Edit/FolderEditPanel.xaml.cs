@@ -38,6 +38,9 @@ namespace TELVAREN.LMS.Controls {
                 if(!File.IsDeleteEnabled) {
                     Disable(DeletePanel);
                 }
+                else {
+                    Enable(DeletePanel);
+                }
 
                 if(!File.IsRenameEnabled) {
                     Disable(RenamePanel);
