@@ -13,7 +13,7 @@ namespace TELVAREN.LMS
             AppearQ.Enqueue(e);
             e.Opacity = 0;
 
-            if (AppearQ.Count == 1 && DisappearQ.Count == 0)
+            if (AppearQ.Count == 1)
             {
                 AppearCompleted(null, null);
             }
