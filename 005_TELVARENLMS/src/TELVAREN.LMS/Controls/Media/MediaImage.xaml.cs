@@ -227,7 +227,6 @@ namespace TELVAREN.LMS
                 {
                     bi = new BitmapImage();
                     bi.BeginInit();
-                    bi.UriSource = image_uri;
                     if (image_uri.IsFile)
                     {
                         bi.UriSource = image_uri;
