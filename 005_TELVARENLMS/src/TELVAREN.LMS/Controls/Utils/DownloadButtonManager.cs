@@ -112,8 +112,22 @@ namespace TELVAREN.LMS.Controls
                     {
                         if (File.ThumbPath != null)
                         {
-                            client.DownloadFile(new Uri((File as LMSImage).ThumbPath),
+                            WebClient thumbClient = new WebClient();
+                            thumbClient.DownloadFileCompleted += (sender3, thumbArgs) =>
+                            {
+                                if (thumbArgs.Error != null) log.Debug("Problem downloading thumbnail: " + thumbArgs.Error.Message);
+                                thumbClient.Dispose();
+                            };
+                            try
+                            {
+                                thumbClient.DownloadFileAsync(new Uri((File as LMSImage).ThumbPath),
                                             destination + "/.th-" + StringHelper.StripForFileSystem(File.Name) + ".png");
+                            }
+                            catch (Exception ex)
+                            {
+                                log.Debug("Problem downloading thumbnail: " + ex.Message);
+                                thumbClient.Dispose();
+                            }
                         }
                         ProgressText.Text = "Download completed. Find the image in your User-Library.";
                     }
