@@ -102,9 +102,11 @@ namespace LMS.Tests
             Assert.True(File.Exists(Path.Combine(Root, "Maths", "disc.png")));
             Assert.False(File.Exists(Path.Combine(Root, "Maths", "circle.png")));
             var lesson = maths.Single(f => f.Name == "lesson");
+            File.WriteAllText(Path.Combine(Root, "Maths", ".th-intro.png"), "left over");
             lesson.Rename("intro");
             Assert.Equal(Path.Combine(Root, "Maths", ".th-intro.png"), lesson.ThumbPath);
             Assert.True(File.Exists(lesson.ThumbPath));
+            Assert.Equal("x", File.ReadAllText(lesson.ThumbPath));
             Assert.Throws<ApplicationException>(() => maths.SubFolders.Single().Rename("notes.txt"));
 
             var geometry = maths.SubFolders.Single();

@@ -93,9 +93,11 @@ namespace TELVAREN.LMS.Logic
             else
             {
                 System.IO.File.Move(Path, target);
+                Path = target;
                 string thumb = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(target), ".th-" + System.IO.Path.GetFileNameWithoutExtension(target) + ".png");
                 if (ThumbPath != null && System.IO.File.Exists(ThumbPath))
                 {
+                    System.IO.File.Delete(thumb);
                     System.IO.File.Move(ThumbPath, thumb);
                     ThumbPath = thumb;
                 }
