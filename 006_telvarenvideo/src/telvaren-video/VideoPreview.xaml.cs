@@ -135,10 +135,18 @@ namespace TELVAREN.VideoDev.WPF
             CurrentDevice = device;
             if (device == null) return null;
 
-            if (CurrentVideo != null)
+            semaphoreSlim.Wait();
+            try
             {
-                CurrentVideo.Dispose();
-                CurrentVideo = null;
+                if (CurrentVideo != null)
+                {
+                    CurrentVideo.Dispose();
+                    CurrentVideo = null;
+                }
+            }
+            finally
+            {
+                semaphoreSlim.Release();
             }
 
             Thread.Sleep(1000);
@@ -193,12 +201,24 @@ namespace TELVAREN.VideoDev.WPF
                         IsRendering = false;
                         break;
                     }
-                    if (CurrentVideo.IsNewFrame() && !IsPaused)
+                    byte[] image = null;
+                    semaphoreSlim.Wait();
+                    try
                     {
-                        IntPtr imagePtr = CurrentVideo.GetImage();
+                        if (CurrentVideo != null && CurrentVideo.IsNewFrame() && !IsPaused)
+                        {
+                            IntPtr imagePtr = CurrentVideo.GetImage();
 
-                        byte[] image = new byte[CurrentVideo.GetWidth() * CurrentVideo.GetHeight() * 3];
-                        Marshal.Copy(imagePtr, image, 0, CurrentVideo.GetWidth() * CurrentVideo.GetHeight() * 3);
+                            image = new byte[CurrentVideo.GetWidth() * CurrentVideo.GetHeight() * 3];
+                            Marshal.Copy(imagePtr, image, 0, CurrentVideo.GetWidth() * CurrentVideo.GetHeight() * 3);
+                        }
+                    }
+                    finally
+                    {
+                        semaphoreSlim.Release();
+                    }
+                    if (image != null)
+                    {
                         DrawFrame(image);
                     }
 
