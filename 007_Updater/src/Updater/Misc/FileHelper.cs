@@ -15,7 +15,7 @@ namespace TELVAREN.APP.Updater {
 		/// <returns>A visszaadott kulcs</returns>
 		public static string CalculateChecksum (string filepath) {
 			if (File.Exists(filepath)) {
-				var fileStream = new FileStream(filepath, FileMode.Open);
+				var fileStream = new FileStream(filepath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 
 				var md5 = new MD5CryptoServiceProvider();
 				byte[] retVal = md5.ComputeHash(fileStream);
