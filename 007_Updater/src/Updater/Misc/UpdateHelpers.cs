@@ -20,7 +20,11 @@ namespace TELVAREN.APP.Updater {
 				if (!item.IsFile) {
 					continue;
 				}
-				string dstfile = Path.Combine(DstFolder, item.Name);
+				string dstfile = Path.GetFullPath(Path.Combine(DstFolder, item.Name));
+				string dstroot = Path.GetFullPath(DstFolder).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+				if (!dstfile.StartsWith(dstroot, System.StringComparison.OrdinalIgnoreCase)) {
+					continue;
+				}
 				Directory.CreateDirectory(Path.GetDirectoryName(dstfile));
 				var dststrm = new FileStream(dstfile, FileMode.Create, FileAccess.Write);
 				int bufsize = 1024*20;
