@@ -227,6 +227,11 @@ namespace TELVAREN.EyeRIS.Receiver
                 {
                     if (this.Receiver == null || !this.Receiver.Connected)
                     {
+                        if (ListenThread != null)
+                        {
+                            ListenThread.Abort();
+                            ListenThread.Join();
+                        }
                         this.Receiver = new TcpClient();
                         this.Receiver.Connect(IP);
                         ListenThread = new Thread(Listen);
