@@ -28,6 +28,9 @@ namespace TELVAREN.EyeRIS.Receiver
             if (relativeTo is Visual)
             {
                 Visual v = (Visual)relativeTo;
+                PresentationSource source = PresentationSource.FromVisual(v);
+                if (source != null)
+                    p = source.RootVisual.TransformToDescendant(v).Transform(p);
                
             }
 
