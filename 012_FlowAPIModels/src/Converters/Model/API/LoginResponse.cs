@@ -88,7 +88,7 @@ namespace TELVAREN.Web.Flow.ApiModels
 
     public class WelvitorLogoutRequest
     {
-        [JsonProperty("access_token ")]
+        [JsonProperty("access_token")]
         public string access_token;
     }
 
