@@ -139,7 +139,8 @@ namespace TELVAREN.WPF.Controls.Dialogs
             Console.WriteLine("Pdf loading start index:" + slideIndex.ToString());
             Console.WriteLine("Pdf loading called for:" + _currentFileName  +" converted filename:"+ _convertedFileName);
 
-            searchBackgroundWorker.RunWorkerAsync(_convertedFileName);
+            if (!searchBackgroundWorker.IsBusy)
+                searchBackgroundWorker.RunWorkerAsync(_convertedFileName);
 
         }
         private void OfficePagePreview_Previous(object sender, EventArgs e)
@@ -240,7 +241,7 @@ namespace TELVAREN.WPF.Controls.Dialogs
         {
             Console.WriteLine("pdf to png conversion finished");
 
-            if (e.Result != null)
+            if (e.Error == null && e.Result != null)
             {
                 switch (CurrentType)
                 {
