@@ -138,6 +138,13 @@ namespace TELVAREN.WPF.Controls.Composition
             {
                 throw new ArgumentNullException("element");
             }
+            if (element is Composition.GroupCanvas)
+            {
+                var htmlLiveCanvas = element as Composition.GroupCanvas;
+                htmlLiveCanvas.Get(0).SetValue(BaseWidth, value);
+                return;
+            }
+
             element.SetValue(BaseWidth, value);
         }
         #endregion BaseWidth
@@ -165,6 +172,13 @@ namespace TELVAREN.WPF.Controls.Composition
             {
                 throw new ArgumentNullException("element");
             }
+            if (element is Composition.GroupCanvas)
+            {
+                var htmlLiveCanvas = element as Composition.GroupCanvas;
+                htmlLiveCanvas.Get(0).SetValue(BaseHeight, value);
+                return;
+            }
+
             element.SetValue(BaseHeight, value);
         }
         #endregion BaseHeight
@@ -192,6 +206,13 @@ namespace TELVAREN.WPF.Controls.Composition
             {
                 throw new ArgumentNullException("element");
             }
+            if (element is Composition.GroupCanvas)
+            {
+                var htmlLiveCanvas = element as Composition.GroupCanvas;
+                htmlLiveCanvas.Get(0).SetValue(BaseAngle, value);
+                return;
+            }
+
             element.SetValue(BaseAngle, value);
         }
   
@@ -221,6 +242,13 @@ namespace TELVAREN.WPF.Controls.Composition
             {
                 throw new ArgumentNullException("ellipsegeometry");
             }
+            if (element is Composition.GroupCanvas)
+            {
+                var htmlLiveCanvas = element as Composition.GroupCanvas;
+                htmlLiveCanvas.Get(0).SetValue(EllipseGeometry, value);
+                return;
+            }
+
             element.SetValue(EllipseGeometry, value);
         }
 
