@@ -165,7 +165,7 @@ namespace TELVAREN.WPF.Controls.Dialogs
         private void MainGrid_Next(object sender, EventArgs e)
         {
             NextCounter++;
-            if (CurrentCategory != null)
+            if (CurrentCategory != null && CurrentImageFolder == null)
             {
                 if (NextCounter > MaxNext)
                 {
@@ -498,6 +498,12 @@ namespace TELVAREN.WPF.Controls.Dialogs
         {
             if (String.IsNullOrWhiteSpace(root) == false && ZetaLongPaths.ZlpIOHelper.DirectoryExists(root))
             {
+                if (CategoryAsyncWorker.IsBusy)
+                {
+                    NextSelection = root;
+                    CategoryAsyncWorker.CancelAsync();
+                    return;
+                }
                 this.MainGrid.FolderControlsVisible = false;
                 this.MainGrid.Folder = root;
                 if (!append)
@@ -583,7 +589,7 @@ namespace TELVAREN.WPF.Controls.Dialogs
                 {
                     o.ImageInd = 0;
                     o.DirInd++;
-                    if (o.DirInd < o.Dirs.Length && o.DirInd <= o.MaxDir)
+                    if (o.DirInd < o.Dirs.Length && o.DirInd < o.MaxDir)
                     {
                         string[] imgs = TELVAREN.WPF.Controls.Helpers.ResLibHelper.GetImagesByPath(o.Dirs[o.DirInd], true, true);
                         o.ImagePaths = imgs;
