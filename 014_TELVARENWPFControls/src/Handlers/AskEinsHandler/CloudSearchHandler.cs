@@ -233,7 +233,7 @@ namespace TELVAREN.WPF.Controls.EinsHandler
             {
                 log.Debug(exp.Message);
                 log.Debug(exp.StackTrace);
-                hasError = true;
+                hasError = YoutubeResult == null && VimeoResult == null;
             }
 
             try
