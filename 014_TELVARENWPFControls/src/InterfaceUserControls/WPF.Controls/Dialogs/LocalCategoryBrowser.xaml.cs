@@ -145,6 +145,11 @@ namespace TELVAREN.WPF.Controls.Dialogs
         void MainGrid_Next(object sender, EventArgs e)
         {
             NextCounter++;
+            if (NextCounter > MaxNext && (CategoryAsyncWorker.IsBusy || ImageAsyncWorker.IsBusy))
+            {
+                NextCounter--;
+                return;
+            }
             if (CurrentCategory != null && NextCounter > MaxNext)
             {
                 LoadCategoriesAsync(CurrentCategory, NextCounter * 9, NextCounter * 9 + 9, true);
@@ -499,6 +504,12 @@ namespace TELVAREN.WPF.Controls.Dialogs
         {
             if (!string.IsNullOrWhiteSpace(root) && ZlpIOHelper.DirectoryExists(root))
             {
+                if (CategoryAsyncWorker.IsBusy)
+                {
+                    NextSelection = root;
+                    CategoryAsyncWorker.CancelAsync();
+                    return;
+                }
                 MainGrid.FolderControlsVisible = false;
                 MainGrid.Folder = root;
                 if (!append)
@@ -517,6 +528,7 @@ namespace TELVAREN.WPF.Controls.Dialogs
                 }
                 if (dirs.Count == 0)
                 {
+                    CurrentCategory = null;
                     LoadImagesAsync(root);
                 }
 
@@ -586,7 +598,7 @@ namespace TELVAREN.WPF.Controls.Dialogs
                 {
                     o.ImageInd = 0;
                     o.DirInd++;
-                    if (o.DirInd < o.Dirs.Length && o.DirInd <= o.MaxDir)
+                    if (o.DirInd < o.Dirs.Length && o.DirInd < o.MaxDir)
                     {
                         string[] paths = ResLibHelper.GetImagesByPath(o.Dirs[o.DirInd], true, true);
                         o.ImagePaths = paths;
