@@ -66,6 +66,16 @@ namespace TELVAREN.WPF.Controls.Composition
                         Children.Add(fe);
                     }
                 }
+                else if (e != null)
+                {
+                    Panel parent = e.Parent as Panel;
+                    if (parent != null)
+                    {
+                        parent.Children.Remove(e);
+                        parent.Children.Add(this);
+                    }
+                    Children.Add(e);
+                }
             }
         }
 
