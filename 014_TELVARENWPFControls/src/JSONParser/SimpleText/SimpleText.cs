@@ -88,7 +88,10 @@ namespace TELVAREN.WPF.Controls.JSONParser
                         }
                     }
 
-                    textBlock.Foreground = (Brush)(new BrushConverter().ConvertFromString(ElementColor));
+                    if (!String.IsNullOrEmpty(ElementColor))
+                    {
+                        textBlock.Foreground = (Brush)(new BrushConverter().ConvertFromString(ElementColor));
+                    }
 
                     var converted = DispUtil.DevicePixelsToDisplayPixels(ElementBounds.Width, ElementBounds.Height);
                     textBlock.Width = DispUtil.DevicePixelsToDisplayPixelsText(ElementBounds.Width);
