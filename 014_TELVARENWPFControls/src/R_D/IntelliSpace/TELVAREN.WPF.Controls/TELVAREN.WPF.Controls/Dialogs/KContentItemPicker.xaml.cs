@@ -276,7 +276,7 @@ namespace TELVAREN.WPF.Controls.Dialogs
                     TopicSelected(this, (int)EItem.EITEM_CLASS);
                 }
 
-                if (classes.listOfStandards.Count > 0 && SelectedIndex[(int)EItem.EITEM_CLASS] != -1)
+                if (classes.listOfStandards.Count > 0 && SelectedIndex[(int)EItem.EITEM_CLASS] != -1 && SelectedIndex[(int)EItem.EITEM_CLASS] < ListContentItems.Count)
                 {
                     ListContentItems[SelectedIndex[(int)EItem.EITEM_CLASS]].IsChosen = true;
                 }
@@ -307,7 +307,7 @@ namespace TELVAREN.WPF.Controls.Dialogs
                     TopicSelected(this, (int)EItem.EITEM_SUBJECT);
                 }
 
-                if (subjects.listOfStandards.Count > 0 && SelectedIndex[(int)EItem.EITEM_SUBJECT] != -1)
+                if (subjects.listOfStandards.Count > 0 && SelectedIndex[(int)EItem.EITEM_SUBJECT] != -1 && SelectedIndex[(int)EItem.EITEM_SUBJECT] < ListContentItems.Count)
                 {
                     ListContentItems[SelectedIndex[(int)EItem.EITEM_SUBJECT]].IsChosen = true;
                 }
@@ -336,7 +336,7 @@ namespace TELVAREN.WPF.Controls.Dialogs
                     TopicSelected(this, (int)EItem.EITEM_UNIT);
                 }
 
-                if (units.listOfStandards.Count > 0 && SelectedIndex[(int)EItem.EITEM_UNIT] != -1)
+                if (units.listOfStandards.Count > 0 && SelectedIndex[(int)EItem.EITEM_UNIT] != -1 && SelectedIndex[(int)EItem.EITEM_UNIT] < ListContentItems.Count)
                 {
                     ListContentItems[SelectedIndex[(int)EItem.EITEM_UNIT]].IsChosen = true;
                 }
@@ -356,7 +356,7 @@ namespace TELVAREN.WPF.Controls.Dialogs
                     ListContentItems.Add(newItem);
                 }
 
-                if (SelectedIndex[(int)EItem.EITEM_TOPIC] != -1)
+                if (SelectedIndex[(int)EItem.EITEM_TOPIC] != -1 && SelectedIndex[(int)EItem.EITEM_TOPIC] < ListContentItems.Count)
                 {
                     ListContentItems[SelectedIndex[(int)EItem.EITEM_TOPIC]].IsChosen = true;
                 }
