@@ -95,6 +95,7 @@ namespace TELVAREN.WPF.Controls.Dialogs
         private void CancelBtn_Click(object sender, RoutedEventArgs e)
         {
             System.Console.WriteLine("Live Broadcast cancel clicked");
+            LiveCancelledEvt?.Invoke(this, EventArgs.Empty);
             ParentDialogHolder.Close();
             WinGadgetsHelper.HideOnScreenKeyboard();
         }
