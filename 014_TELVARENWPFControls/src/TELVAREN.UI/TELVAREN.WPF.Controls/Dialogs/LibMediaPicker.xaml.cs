@@ -539,7 +539,7 @@ namespace TELVAREN.WPF.Controls.Dialogs
             if (selectedWeb != null)
             {
                 Console.WriteLine("Navigating to {0}", selectedWeb.Url);
-                ToDesktopRequested(this, null);
+                if (ToDesktopRequested != null) ToDesktopRequested(this, null);
                 Uri navigateUri;
                 if (Uri.TryCreate(selectedWeb.Url, UriKind.Absolute, out navigateUri)
                     && (navigateUri.Scheme == Uri.UriSchemeHttp || navigateUri.Scheme == Uri.UriSchemeHttps))
