@@ -77,6 +77,15 @@ namespace TELVAREN.WPF.Controls.Dialogs.Menu
             }
 
             string newPath = Path.Combine(Path.GetDirectoryName(FilePath), newName + Path.GetExtension(FilePath));
+            if (newPath == FilePath || (Directory.Exists(FilePath) && string.Equals(newPath, FilePath, StringComparison.OrdinalIgnoreCase)))
+            {
+                return;
+            }
+            if ((File.Exists(newPath) || Directory.Exists(newPath)) && !string.Equals(newPath, FilePath, StringComparison.OrdinalIgnoreCase))
+            {
+                nameDialog.StopClosing = true;
+                return;
+            }
             if (Directory.Exists(FilePath))
             {
                 Directory.Move(FilePath, newPath);
@@ -92,9 +101,19 @@ namespace TELVAREN.WPF.Controls.Dialogs.Menu
 
         private void MoveTo_Click(object sender, RoutedEventArgs e)
         {
-            string target = Path.Combine((sender as MenuItem).Tag as string, Path.GetFileName(FilePath));
+            string folder = (sender as MenuItem).Tag as string;
+            string target = Path.Combine(folder, Path.GetFileName(FilePath));
+            if (File.Exists(target) || Directory.Exists(target))
+            {
+                return;
+            }
             if (Directory.Exists(FilePath))
             {
+                string source = FilePath.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+                if ((folder.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar).StartsWith(source, StringComparison.OrdinalIgnoreCase))
+                {
+                    return;
+                }
                 Directory.Move(FilePath, target);
             }
             else
