@@ -15,6 +15,7 @@ namespace TELVAREN.WPF.Controls.Extensions
 
         public bool OnJSBeforeUnload(IWebBrowser browserControl, IBrowser browser, string message, bool isReload, IJsDialogCallback callback)
         {
+            callback.Continue(true);
             return true;
         }
 
