@@ -58,6 +58,7 @@ namespace TELVAREN.WPF.Controls.Helpers
             // Create a PathFigureCollection and a PathFigure
             PathFigureCollection myPathFigureCollection = new PathFigureCollection();
             PathFigure myPathFigure = new PathFigure();
+            myPathFigure.IsClosed = isClosed;
 
             // Add the PathFigure to the PathFigureCollection
             myPathFigureCollection.Add(myPathFigure);
@@ -93,17 +94,17 @@ namespace TELVAREN.WPF.Controls.Helpers
                 bool start = true;
                 for (int index = 3; index < points.Count; index++)
                 {
-                    Point p = points[index];
+                    Point p = points[index - 1];
                     if (start)
                     {
-                        context.BeginFigure(p, true, false);
+                        context.BeginFigure(points[index - 2], true, false);
                         start = false;
                     }
 
                     for (double t = 0; t < 1; t += 0.2)
                     {
                         double interpY = CubicInterpolate(points[index - 3].Y, points[index - 2].Y, points[index - 1].Y, points[index].Y, t);
-                        Point interpoint = new Point(points[index - 1].X + (t * (points[index].X - points[index - 1].X)), interpY);
+                        Point interpoint = new Point(points[index - 2].X + (t * (points[index - 1].X - points[index - 2].X)), interpY);
                         context.LineTo(interpoint, true, true);
                     }
 
@@ -415,9 +416,11 @@ namespace TELVAREN.WPF.Controls.Helpers
                         else if (pathSegment is BezierSegment)
                         {
                             var pt1 = pathSegment as BezierSegment;
-                            points.Add(new StylusPoint(pt1.Point1.X, pt1.Point1.Y));
-                            points.Add(new StylusPoint(pt1.Point2.X, pt1.Point2.Y));
-                            points.Add(new StylusPoint(pt1.Point3.X, pt1.Point3.Y));
+                            Point b1 = pt1.Point1, b2 = pt1.Point2, b3 = pt1.Point3;
+                            if (trans != null) { b1 = trans.Transform(b1); b2 = trans.Transform(b2); b3 = trans.Transform(b3); }
+                            points.Add(new StylusPoint(b1.X, b1.Y));
+                            points.Add(new StylusPoint(b2.X, b2.Y));
+                            points.Add(new StylusPoint(b3.X, b3.Y));
                         }
                     }
                 }
