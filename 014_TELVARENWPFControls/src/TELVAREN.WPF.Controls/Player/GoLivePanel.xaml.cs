@@ -68,7 +68,7 @@ public partial class GoLivePanel : ClosableVideo, Interfaces.IInitializable, Int
         InitializeComponent();
         Init();
         System.Console.WriteLine("GoLivePanel after frame size:{0}x{1}", Frame.ActualWidth, Frame.ActualHeight);
-        System.Console.WriteLine("GoLivePanel after init videoctrl size:{0}x{1}", VideoControl.Width, VideoControl.Height);
+        System.Console.WriteLine("GoLivePanel after init videoctrl size:{0}x{1}", VideoControl?.Width, VideoControl?.Height);
     }
     #endregion
 
@@ -316,6 +316,7 @@ public partial class GoLivePanel : ClosableVideo, Interfaces.IInitializable, Int
         {
             if (VideoControl != null && !VideoControl.IsDisposed)
             {
+                CurrentAddress = link;
                 VideoControl.Address = link;
             }
         });
