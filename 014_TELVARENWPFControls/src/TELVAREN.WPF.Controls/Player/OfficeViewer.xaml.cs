@@ -187,6 +187,7 @@ namespace TELVAREN.WPF.Controls.Player
                  LoadingText.Text = LangSource.Get("Loading");
                  LoadingText.FontSize = 40;
                  LoadingText.Visibility = Visibility.Visible;
+             }));
 
                  var tempPath = ResLibHelper.TempDocPath;
                  if (!Directory.Exists(tempPath))
@@ -196,7 +197,10 @@ namespace TELVAREN.WPF.Controls.Player
 
                  string xpsFilepath = tempPath + "\\" + DateTime.Now.Ticks.ToString() + ".xps";
 
-                 switch (OfficeFilesViewer.OfficeToXps.ConvertToXps(currentfile, ref xpsFilepath).Result)
+                 var conversionResult = OfficeFilesViewer.OfficeToXps.ConvertToXps(currentfile, ref xpsFilepath).Result;
+            this.Dispatcher.Invoke((Action)(() =>
+             {
+                 switch (conversionResult)
                  {
                      case OfficeFilesViewer.ConversionResult.OK:
                          xpsDoc = new XpsDocument(xpsFilepath, FileAccess.ReadWrite);
