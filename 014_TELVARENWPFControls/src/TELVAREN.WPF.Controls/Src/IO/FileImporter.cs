@@ -405,14 +405,15 @@ namespace TELVAREN.WPF.Controls.IO
         public static FrameworkElement ImportVideo(string path)
         {
             video = new NVideo(path, null);
-            video.Closed += new EventHandler(Video_Closed);
+            NVideo imported = video;
+            video.Closed += (s, e) => Video_Closed(imported, e);
             video.ScreenCaptured += new DropLayerEventHandler(Video_ScreenCaptured);
             return video;
         }
 
         static void Video_Closed(object sender, EventArgs e)
         {
-            video.ScreenCaptured -= new DropLayerEventHandler(Video_ScreenCaptured);
+            (sender as NVideo).ScreenCaptured -= new DropLayerEventHandler(Video_ScreenCaptured);
         }
 
         static void Video_ScreenCaptured(object sender, DropLayerEventArgs args)
