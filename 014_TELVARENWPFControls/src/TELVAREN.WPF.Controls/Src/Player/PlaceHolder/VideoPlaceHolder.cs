@@ -46,10 +46,11 @@ namespace TELVAREN.WPF.Controls.Player.PlaceHolder
 
                 ((Parent as Panel)).Children.Add(fwe);
 
+                FrameworkElement hookParent = Parent as FrameworkElement;
                 ((Parent as Panel)).Children.Remove(this);
                 if (fwe is EyeSIGHTInterface)
                 {
-                    (fwe as EyeSIGHTInterface).HookParent = Parent as FrameworkElement;
+                    (fwe as EyeSIGHTInterface).HookParent = hookParent;
                 }
             }
         }
