@@ -24,6 +24,7 @@ namespace TELVAREN.WPF.Controls.Player
     {
 
         ChromiumWebBrowser VideoControl;
+        string tempHtmlFile;
          public static string FlashEmbedHtml = @"<html> <body bgcolor=""#ffffff"" ><center><object width=""97%"" height=""97%"" AllowScriptAccess=""always""><param name=""base"" value=""##BASE##""/> <param name=""movie"" value=""##VID##""/> <param name=""bgcolor"" value=""#ffffff"" /> <embed base=""##BASE##"" id=""player"" src=""##VID##"" width=""97%"" height=""97%"" swliveconnect=""true"" AllowScriptAccess=""always"" type=""application/x-shockwave-flash""> </embed> </object> </center> </body> </html>";
         public WPFFlashPlayer(string source) : base(source)
         {
@@ -66,8 +67,9 @@ namespace TELVAREN.WPF.Controls.Player
         void LoadSWF()
         {
             var js = GetEmbeddedFlashHtml(this.Path);
-            File.WriteAllText(ResLibHelper.ProgramData + "/hsdfa3223lj.html", js);
-            VideoControl.Address = "file:///" + ResLibHelper.ProgramData + "/hsdfa3223lj.html";
+            tempHtmlFile = System.IO.Path.ChangeExtension(ResLibHelper.ProgramData + "/hsdfa3223lj.html", Guid.NewGuid().ToString("N") + ".html");
+            File.WriteAllText(tempHtmlFile, js);
+            VideoControl.Address = "file:///" + tempHtmlFile;
         }
 
         void VideoBrowser_LoadCompleted(object sender, FrameLoadEndEventArgs e)
@@ -75,7 +77,7 @@ namespace TELVAREN.WPF.Controls.Player
             
             try
             {
-                File.Delete(ResLibHelper.ProgramData + "/hsdfa3223lj.html");
+                File.Delete(tempHtmlFile);
             }
             catch (Exception)
             {
@@ -118,14 +120,14 @@ namespace TELVAREN.WPF.Controls.Player
 
         private void StopBtn_Click(object sender, RoutedEventArgs e)
         {
-            this.VideoControl.RenderProcessMessageHandler = new RenderProcessMessageHandler("document.getElementById(\"player\").StopPlay()");
+            this.VideoControl.GetBrowser().MainFrame.ExecuteJavaScriptAsync("document.getElementById(\"player\").StopPlay()");
 
         }
 
       
         private void PlayBtn_Click(object sender, RoutedEventArgs e)
         {
-            this.VideoControl.RenderProcessMessageHandler = new RenderProcessMessageHandler("document.getElementById(\"player\").Play()");
+            this.VideoControl.GetBrowser().MainFrame.ExecuteJavaScriptAsync("document.getElementById(\"player\").Play()");
            
 
         }
@@ -141,6 +143,7 @@ namespace TELVAREN.WPF.Controls.Player
             {
                 VideoControl.Load("");
                 VideoControl.Dispose();
+                File.Delete(tempHtmlFile);
             }
             catch (Exception)
             {
