@@ -56,7 +56,10 @@ namespace TELVAREN.WPF.Controls.Player {
 				MediaPosition.Value = 0;
 				((PlayPauseBtn.Content as System.Windows.Controls.Border).Child as System.Windows.Controls.ContentControl).ContentTemplate = Application.Current.FindResource("RoundedPlayIcon") as DataTemplate;
 			});
-			Init();
+			var player = videoControl.SourceProvider.MediaPlayer;
+			var path = Path;
+			if (!string.IsNullOrEmpty(path))
+				System.Threading.ThreadPool.QueueUserWorkItem(_ => player.SetMedia(new Uri(path)));
 		}
 		private void MediaPlayer_PositionChanged(object sender, VlcMediaPlayerPositionChangedEventArgs e) {
 			long length = videoControl.SourceProvider.MediaPlayer.Length / 1000;
