@@ -602,8 +602,8 @@ namespace TELVAREN.WPF.Controls.Dialogs
                     }
                 }));
 
-                UniSearchHelperObject helper = null;
-                if (CurrentType == MediaType.Image)
+                UniSearchHelperObject helper = e.Result as UniSearchHelperObject;
+                if (helper.YoutubeResult == null && helper.WikipediaResult == null)
                 {
                     helper = e.Result as UniSearchHelperObject;
                     Console.WriteLine("got image results");
@@ -623,7 +623,7 @@ namespace TELVAREN.WPF.Controls.Dialogs
                         ShowResultNotFound();
                     }
                 }
-                else if (CurrentType == MediaType.Video)
+                else if (helper.YoutubeResult != null)
                 {
                     helper = e.Result as UniSearchHelperObject;
                     Console.WriteLine("got video results");
@@ -642,7 +642,7 @@ namespace TELVAREN.WPF.Controls.Dialogs
                         ShowResultNotFound();
                     }
                 }
-                else if (CurrentType == MediaType.Text)
+                else if (helper.WikipediaResult != null)
                 {
                     helper = e.Result as UniSearchHelperObject;
                     Console.WriteLine("got text results");
