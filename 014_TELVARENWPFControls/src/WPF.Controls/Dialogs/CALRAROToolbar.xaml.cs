@@ -170,7 +170,7 @@ namespace TELVAREN.WPF.Controls.Dialogs
                         break;
                     case EItem.EITEM_TOPIC:
                         TopicsBtnText.Text = item.ItemContent;
-                        SearchTopic(null, null);
+                        SearchTopic?.Invoke(null, null);
                         kTopicsPathDown.Visibility = Visibility.Visible;
                         kTopicsPathUp.Visibility = Visibility.Collapsed;
 
