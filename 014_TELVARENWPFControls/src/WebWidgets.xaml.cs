@@ -119,6 +119,11 @@ namespace TELVAREN.WPF.Controls.Player
         }
         void browser_TouchUp(object sender, TouchEventArgs e)
         {
+            if (this.host != null && this.IsMouseDown)
+            {
+                Point point = e.GetTouchPoint(this).Position;
+                this.host.SendMouseClickEvent((int)point.X, (int)point.Y, MouseButtonType.Left, true, 1, CefEventFlags.None);
+            }
             this.IsMouseDown = false;
             LastSavedPoint = null;
         }
@@ -131,7 +136,7 @@ namespace TELVAREN.WPF.Controls.Player
         }
         private void Frame_Closed(object sender, EventArgs e)
         {
-            VideoControl.Dispose();
+            VideoControl?.Dispose();
             Close();
             UnCheckEvent?.Invoke(this, null);
         }
