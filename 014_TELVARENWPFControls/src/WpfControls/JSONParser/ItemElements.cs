@@ -80,7 +80,7 @@ namespace TELVAREN.WPF.Controls.JSONParser
 
                 for (int count = 0; count < xyArray.Length - 1; count += 2)
                 {
-                    var scaledPoint = DispUtil.DevicePixelsToDisplayPixels(Convert.ToDouble(xyArray[count]), Convert.ToDouble(xyArray[count + 1]));
+                    var scaledPoint = DispUtil.DevicePixelsToDisplayPixels(Convert.ToDouble(xyArray[count].Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture), Convert.ToDouble(xyArray[count + 1].Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture));
                     points.Add(new Point(scaledPoint.Item1, scaledPoint.Item2));
                 }
 
