@@ -45,6 +45,8 @@ namespace TELVAREN.WPF.Controls.JSONParser
     {
         public static async void UploadFile2(string srcFilename, string fileType,string filePath, string creatorId, string classId, string flowId, string elementId, string pageId)
         {
+            try
+            {
             MediaUploadModel muObj = new MediaUploadModel();
             MediaRequestDetails mediaDetails = new MediaRequestDetails(creatorId, classId, flowId, elementId, pageId, "");
          
@@ -56,6 +58,11 @@ namespace TELVAREN.WPF.Controls.JSONParser
             if (resp != null)
             {
                 System.Console.WriteLine("Got response after upload to server");
+            }
+            }
+            catch (Exception ex)
+            {
+                System.Console.WriteLine("upload failed:" + ex.Message);
             }
         }
 
