@@ -148,7 +148,6 @@ namespace TELVAREN.WPF.Controls.IO
             try
             {
 
-                doc = new Word.Document();
                 Directory.CreateDirectory(path);
                 object missing = Type.Missing;
                 Word.Documents docs = app.Documents;
@@ -444,7 +443,6 @@ namespace TELVAREN.WPF.Controls.IO
             {
                 app = new Word.Application();
 
-                doc = new Word.Document();
                 Directory.CreateDirectory(path);
                 object missing = Type.Missing;
                 Word.Documents docs = app.Documents;
