@@ -117,14 +117,6 @@ namespace TELVAREN.WPF.Controls.IO
 
         public static BitmapSource CropImage(BitmapSource src, Rect cropRect)
         {
-            if (src.Width < cropRect.Width)
-            {
-                cropRect.Width = src.Width;
-            }
-            if (src.Height < cropRect.Height)
-            {
-                cropRect.Height = src.Height;
-            }
             if (cropRect.X < 0)
             {
                 cropRect.X = 0;
@@ -132,6 +124,14 @@ namespace TELVAREN.WPF.Controls.IO
             if (cropRect.Y < 0)
             {
                 cropRect.Y = 0;
+            }
+            if (src.Width < cropRect.X + cropRect.Width)
+            {
+                cropRect.Width = src.Width - cropRect.X;
+            }
+            if (src.Height < cropRect.Y + cropRect.Height)
+            {
+                cropRect.Height = src.Height - cropRect.Y;
             }
             return new CroppedBitmap(src, new Int32Rect((int)cropRect.X, (int)cropRect.Y, (int)cropRect.Width, (int)cropRect.Height));
         }
