@@ -25,7 +25,11 @@ namespace TELVAREN.WPF.Controls.Dialogs
             Random r = new Random();
             string SessionID =
                 Dns.GetHostEntry(Dns.GetHostName()).AddressList.Where(addr => addr.AddressFamily.ToString() == "InterNetwork").Select(addr => addr.ToString()).FirstOrDefault();
-	                
+            if (SessionID == null)
+            {
+                return;
+            }
+
             this.SessionID = SessionID;
             this.UserID = r.Next(10000, 99999);
 
