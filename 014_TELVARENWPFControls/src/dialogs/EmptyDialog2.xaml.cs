@@ -70,6 +70,12 @@ namespace TELVAREN.WPF.Controls.Dialogs
             {
                 (this.Parent as Panel).Children.Remove(this);
             }
+
+            EventHandler handler = Closed;
+            if (handler != null)
+            {
+                handler(this, EventArgs.Empty);
+            }
         }
 
         private void NButton_Click(object sender, RoutedEventArgs e)
