@@ -62,7 +62,10 @@ namespace TELVAREN.WPF.Controls.Dialogs
                         while (!streamReader.EndOfStream)
                         {
                             string str = streamReader.ReadLine();
-                            this.BadWordList.Add(str);
+                            if (!string.IsNullOrEmpty(str))
+                            {
+                                this.BadWordList.Add(str);
+                            }
                         }
                     }
                 }
@@ -149,7 +152,7 @@ namespace TELVAREN.WPF.Controls.Dialogs
 
         private void SearchBackgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (e.Error is InvalidOperationException)
+            if (e.Error != null)
             {
                 string errorMsg = e.Error.Message;
 
@@ -197,7 +200,7 @@ namespace TELVAREN.WPF.Controls.Dialogs
                     this.UniSearchResults.SetThumbs(DailyMotionSearch.GetThumbnails(obj.DailyMotionResult), true);
                     CloudStoreHelper.PostKeywordToCloud(this.Keyword, "video-dailymotion");
                 }
-                if (obj.WikipediaResult != null)
+                if (obj.WikipediaResult != null && obj.WikipediaResult.Count > 0)
                 {
                     this.UniSearchResults.Wikitext.Visibility = Visibility.Visible;
                     this.UniSearchResults.WikiPasteToolTip.Visibility = Visibility.Visible;
@@ -292,7 +295,7 @@ namespace TELVAREN.WPF.Controls.Dialogs
             {
                 log.Debug(ex.Message);
                 log.Debug(ex.StackTrace);
-                errorWithOnlineSearch = true;
+                errorWithOnlineSearch = youtubeResult == null;
             }
             try
             {
@@ -306,7 +309,7 @@ namespace TELVAREN.WPF.Controls.Dialogs
             {
                 log.Debug(ex.Message);
                 log.Debug(ex.StackTrace);
-                errorWithOnlineSearch = true;
+                errorWithOnlineSearch = youtubeResult == null && vimeoResult == null;
             }
             try
             {
