@@ -245,6 +245,7 @@ namespace TELVAREN.WPF.Controls.Player
                     }
 
                     PlayerObj.Play();
+                    PositionRefresher.Start();
                     IsPlaying = true;
                     Paused = false;
                     (PlayStopBtn.Content as System.Windows.Controls.ContentControl).ContentTemplate = System.Windows.Application.Current.FindResource("RoundPauseIcon") as DataTemplate;
@@ -291,12 +292,14 @@ namespace TELVAREN.WPF.Controls.Player
         {
             this.PlayerObj.UnloadedBehavior = System.Windows.Controls.MediaState.Close;
             HandleStop();
+            PositionRefresher.Stop();
             base.Close();
         }
 
         public override void OnDeleted()
         {
             HandleStop();
+            PositionRefresher.Stop();
             this.PlayerObj.Close();
         }
 
