@@ -46,7 +46,8 @@ namespace TELVAREN.WPF.Controls.EinsHandler
                         while (!reader.EndOfStream)
                         {
                             string word = reader.ReadLine();
-                            BadWordList.Add(word);
+                            if (!string.IsNullOrEmpty(word))
+                                BadWordList.Add(word);
                         }
                     }
                 }

@@ -94,7 +94,8 @@ namespace TELVAREN.WPF.Controls.Dialogs
                         while (!s.EndOfStream)
                         {
                             string word = s.ReadLine();
-                            BadWordList.Add(word);
+                            if (!string.IsNullOrEmpty(word))
+                                BadWordList.Add(word);
                         }
                     }
                 }
