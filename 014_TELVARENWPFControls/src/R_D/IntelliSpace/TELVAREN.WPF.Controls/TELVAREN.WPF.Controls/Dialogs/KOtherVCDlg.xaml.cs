@@ -57,6 +57,7 @@ namespace TELVAREN.WPF.Controls.Dialogs
         private void NormalButton_Click(object sender, RoutedEventArgs e)
         {
             Console.WriteLine("Other VC dialog cancel clicked");            
+            MeetingCancelledEvt?.Invoke(this, EventArgs.Empty);
             ParentDialogHolder.Close();
             TELVAREN.Utils.Helpers.WinGadgetsHelper.HideOnScreenKeyboard();
         }
