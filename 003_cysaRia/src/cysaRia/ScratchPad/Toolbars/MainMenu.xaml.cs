@@ -1193,7 +1193,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.Toolbars
                             string[] array = item.Stroke.Split();
                             for (int i = 0; i < array.Length - 1; i += 2)
                             {
-                                points.Add(new Point(Convert.ToDouble(array[i]), Convert.ToDouble(array[i + 1])));
+                                points.Add(new Point(Convert.ToDouble(array[i], System.Globalization.CultureInfo.InvariantCulture), Convert.ToDouble(array[i + 1], System.Globalization.CultureInfo.InvariantCulture)));
                             }
 
                             System.Windows.Shapes.Path path = GeometryHelper.CreatePath(
