@@ -125,8 +125,8 @@ namespace TELVAREN.WPF.Controls.Composition
 
             if (element is Composition.GroupCanvas)
             {
-                var htmlLiveCanvas = element as Composition.GroupCanvas;
-                return (double)htmlLiveCanvas.Get(0).GetValue(BaseWidth);
+                var groupCanvas = element as Composition.GroupCanvas;
+                return (double)groupCanvas.Get(0).GetValue(BaseWidth);
             }
 
             return (double)element.GetValue(BaseWidth);
@@ -140,8 +140,8 @@ namespace TELVAREN.WPF.Controls.Composition
             }
             if (element is Composition.GroupCanvas)
             {
-                var htmlLiveCanvas = element as Composition.GroupCanvas;
-                htmlLiveCanvas.Get(0).SetValue(BaseWidth, value);
+                var groupCanvas = element as Composition.GroupCanvas;
+                groupCanvas.Get(0).SetValue(BaseWidth, value);
                 return;
             }
 
@@ -159,8 +159,8 @@ namespace TELVAREN.WPF.Controls.Composition
 
             if (element is Composition.GroupCanvas)
             {
-                var htmlLiveCanvas = element as Composition.GroupCanvas;
-                return (double)htmlLiveCanvas.Get(0).GetValue(BaseHeight);
+                var groupCanvas = element as Composition.GroupCanvas;
+                return (double)groupCanvas.Get(0).GetValue(BaseHeight);
             }
 
             return (double)element.GetValue(BaseHeight);
@@ -174,8 +174,8 @@ namespace TELVAREN.WPF.Controls.Composition
             }
             if (element is Composition.GroupCanvas)
             {
-                var htmlLiveCanvas = element as Composition.GroupCanvas;
-                htmlLiveCanvas.Get(0).SetValue(BaseHeight, value);
+                var groupCanvas = element as Composition.GroupCanvas;
+                groupCanvas.Get(0).SetValue(BaseHeight, value);
                 return;
             }
 
@@ -193,8 +193,8 @@ namespace TELVAREN.WPF.Controls.Composition
 
             if (element is Composition.GroupCanvas)
             {
-                var htmlLiveCanvas = element as Composition.GroupCanvas;
-                return (double)htmlLiveCanvas.Get(0).GetValue(BaseAngle);
+                var groupCanvas = element as Composition.GroupCanvas;
+                return (double)groupCanvas.Get(0).GetValue(BaseAngle);
             }
 
             return (double)element.GetValue(BaseAngle);
@@ -208,8 +208,8 @@ namespace TELVAREN.WPF.Controls.Composition
             }
             if (element is Composition.GroupCanvas)
             {
-                var htmlLiveCanvas = element as Composition.GroupCanvas;
-                htmlLiveCanvas.Get(0).SetValue(BaseAngle, value);
+                var groupCanvas = element as Composition.GroupCanvas;
+                groupCanvas.Get(0).SetValue(BaseAngle, value);
                 return;
             }
 
@@ -229,8 +229,8 @@ namespace TELVAREN.WPF.Controls.Composition
 
             if (element is Composition.GroupCanvas)
             {
-                var htmlLiveCanvas = element as Composition.GroupCanvas;
-                return (Geometry)htmlLiveCanvas.Get(0).GetValue(EllipseGeometry);
+                var groupCanvas = element as Composition.GroupCanvas;
+                return (Geometry)groupCanvas.Get(0).GetValue(EllipseGeometry);
             }
 
             return (Geometry)element.GetValue(EllipseGeometry);
@@ -244,8 +244,8 @@ namespace TELVAREN.WPF.Controls.Composition
             }
             if (element is Composition.GroupCanvas)
             {
-                var htmlLiveCanvas = element as Composition.GroupCanvas;
-                htmlLiveCanvas.Get(0).SetValue(EllipseGeometry, value);
+                var groupCanvas = element as Composition.GroupCanvas;
+                groupCanvas.Get(0).SetValue(EllipseGeometry, value);
                 return;
             }
 
@@ -265,8 +265,8 @@ namespace TELVAREN.WPF.Controls.Composition
 
             if (element is Composition.GroupCanvas)
             {
-                var htmlLiveCanvas = element as Composition.GroupCanvas;
-                return (double)htmlLiveCanvas.Get(0).GetValue(BaseScaleX);
+                var groupCanvas = element as Composition.GroupCanvas;
+                return (double)groupCanvas.Get(0).GetValue(BaseScaleX);
             }
 
             return (double)element.GetValue(BaseScaleX);
@@ -280,8 +280,8 @@ namespace TELVAREN.WPF.Controls.Composition
             }
             if (element is Composition.GroupCanvas)
             {
-                var htmlLiveCanvas = element as Composition.GroupCanvas;
-              htmlLiveCanvas .Get(0).SetValue(BaseScaleX, value);
+                var groupCanvas = element as Composition.GroupCanvas;
+              groupCanvas .Get(0).SetValue(BaseScaleX, value);
                 return;
             }
 
@@ -299,8 +299,8 @@ namespace TELVAREN.WPF.Controls.Composition
 
             if (element is Composition.GroupCanvas)
             {
-                var htmlLiveCanvas = element as Composition.GroupCanvas;
-                return (double)htmlLiveCanvas.Get(0).GetValue(BaseScaleY);
+                var groupCanvas = element as Composition.GroupCanvas;
+                return (double)groupCanvas.Get(0).GetValue(BaseScaleY);
             }
             return (double)element.GetValue(BaseScaleY);
         }
@@ -313,8 +313,8 @@ namespace TELVAREN.WPF.Controls.Composition
             }
             if (element is Composition.GroupCanvas)
             {
-                var htmlLiveCanvas = element as Composition.GroupCanvas;
-              htmlLiveCanvas.Get(0).SetValue(BaseScaleY, value);
+                var groupCanvas = element as Composition.GroupCanvas;
+              groupCanvas.Get(0).SetValue(BaseScaleY, value);
                 return;
             }
 
