@@ -7,7 +7,7 @@ namespace Utils.Tests
 {
     public class EnumAliasTests
     {
-        // Names one caller produces and another compares against (014 FileImporter/KExportPanel, 003 MainMenu/EventManager).
+        // Names one caller produces and another compares against (TELVAREN.WPF.Controls FileImporter/KExportPanel, cysaria MainMenu/EventManager).
         [Theory]
         [InlineData("TELVAREN", "Hyperic", "XAML_BOARD", "telvaren")]
         [InlineData("ENB", "IM", "Complex", "EnableEVO", "TELVAREN_ONLINE_BOARD", "im")]
