@@ -606,7 +606,6 @@ namespace TELVAREN.WPF.Controls.Dialogs
                 UniSearchHelperObject helper = e.Result as UniSearchHelperObject;
                 if (helper.YoutubeResult == null && helper.WikipediaResult == null)
                 {
-                    helper = e.Result as UniSearchHelperObject;
                     Console.WriteLine("got image results");
                     if (helper.ICloudResult != null && helper.ICloudResult.Count > 0)
                     {
@@ -626,7 +625,6 @@ namespace TELVAREN.WPF.Controls.Dialogs
                 }
                 else if (helper.YoutubeResult != null)
                 {
-                    helper = e.Result as UniSearchHelperObject;
                     Console.WriteLine("got video results");
                     if (helper.YoutubeResult != null && helper.YoutubeResult.Count > 0)
                     {
@@ -645,7 +643,6 @@ namespace TELVAREN.WPF.Controls.Dialogs
                 }
                 else if (helper.WikipediaResult != null)
                 {
-                    helper = e.Result as UniSearchHelperObject;
                     Console.WriteLine("got text results");
                     if (helper.WikipediaResult != null && helper.WikipediaResult.FirstOrDefault() != null)
                     {
