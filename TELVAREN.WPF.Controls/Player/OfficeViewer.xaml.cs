@@ -189,15 +189,15 @@ namespace TELVAREN.WPF.Controls.Player
                  LoadingText.Visibility = Visibility.Visible;
              }));
 
-                 var tempPath = ResLibHelper.TempDocPath;
-                 if (!Directory.Exists(tempPath))
-                 {
-                     Directory.CreateDirectory(tempPath);
-                 }
+            var tempPath = ResLibHelper.TempDocPath;
+            if (!Directory.Exists(tempPath))
+            {
+                Directory.CreateDirectory(tempPath);
+            }
 
-                 string xpsFilepath = tempPath + "\\" + DateTime.Now.Ticks.ToString() + ".xps";
+            string xpsFilepath = tempPath + "\\" + DateTime.Now.Ticks.ToString() + ".xps";
 
-                 var conversionResult = OfficeFilesViewer.OfficeToXps.ConvertToXps(currentfile, ref xpsFilepath).Result;
+            var conversionResult = OfficeFilesViewer.OfficeToXps.ConvertToXps(currentfile, ref xpsFilepath).Result;
             this.Dispatcher.Invoke((Action)(() =>
              {
                  switch (conversionResult)
