@@ -47,18 +47,18 @@ namespace TELVAREN.WPF.Controls.JSONParser
         {
             try
             {
-            MediaUploadModel muObj = new MediaUploadModel();
-            MediaRequestDetails mediaDetails = new MediaRequestDetails(creatorId, classId, flowId, elementId, pageId, "");
+                MediaUploadModel muObj = new MediaUploadModel();
+                MediaRequestDetails mediaDetails = new MediaRequestDetails(creatorId, classId, flowId, elementId, pageId, "");
          
-            byte[] fileContent = File.ReadAllBytes(filePath);
+                byte[] fileContent = File.ReadAllBytes(filePath);
 
-            string mimeType = MimeMapping.MimeUtility.GetMimeMapping(srcFilename);
-            string filename = srcFilename;
-            var resp = await muObj.UploadMediaFile(fileContent, mediaDetails, filename, fileType, mimeType);
-            if (resp != null)
-            {
-                System.Console.WriteLine("Got response after upload to server");
-            }
+                string mimeType = MimeMapping.MimeUtility.GetMimeMapping(srcFilename);
+                string filename = srcFilename;
+                var resp = await muObj.UploadMediaFile(fileContent, mediaDetails, filename, fileType, mimeType);
+                if (resp != null)
+                {
+                    System.Console.WriteLine("Got response after upload to server");
+                }
             }
             catch (Exception ex)
             {
