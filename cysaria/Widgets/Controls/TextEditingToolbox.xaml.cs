@@ -476,7 +476,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.Widgets.Controls
 
         private void ClearBtn_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
-            Close();
+            EditBlock.Document.Blocks.Clear();
         }
 
         private void CloseBtn_PreviewMouseDown(object sender, MouseButtonEventArgs e)
