@@ -660,7 +660,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.Toolbars
             HandleExportAll(FileTypes.IM);
         }
 
-        private void HandleExportAll(FileTypes type, string filename = "")
+        private bool HandleExportAll(FileTypes type, string filename = "")
         {
             if(string.IsNullOrEmpty(filename))
             {
@@ -674,25 +674,25 @@ namespace TELVAREN.QUATELOR.ScratchPad.Toolbars
                 if (type == FileTypes.TELVAREN)
                 {
                     path = FileExporter.GetPathFromDialog(FileTypes.TELVAREN, filename + ".telvaren");
-                    if (string.IsNullOrEmpty(path)) { SaveAllExpander.IsExpanded = false; return; }
+                    if (string.IsNullOrEmpty(path)) { SaveAllExpander.IsExpanded = false; return false; }
                     SaveAllPages(path);
                 }
                 else if (type == FileTypes.IM)
                 {
                     path = FileExporter.GetPathFromDialog(FileTypes.IM, filename + ".enb");
-                    if (string.IsNullOrEmpty(path)) { SaveAllExpander.IsExpanded = false; return; }
+                    if (string.IsNullOrEmpty(path)) { SaveAllExpander.IsExpanded = false; return false; }
                     SaveAllPages(path);
                 }
                 else if (type == FileTypes.KWB)
                 {
                     path = FileExporter.GetPathFromDialog(FileTypes.KWB, filename + ".kwb");
-                    if (string.IsNullOrEmpty(path)) { SaveAllExpander.IsExpanded = false; return; }
+                    if (string.IsNullOrEmpty(path)) { SaveAllExpander.IsExpanded = false; return false; }
                     SaveAllPages(path);
                 }
                 else if (type == FileTypes.PNG)
                 {
                     path = FileExporter.GetDirPathFromDialog();
-                    if (string.IsNullOrEmpty(path)) { SaveAllExpander.IsExpanded = false; RootWindow.Cursor = Cursors.Arrow; return; }
+                    if (string.IsNullOrEmpty(path)) { SaveAllExpander.IsExpanded = false; RootWindow.Cursor = Cursors.Arrow; return false; }
                     foreach (object obj in CanvasStack.Children)
                     {
                         if (obj is PanelThumb)
@@ -705,7 +705,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.Toolbars
                 else
                 {
                     path = FileExporter.GetPathFromDialog(FileTypes.PDF, filename);
-                    if (string.IsNullOrEmpty(path)) { SaveAllExpander.IsExpanded = false; RootWindow.Cursor = Cursors.Arrow; return; }
+                    if (string.IsNullOrEmpty(path)) { SaveAllExpander.IsExpanded = false; RootWindow.Cursor = Cursors.Arrow; return false; }
                     if (SaveAllCanvasAsPdf(path))
                     {
                         PDFFilePath = path;
@@ -718,6 +718,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.Toolbars
                 log.Debug(e.Message);
                 log.Debug(e.StackTrace);
                 MessageBox.Show(Strings.Get("CouldNotSave"), Strings.Get("CouldNotSaveCaption"), MessageBoxButton.OK, MessageBoxImage.Error);
+                return false;
             }
             catch (Exception e)
             {
@@ -725,11 +726,13 @@ namespace TELVAREN.QUATELOR.ScratchPad.Toolbars
                 log.Debug(e.Message);
                 log.Debug(e.StackTrace);
                 MessageBox.Show(Strings.Get("CouldNotSave"), Strings.Get("CouldNotSaveCaption"), MessageBoxButton.OK, MessageBoxImage.Error);
+                return false;
             }
             finally
             {
                 SaveAllExpander.IsExpanded = false;
             }
+            return true;
         }
 
         public bool SaveAllCanvasAsPdf(string path)
@@ -774,28 +777,31 @@ namespace TELVAREN.QUATELOR.ScratchPad.Toolbars
 
         public void SaveAllPages(string path)
         {
+            Canvas tempCanvas = new Canvas();
+            ItemCanvas current = QUATELORCanvas.ItemCanvas;
+            IList<Panel> list = new List<Panel>();
             try
             {
-                Canvas tempCanvas = new Canvas();
-                ItemCanvas current = QUATELORCanvas.ItemCanvas;
                 QUATELORCanvas.ItemCanvas = new ItemCanvas();
-                IList<Panel> list = new List<Panel>();
                 foreach (PanelThumb p in CanvasStack.Children)
                 {
                     tempCanvas.Children.Add(p.Canvas);
                     list.Add(p.Canvas);
                 }
                 FileExporter.Export(tempCanvas, path);
+            }
+            catch (Exception e)
+            {
+                throw e;
+            }
+            finally
+            {
                 foreach (Panel c in list)
                 {
                     tempCanvas.Children.Remove(c);
                 }
                 tempCanvas.Children.Remove(current);
                 QUATELORCanvas.ItemCanvas = current;
-            }
-            catch (Exception e)
-            {
-                throw e;
             }
         }
 
@@ -816,6 +822,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.Toolbars
             {
                 log.Debug(e.Message);
                 log.Debug(e.StackTrace);
+                MessageBox.Show(Strings.Get("CouldNotSave"), Strings.Get("CouldNotSaveCaption"), MessageBoxButton.OK, MessageBoxImage.Error);
             }
             RootWindow.Cursor = Cursors.Arrow;
         }
@@ -1297,7 +1304,10 @@ namespace TELVAREN.QUATELOR.ScratchPad.Toolbars
             MessageBoxResult result = MessageBox.Show(Strings.Get("SaveBeforeQuit"), Strings.Get("SaveBeforeQuitCaption"), MessageBoxButton.YesNoCancel, MessageBoxImage.Question);
             if (result == MessageBoxResult.Yes)
             {
-                TelvarenExportAllBtn_Click(this, null);
+                if (!HandleExportAll(FileTypes.TELVAREN))
+                {
+                    return;
+                }
                 RootWindow.DeleteBackup();
                 if (RootWindow != null)
                 {
@@ -1413,10 +1423,12 @@ namespace TELVAREN.QUATELOR.ScratchPad.Toolbars
                     }
                 }
 
-                XpsDocument xpsd = new XpsDocument(dir + file, FileAccess.ReadWrite);
-                XpsDocumentWriter xpsdw = XpsDocument.CreateXpsDocumentWriter(xpsd);
-                SaveVisuals(xpsdw, vc);
-                xpsd.Close();
+                using (XpsDocument xpsd = new XpsDocument(dir + file, FileAccess.ReadWrite))
+                {
+                    XpsDocumentWriter xpsdw = XpsDocument.CreateXpsDocumentWriter(xpsd);
+                    SaveVisuals(xpsdw, vc);
+                    xpsd.Close();
+                }
             }
             catch (Exception e1)
             {
@@ -1432,17 +1444,19 @@ namespace TELVAREN.QUATELOR.ScratchPad.Toolbars
                 if (pd.ShowDialog() == true)
                 {
                     FixedDocument doc = new FixedDocument();
-                    XpsDocument xpsd = new XpsDocument(dir + file, FileAccess.Read);
-                    doc = xpsd.GetFixedDocumentSequence().References[0].GetDocument(false);
-
-                    DocumentPaginator paginator = doc.DocumentPaginator;
-                    if (pd.PageRangeSelection == PageRangeSelection.UserPages)
+                    using (XpsDocument xpsd = new XpsDocument(dir + file, FileAccess.Read))
                     {
-                        paginator = new PageRangeDocumentPaginator(doc.DocumentPaginator, pd.PageRange) as DocumentPaginator;
-                    }
+                        doc = xpsd.GetFixedDocumentSequence().References[0].GetDocument(false);
 
-                    pd.PrintDocument(paginator, "PrintPages");
-                    xpsd.Close();
+                        DocumentPaginator paginator = doc.DocumentPaginator;
+                        if (pd.PageRangeSelection == PageRangeSelection.UserPages)
+                        {
+                            paginator = new PageRangeDocumentPaginator(doc.DocumentPaginator, pd.PageRange) as DocumentPaginator;
+                        }
+
+                        pd.PrintDocument(paginator, "PrintPages");
+                        xpsd.Close();
+                    }
                 }
             }
             catch (Exception e2) //Printer not charged, e.g. printer offline
