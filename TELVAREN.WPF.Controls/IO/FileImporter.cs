@@ -324,7 +324,7 @@ namespace TELVAREN.WPF.Controls.IO
 
                         str = str.Replace("assembly=spcore", "assembly=iscore");
                         
-                        fe = (FrameworkElement)XamlReader.Parse(str);
+                        fe = (FrameworkElement)RestrictedXamlReader.Parse(str);
                         PersistencePreparer.InitAfterDeserialization(fe);
                         
                     }

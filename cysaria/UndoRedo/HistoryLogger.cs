@@ -9,6 +9,7 @@ using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Markup;
 using System.Xml;
+using TELVAREN.WPF.Controls.IO;
 
 namespace TELVAREN.QUATELOR.ScratchPad.UndoRedo
 {
@@ -77,7 +78,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.UndoRedo
                 {                    
                     if (singlecmds.Length > 2)
                     {
-                        Object content = XamlReader.Parse(singlecmds[2]);
+                        Object content = RestrictedXamlReader.Parse(singlecmds[2]);
                         TELVAREN.QUATELOR.ScratchPad.UndoRedo.Commands.AddCommand cmd = new TELVAREN.QUATELOR.ScratchPad.UndoRedo.Commands.AddCommand((content as FrameworkElement), RootCanvas);
                         if (!SharedHash.ContainsKey(Int32.Parse(singlecmds[1]))) { SharedHash.Add(Int32.Parse(singlecmds[1]), (content as FrameworkElement)); };
                         if (!OwnHashMapping.ContainsKey(content.GetHashCode())) { OwnHashMapping.Add(content.GetHashCode(), Int32.Parse(singlecmds[1])); }
