@@ -649,20 +649,25 @@ namespace TELVAREN.QUATELOR.ScratchPad
             NRect contBounds = groupCanvas.BaseRect;
             Point contentBoundsPoint = new Point(contBounds.X, contBounds.Y);
 
-            if (Convert.ToDouble(angle) == 0 && scaleX == 1 && scaleY == 1)
+            double bAngle = UIElementProperties.GetBaseAngle(groupCanvas.Get(0));
+
+            if (Convert.ToDouble(angle) == bAngle && scaleX == 1 && scaleY == 1)
             {
                 Console.WriteLine("====Move====");
                 TransformHelper.Transform(groupCanvas, dispVal.Item1 - contentBoundsPoint.X, dispVal.Item2 - contentBoundsPoint.Y);
             }
-            else if (Convert.ToDouble(angle) != 0)
-            {
-                Console.WriteLine("====Rotate====");
-                this.PerformRotation(groupCanvas, Convert.ToDouble(angle));
-            }
             else
             {
-                Console.WriteLine("====Scale====");
-                this.PerformScaling(groupCanvas, dispVal.Item1 - contentBoundsPoint.X, dispVal.Item2 - contentBoundsPoint.Y, scaleX, scaleY);
+                if (Convert.ToDouble(angle) != bAngle)
+                {
+                    Console.WriteLine("====Rotate====");
+                    this.PerformRotation(groupCanvas, Convert.ToDouble(angle));
+                }
+                if (scaleX != 1 || scaleY != 1)
+                {
+                    Console.WriteLine("====Scale====");
+                    this.PerformScaling(groupCanvas, dispVal.Item1 - contentBoundsPoint.X, dispVal.Item2 - contentBoundsPoint.Y, scaleX, scaleY);
+                }
             }
         }
 
