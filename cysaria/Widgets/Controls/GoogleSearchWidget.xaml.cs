@@ -63,6 +63,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.Widgets.Controls
         {
             GoogleImagePicker picker = new GoogleImagePicker();
             picker.SetThumbs(ImageResult);
+            ShowPicker(picker);
             this.ResultText.Visibility = System.Windows.Visibility.Hidden;
         }
 

@@ -11,6 +11,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using TELVAREN.QUATELOR.ScratchPad.Composition;
 using TELVAREN.QUATELOR.ScratchPad.Widgets.Menu;
+using TELVAREN.QUATELOR.ScratchPad.Widgets.Tools;
 
 namespace TELVAREN.QUATELOR.ScratchPad.Widgets.Controls
 {
@@ -199,6 +200,19 @@ namespace TELVAREN.QUATELOR.ScratchPad.Widgets.Controls
             {
                 ImageResultDropped(this, args);
             }
+        }
+
+        /// <summary>
+        /// Shows a picker of the results over the window; what is dropped from it goes onto the canvas.
+        /// </summary>
+        protected void ShowPicker(ImagePicker picker)
+        {
+            picker.Dropped += (s, args) =>
+            {
+                TransformHelper.Transform(args.DroppedElement, args.DropPosition.X, args.DropPosition.Y);
+                Canvas.Add(args.DroppedElement);
+            };
+            (Window.GetWindow(this).Content as Panel).Children.Add(picker);
         }
 
     }

@@ -80,6 +80,7 @@ namespace TELVAREN.QUATELOR.ScratchPad.Widgets.Controls
         {
             YoutubePicker picker = new YoutubePicker();
             picker.SetThumbs(ImageResult);
+            ShowPicker(picker);
             ResultText.Visibility = System.Windows.Visibility.Hidden;
         }
     }
