@@ -27,6 +27,7 @@ namespace TELVAREN.APP.Updater {
 		public event UpdateProgressChangedEventHandler UpdateStarted;
 		public event UpdateProgressChangedEventHandler UpdateProgressChanged;
 		public event UpdateProgressChangedEventHandler UpdateCompleted;
+		public event ErrorEventHandler UpdateFailed;
 
 		public UpdateLoader (UpdateInfo info, UpdateXMLPath uxml) {
 			Info = info;
@@ -109,7 +110,10 @@ namespace TELVAREN.APP.Updater {
 		private void worker_RunWorkerCompleted (object sender, RunWorkerCompletedEventArgs e) {
 			if (e.Error != null) {
 				CleanUp();
-				throw new WebException(LangSource.Get("UpdateError"), e.Error);
+				if (UpdateFailed != null) {
+					UpdateFailed(this, new ErrorEventArgs(new WebException(LangSource.Get("UpdateError"), e.Error)));
+				}
+				return;
 			}
 			if (UpdateCompleted != null) {
 				int total = Info.DownloadPaths.Count;

@@ -32,6 +32,7 @@ namespace TELVAREN.APP.Updater {
 					Loader.UpdateStarted += loader_UpdateStarted;
 					Loader.UpdateProgressChanged += loader_UpdateProgressChanged;
 					Loader.UpdateCompleted += loader_UpdateCompleted;
+					Loader.UpdateFailed += loader_UpdateFailed;
 					Loader.LoadFiles();
 				}
 			}
@@ -86,6 +87,11 @@ namespace TELVAREN.APP.Updater {
 				InfoText.Text = LangSource.Get("AltFinish");
 			}
 			
+		}
+
+		private void loader_UpdateFailed (object source, System.IO.ErrorEventArgs args) {
+			MessageBox.Show(args.GetException().InnerException.Message, LangSource.Get("UpdateError"), MessageBoxButton.OK, MessageBoxImage.Hand);
+			Dispose();
 		}
 
 		private void loader_UpdateProgressChanged (object source, UpdateProgressChangedEventArgs args) {

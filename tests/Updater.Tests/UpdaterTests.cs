@@ -96,10 +96,10 @@ namespace Updater.Tests
             Assert.Equal(expected, File.Exists(Path.Combine(UpdateLoader.RootTemp, "xtemp")));
         }
 
-        // Runs LoadFiles with its events delivered through a context that records a thrown error
+        // Runs LoadFiles with its events delivered through a context that records a thrown error and a reported failure
         sealed class CaptureContext : SynchronizationContext
         {
-            public Exception Error;
+            public Exception Error, Failure;
             public readonly ManualResetEventSlim Done = new ManualResetEventSlim();
             public override void Post(SendOrPostCallback d, object state)
             {
@@ -112,6 +112,7 @@ namespace Updater.Tests
         {
             var ctx = new CaptureContext();
             loader.UpdateCompleted += (s, e) => ctx.Done.Set();
+            loader.UpdateFailed += (s, e) => { ctx.Failure = e.GetException(); ctx.Done.Set(); };
             SynchronizationContext previous = SynchronizationContext.Current;
             SynchronizationContext.SetSynchronizationContext(ctx);
             try { loader.LoadFiles(); }
@@ -177,7 +178,8 @@ namespace Updater.Tests
 
             CaptureContext ctx = Load(loader);
 
-            Assert.IsType<InvalidDataException>(ctx.Error.InnerException);
+            Assert.Null(ctx.Error);
+            Assert.IsType<InvalidDataException>(ctx.Failure.InnerException);
             Assert.False(completed);
             Assert.False(Directory.Exists(Path.Combine(UpdateLoader.RootTemp, UpdateLoader.TempFolder)));
         }
